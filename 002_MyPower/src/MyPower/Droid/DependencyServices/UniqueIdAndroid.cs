@@ -1,0 +1,25 @@
+using MyPower.DependencyServices;
+using Xamarin.Forms;
+
+namespace MyPower.Droid.DependencyServices
+{
+    public class UniqueIdAndroid : IDevice
+    {
+        [System.Obsolete]
+        public string GetIdentifier()
+        {
+            // Uses the obsolete Forms.Context, hence the Obsolete attribute on this method.
+            var telephonyManager = (global::Android.Telephony.TelephonyManager)Forms.Context.GetSystemService(global::Android.Content.Context.TelephonyService);
+            //Check whether device run Android 8.0 (API level 26) or higher
+            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26) //Android.OS.BuildVersionCodes.O
+            {
+                // From API 26, reads the MEID of slot 0.
+                return telephonyManager.GetMeid(0);
+            }
+            else
+            {
+                return telephonyManager.DeviceId;
+            }
+        }
+    }
+}
