@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using PowerMobileLib;
 using Xamarin.Essentials;
 using SkiaSharp;
-using System.Web.Services;
 using System.Linq;
 using Matcha.BackgroundService;
 
@@ -752,13 +751,6 @@ namespace MyPower
         {
             return PowerMobile.MBFuncMWCrypto(original, PowerMobile.cryptoAction.Encrypt,
                 ls_thiskeyText, 2, "CRYPTO_KEY_PLACEHOLDER");
-        }
-
-        private static string EscapeSqlText(string value)
-        {
-            // Doubling single quotes lets values sit inside the quoted SQL literals; null passes
-            // through as null.
-            return value?.Replace("'", "''");
         }
     }
 

@@ -26,7 +26,7 @@ namespace MyPower
         public Welcome()
         {
             InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             DependencyService.Get<DependencyServices.IStatusBarStyleManager>().SetWhiteStatusBar();
             this.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
 

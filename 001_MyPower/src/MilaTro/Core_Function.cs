@@ -13,11 +13,11 @@ using System.Text;
 using System.Web;
 using System.IO.Compression;
 using Matcha.BackgroundService;
-using MilaTro.DependencyServices;
+using MyPower.DependencyServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-namespace MilaTro
+namespace MyPower
 {
     public static partial class Core_Function
     {

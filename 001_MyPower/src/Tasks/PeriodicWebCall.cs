@@ -3,7 +3,6 @@ using Matcha.BackgroundService;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using System.Web.Services;
 using System.IO;
 using System.Text;
 using Xamarin.Essentials;

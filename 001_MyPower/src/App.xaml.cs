@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using MyPower.Tasks;
+using Xamarin.Forms;
+
+namespace MyPower
+{
+    public partial class App : Application
+    {
+        public static bool IOScode => Device.RuntimePlatform == Device.iOS;
+
+        // The menu settings of the user (M2MobileInfo 1507), filled by setMenu().
+        public static string ls_CaendarMode = "";
+        public static string ls_CaendarClockStamp = "";
+        public static string ls_DocumentMode = "";
+        public static string ls_DocumentShare = "";
+
+        /// <summary>A day handed to the attendance page to open.</summary>
+        public static string SendRcvDate = "";
+        public static string ls_FolderPath;
+        public static string Flag_language = "";
+        public static bool StatusRequest;
+
+        public App()
+        {
+            InitializeComponent();
+            MainPage = new NavigationPage(new LoadPage());
+        }
+
+        /// <summary>Reads the menu record that the server sent and sets the modes of the menus.</summary>
+        public static Task setMenu()
+        {
+            List<M2MobileInfo> rows = Core_Function.Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = 1507").Result;
+            string func = rows.Count > 0 ? rows[0].InfoDetails : "";
+            string calendar = Core_Function.getVerb("MenuCalendar", func, 0);
+            string document = Core_Function.getVerb("MenuDocument", func, 0);
+            ls_CaendarMode = Core_Function.getVerb("MenuCalendarMode", calendar, 0);
+            ls_CaendarClockStamp = Core_Function.getVerb("MenuCalendarClockStamp", Core_Function.getVerb("MenuCalendarInOut", calendar, 0), 0);
+            ls_DocumentMode = Core_Function.getVerb("MenuDocumentMode", document, 0);
+            ls_DocumentShare = Core_Function.getVerb("MenuDocumentShare", document, 0);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Asks the server for new documents and downloads them.</summary>
+        public static void RequestDocumnet()
+        {
+            PeriodicWebCall.RequestPortforRequstFile(0);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using SQLite;
+
+namespace MyPower
+{
+    public class TodoItem
+    {
+        [PrimaryKey, AutoIncrement]
+        public int ID { get; set; }
+        public bool Done { get; set; }
+    }
+}
