@@ -33,7 +33,7 @@ namespace StandIn
         public static void Load(Application app)
         {
             application = app;
-            var proxy = (NavigationProxy)typeof(Application).GetProperty("NavigationProxy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
+            var proxy = (NavigationProxy)typeof(Application).GetProperty("NavigationProxy", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(app);
             proxy.Inner = modals;
             MessagingCenter.Subscribe<Page, AlertArguments>(modals, "Xamarin.SendAlert", (page, args) => Open(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(modals, "Xamarin.ShowActionSheet", (page, args) => Open(args));
@@ -85,7 +85,7 @@ namespace StandIn
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
-                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(visual, true);
+                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(visual, true);
             Shown?.Invoke(element);
             foreach (Element child in ((IElementController)element).LogicalChildren) Enable(child);
         }
