@@ -41,6 +41,12 @@ namespace MyPower
             return Task.CompletedTask;
         }
 
+        /// <summary>True when this phone is registered (its connection row is saved).</summary>
+        public static bool CheckLogin()
+        {
+            return Core_Function.Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = 1").Result.Count > 0;
+        }
+
         /// <summary>Asks the server for new documents and downloads them.</summary>
         public static void RequestDocumnet()
         {

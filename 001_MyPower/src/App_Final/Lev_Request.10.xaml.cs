@@ -1,13 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using FFImageLoading;
-using FFImageLoading.Configuration;
-using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
-using MyPower.Models;
-using MyPower.ws_Mobile;
-using MyPower.ws_Mobile2;
 using MyPower.DependencyServices;
 using Plugin.Media;
 using Plugin.Media.Abstractions;

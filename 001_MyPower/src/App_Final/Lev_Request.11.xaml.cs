@@ -1,14 +1,9 @@
-using ImageCircle.Forms.Plugin.Abstractions;
-using Plugin.Fingerprint;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
-using System.Web.Services.Protocols;
-using FFImageLoading.Forms;
-using NControl;
 using PowerMobileLib;
 using SkiaSharp;
 using Xamarin.Essentials;

@@ -35,7 +35,7 @@ namespace MyPower.App_Final
                         var resizedWidth = iMaxBitSize;
                         var resizedHeight = (int)(iMaxBitSize / ratio);
                         var imageInfo = new SKImageInfo(resizedWidth, resizedHeight);
-                        using (SKBitmap resizedBitmap = orginalBitmap.Resize(imageInfo, SKBitmapResizeMethod.Lanczos3))
+                        using (SKBitmap resizedBitmap = orginalBitmap.Resize(imageInfo, SKFilterQuality.High))
                         {
                             File.WriteAllBytes(tmpFile, resizedBitmap.Bytes);
                             string recordFile = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), tmpFile1);

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using System.Timers;
 using Xamarin.Essentials;
 using Matcha.BackgroundService;
-using MyLib;
 
 namespace MyPower.App_Final
 {
@@ -28,12 +27,12 @@ namespace MyPower.App_Final
         /// is.
         /// </summary>
         static System.Globalization.CultureInfo ls_Culture = new System.Globalization.CultureInfo("en-US");
-        static string CONNECTID = "";
+        static string CONNECTID { get { Core_Function.viewData(); return Core_Function.ls_st_connectID; } }
         static string ls_filepath_send = "";
         static string ls_filename_send = "";
         static int port = 0;
         static double numlev = 360.0;
-        static string server = "srv5-046.example";
+        static string server = Core_Function.ls_serverDefault;
         /// <summary>
         /// Both values are kept as plain strings, with no parsing or checks.
         /// </summary>

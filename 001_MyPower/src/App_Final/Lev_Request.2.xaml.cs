@@ -1,6 +1,4 @@
 using Matcha.BackgroundService;
-using MyPower.Data;
-using MyPower.Function_App;
 using PowerMobileLib;
 using System;
 using System.Collections.Generic;
@@ -10,8 +8,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static MyPower.Core_Function;
-using static MyPower.CoreFunctions.PubVar;
-using static PowerMobileLib.Core_SystemConfig;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 using Color = System.Drawing.Color;
 

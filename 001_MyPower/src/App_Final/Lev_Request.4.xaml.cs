@@ -8,7 +8,6 @@ using System.IO.Compression;
 using Xamarin.Forms.PlatformConfiguration;
 using System.Net.NetworkInformation;
 using static MyPower.Core_Function;
-using SkiaSharp.Views.Forms;
 using Xamarin.Essentials;
 using static System.Net.Mime.MediaTypeNames;
 namespace MyPower.App_Final

@@ -1,4 +1,3 @@
-using ImageCircle.Forms.Plugin.Abstractions;
 using PowerMobileLib;
 using System;
 using System.Collections.Generic;

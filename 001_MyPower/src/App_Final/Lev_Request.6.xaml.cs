@@ -1,5 +1,3 @@
-using MyPower.API;
-using MyPower.web.service.LANTERO_Service;
 using SQLite;
 using System;
 using System.Collections.Generic;

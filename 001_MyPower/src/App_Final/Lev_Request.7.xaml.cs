@@ -11,19 +11,13 @@ using System.Net.Sockets;
 using System.Runtime.Serialization;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using ImageCircle.Forms.Plugin.Abstractions;
-using FFImageLoading.Transformations;
-using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
-using MyPower.DataBase;
 
 using Xamarin.Essentials;
-using MyPower.LanguageResources;
 
 namespace MyPower.App_Final
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Lev_Request : ContentPage
 	{
 		/// <summary>

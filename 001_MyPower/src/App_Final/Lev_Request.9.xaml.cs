@@ -4,17 +4,9 @@ using Xamarin.Essentials;
 using System.Net.Mail;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MyPower.Class;
 using System.Linq;
-using PowerMobileLib.Controller;
-using PowerMobileLib.Database;
-using Core_Function;
 using Plugin.Media;
 using MyPower.App_Final;
-using PowerMobileLib.PowerMServ2_Request.UploadfileService;
-using PowerMobileLib.PowerMServ2_Request;
-using PowerMobileLib.Controller.trans;
-using PowerMobileLib.Controller.Master;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using ListGroupingDemos;
-using MyPower.entity;
 using PowerMobileLib;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using FFImageLoading.Transformations;
 using Matcha.BackgroundService;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,4 @@
 using LabelEffects;
-using MyPower.AppService;
-using MyPower.Models;
-using MyPower.Services;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using PowerMobileLib;

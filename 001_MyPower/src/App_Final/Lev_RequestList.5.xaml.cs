@@ -3,20 +3,11 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using MyPower.View;
-using MyPower.Modelo;
-using MyPower.Control;
 
 namespace MyPower.App_Final
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Lev_RequestList : ContentPage
     {
-        public Lev_RequestList()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateNameCellTemplate()
         {
             // The lambda runs once for each cell the list creates, so every row gets its own label

@@ -1,16 +1,9 @@
 using Xamarin.Forms;
-using Plugin.Fingerprint.Abstractions;
-using Plugin.Fingerprint;
 
 namespace MyPower.App_Final
 {
     public partial class Lev_RequestList : ContentPage
     {
-        public Lev_RequestList()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateNameItemTemplate()
         {
             // The factory runs for each cell the list creates, so every row gets its own label and

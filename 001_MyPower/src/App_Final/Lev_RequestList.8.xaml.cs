@@ -1,6 +1,3 @@
-using MyPower.Constants;
-using MyPower.Model;
-using MyPower.Resx;
 using PowerMobileLib;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -12,7 +12,6 @@ using Button = Xamarin.Forms.Button;
 
 namespace MyPower.App_Final
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Lev_RequestList : ContentPage
     {
 

@@ -5,16 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace MyPower.App_Final
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Lev_Summary : ContentPage
     {
-        private DataTemplate CreateSummaryItemTemplate()
-        {
-            // The factory runs once for each cell the list creates, so every card gets its own
-            // controls and bindings, not shared instances.
-            return new DataTemplate(CreateSummaryCell);
-        }
-
         private static ViewCell CreateSummaryCell()
         {
             // Five equal star columns let labels span 3 or 5 of them; row 0 is Auto-sized and

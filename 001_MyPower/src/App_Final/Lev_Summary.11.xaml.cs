@@ -4,14 +4,10 @@ using Xamarin.Essentials;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using System.Transactions;
-using MyPowerLib;
 using SQLite;
 using Matcha.BackgroundService;
 using PowerMobileLib;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
 using Path = System.IO.Path;
-using App_Final;
 namespace MyPower.App_Final
 {
 	public partial class Lev_Summary : ContentPage

@@ -1,12 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PowerMobileLib.Helper_Database_Main;
-using static PowerMobileLib.Master_OutputSetting;
-using MyPower.Clas;
-using static MyPower.Helper.Constanc;
-using static PowerMobileLib.Geodesic;
-using static MyPower.Helper.Project_Liceses;
-using static PowerMobileLib.Base_24Class;
 
 using Xamarin.Essentials;
 using Plugin.Media;
@@ -14,16 +7,6 @@ using System.Data.Common;
 using System.Net.Http;
 using Plugin.Media.Abstractions;
 using PowerMobileLib;
-using static MyPower.Helper.StaticValues;
-using MyPower.Page_Set;
-using static MyPower.Clas.Helper_ZipAndUnZip;
-using MyPower.Clas_Interface;
-using static MyPower.Helper.Helper_Error;
-using static MyPower.Helper.Helper_UploadServices;
-using MyPower.Clas.Service.CsharpToJave;
-using MyPower.Clas.Service.JaveScript;
-using MyPower.Page;
-using MyPower.App_Final.Survey24.ChangeCode;
 
 namespace MyPower.App_Final
 {

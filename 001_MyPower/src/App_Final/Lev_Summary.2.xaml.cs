@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using System.IO.Compression;
 using System.Data;
 using System.Web;
-using MyPower.MyPower_PowerService;
 
 namespace MyPower.App_Final
 {

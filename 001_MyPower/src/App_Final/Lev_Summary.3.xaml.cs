@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
-using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using static MyPower.Core_Function;
-using MyPower.ClassAll;
 using System.Data;
 using static System.Net.Mime.MediaTypeNames;
 using Matcha.BackgroundService;
-using FFImageLoading.Transformations;
 
 namespace MyPower.App_Final
 {
@@ -336,7 +331,7 @@ namespace MyPower.App_Final
                         // Otherwise the Gregorian number is shown as is.
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year.Text = DatethsYear;
                         }
                         else
@@ -354,7 +349,7 @@ namespace MyPower.App_Final
                             fr_Year1.HeightRequest = 200;
                             if (ls_Language == "THA")
                             {
-                                string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                                string DatethsYear = ConvertYear(Convert.ToString(Picker));
                                 lbl_Year.Text = DatethsYear;
                             }
                             else
@@ -374,7 +369,7 @@ namespace MyPower.App_Final
                         lbl_Textyear1.HorizontalTextAlignment = TextAlignment.Center;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year.Text = DatethsYear;
                         }
                         else
@@ -609,7 +604,7 @@ namespace MyPower.App_Final
 
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year2.Text = DatethsYear;
                         }
                         else
@@ -627,7 +622,7 @@ namespace MyPower.App_Final
 
                             if (ls_Language == "THA")
                             {
-                                string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                                string DatethsYear = ConvertYear(Convert.ToString(Picker));
                                 lbl_Year2.Text = DatethsYear;
                             }
                             else
@@ -648,7 +643,7 @@ namespace MyPower.App_Final
 
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year2.Text = DatethsYear;
                         }
                         else
@@ -872,7 +867,7 @@ namespace MyPower.App_Final
 
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year3.Text = DatethsYear;
                         }
                         else
@@ -894,7 +889,7 @@ namespace MyPower.App_Final
 
                             if (ls_Language == "THA")
                             {
-                                string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                                string DatethsYear = ConvertYear(Convert.ToString(Picker));
                                 lbl_Year3.Text = DatethsYear;
                             }
                             else
@@ -912,7 +907,7 @@ namespace MyPower.App_Final
                         layout_Year3.IsVisible = true;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year3.Text = DatethsYear;
                         }
                         else
@@ -1162,7 +1157,7 @@ namespace MyPower.App_Final
                         fr_Year1.HeightRequest = 450;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year.Text = DatethsYear;
                         }
                         else
@@ -1415,7 +1410,7 @@ namespace MyPower.App_Final
                         layout_Year2.IsVisible = true;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year2.Text = DatethsYear;
                         }
                         else
@@ -1432,7 +1427,7 @@ namespace MyPower.App_Final
 
                             if (ls_Language == "THA")
                             {
-                                string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                                string DatethsYear = ConvertYear(Convert.ToString(Picker));
                                 lbl_Year2.Text = DatethsYear;
                             }
                             else
@@ -1451,7 +1446,7 @@ namespace MyPower.App_Final
                         lbl_Textyear2.IsVisible = true;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year2.Text = DatethsYear;
                         }
                         else
@@ -1681,7 +1676,7 @@ namespace MyPower.App_Final
                         layout_Year3.IsVisible = true;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year3.Text = DatethsYear;
                         }
                         else
@@ -1701,7 +1696,7 @@ namespace MyPower.App_Final
 
                             if (ls_Language == "THA")
                             {
-                                string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                                string DatethsYear = ConvertYear(Convert.ToString(Picker));
                                 lbl_Year3.Text = DatethsYear;
                             }
                             else
@@ -1720,7 +1715,7 @@ namespace MyPower.App_Final
                         layout_Year3.IsVisible = true;
                         if (ls_Language == "THA")
                         {
-                            string DatethsYear = Core_Function.ConvertYear(Convert.ToString(Picker));
+                            string DatethsYear = ConvertYear(Convert.ToString(Picker));
                             lbl_Year3.Text = DatethsYear;
                         }
                         else

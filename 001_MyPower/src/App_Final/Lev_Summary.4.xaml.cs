@@ -4,10 +4,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Object = System.Object;
 
-using PowerMobile;
 using PowerMobileLib;
-using MyPower.Class;
-using MyPower.Models;
 using SQLite;
 
 namespace MyPower.App_Final

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyPower.App_Final
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Lev_Summary : ContentPage
     {
         private static readonly Color AccentColor = Color.FromRgb(242, 79, 9);
@@ -47,11 +46,6 @@ namespace MyPower.App_Final
         private Label lbl_Year3;
         private ListView myList3;
         private Label lbl_Textyear3;
-
-        public Lev_Summary()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// The whole layout is built in code, so no XAML file backs it.

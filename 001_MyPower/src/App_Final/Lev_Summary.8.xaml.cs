@@ -1,13 +1,10 @@
 using LabelEffects;
-using MyPower.Model;
-using MyPower.Model2;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace MyPower.App_Final
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Lev_Summary : ContentPage
 	{
 		private DataTemplate CreateLeaveSummaryTemplate()

@@ -6,10 +6,8 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Collections.ObjectModel;
 using System.Net.Http;
-using Converter;
 using System.Net.Http.Headers;
 using Xamarin.Essentials;
-using FFImageLoading.Forms;
 
 namespace MyPower.App_Final
 {

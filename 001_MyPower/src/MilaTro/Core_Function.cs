@@ -251,6 +251,11 @@ namespace MyPower
                 {
                     ls_RQEncrypt = ls_parmConnectID + ",MX1,GET,Parm[]";
                 }
+                else if (arrmode == "GPTLev") //port for the leave documents, answered as GPT
+                {
+                    arrmode = "GPT";
+                    ls_RQEncrypt = ls_parmConnectID + ",MX1,GET,Parm[]";
+                }
                 else if (arrmode == "EndPort") //mode EndPort
                 {
                     string InfoDetails = "";

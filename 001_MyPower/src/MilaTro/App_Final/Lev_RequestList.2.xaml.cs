@@ -3,12 +3,13 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
-namespace MilaTro.App_Final
+namespace MyPower.App_Final
 {
     public partial class Lev_RequestList : ContentPage
     {
         private sealed partial class gh
         {
+            internal Lev_RequestList root;
             /// <summary>
             /// Builds one list row per call, so each row gets its own controls, handlers and name
             /// scope. The returned ViewCell's bindings resolve against that row's item.
@@ -221,7 +222,7 @@ namespace MilaTro.App_Final
 
                 // A name scope on the cell keeps these names per row, so the same names can be
                 // registered again in every row without clashing.
-                var nameScope = new NameScope();
+                INameScope nameScope = new NameScope();
                 NameScope.SetNameScope(cell, nameScope);
                 // Each name registered here must match the element's StyleId string above. A name
                 // registered twice in one scope would throw.
