@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Util;
 using AndroidX.Core.App;
 using Android.Graphics;
-using Android.Media;
 using System.Globalization;
 using System.Linq;
 using Matcha.BackgroundService.Droid;

@@ -5,6 +5,7 @@ using MyPower.Droid;
 using Xamarin.Forms.Platform.Android;
 using System.Net;
 
+[assembly: ExportRenderer(typeof(CustomWebView), typeof(CustomWebViewRenderer))]
 namespace MyPower.Droid
 {
     [Obsolete]

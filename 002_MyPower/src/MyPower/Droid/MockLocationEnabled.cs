@@ -5,6 +5,7 @@ using Android.OS;
 using MyPower.DependencyServices;
 using MyPower.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.MockLocationEnabled))]
 namespace MyPower.Droid
 {
     public class MockLocationEnabled : IMockLocation

@@ -9,6 +9,7 @@ using Android.Net;
 using System.Threading.Tasks;
 using System.Globalization;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.AppVersionAndroid))]
 namespace MyPower.Droid.DependencyServices
 {
     public class AppVersionAndroid : IAppVersion

@@ -2,6 +2,7 @@ using MyPower.DependencyServices;
 using System;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.DirectoryHelper))]
 namespace MyPower.Droid.DependencyServices
 {
     public class DirectoryHelper : IDirectory

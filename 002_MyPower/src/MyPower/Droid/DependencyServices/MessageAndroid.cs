@@ -1,6 +1,7 @@
 using Android.Widget;
 using MyPower.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.MessageAndroid))]
 namespace MyPower.Droid.DependencyServices
 {
     public class MessageAndroid : IMessage

@@ -1,6 +1,7 @@
 using Android.Content;
 using MyPower.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.NativeHelper))]
 namespace MyPower.Droid.DependencyServices
 {
     public class NativeHelper : INativeHelper

@@ -3,6 +3,7 @@ using Android.Content.PM;
 using MyPower.DependencyServices;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.PermissionService))]
 namespace MyPower.Droid.DependencyServices
 {
     public class PermissionService : IPhotoLibraryPermissionService

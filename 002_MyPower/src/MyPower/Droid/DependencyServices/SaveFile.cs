@@ -8,6 +8,7 @@ using AndroidX.Core.Content;
 using Android.Content;
 using Android;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.SaveFile))]
 namespace MyPower.Droid.DependencyServices
 {
     class SaveFile : ISaveFile

@@ -5,6 +5,7 @@ using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using Color = Android.Graphics.Color;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.StatusBarStyleManager))]
 namespace MyPower.Droid.DependencyServices
 {
     public class StatusBarStyleManager : IStatusBarStyleManager

@@ -1,6 +1,7 @@
 using MyPower.DependencyServices;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyPower.Droid.DependencyServices.UniqueIdAndroid))]
 namespace MyPower.Droid.DependencyServices
 {
     public class UniqueIdAndroid : IDevice

@@ -2,10 +2,10 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using MyPower.Renderers;
 using Android.Content;
-using Android.Graphics.Drawables;
 using Android.Graphics;
 
 
+[assembly: ExportRenderer(typeof(GradientLayout), typeof(MyProject.Droid.Renderers.GradientLayoutRenderer))]
 namespace MyProject.Droid.Renderers
 {
 	/// <summary>
@@ -41,7 +41,7 @@ namespace MyProject.Droid.Renderers
 						null,
 						Shader.TileMode.Mirror);
 					break;
-				case GradientColorStackMode.Up:
+				case GradientColorStackMode.ToTop:
 					gradient = new LinearGradient(
 						0, Height, 0, 0,
 						androidColors,

@@ -3,9 +3,8 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android.AppCompat;
-using Android.Graphics.Drawables;
 
+[assembly: ExportRenderer(typeof(GradientButton), typeof(MyUIDemo.Droid.CustomRenderer.GradientButtonRenderer))]
 namespace MyUIDemo.Droid.CustomRenderer
 {
     /// <summary>

@@ -7,6 +7,7 @@ using TestFiles_XF.Interface;
 using AndroidX.Core.Content;
 using Android.Webkit;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TestFiles_XF.Droid.Services.OpenFiles))]
 namespace TestFiles_XF.Droid.Services
 {
     public class OpenFiles : IOpenFile
