@@ -24,7 +24,7 @@ namespace Licensing
         {
             AppInfo.Initialize();
             var validator = new LicenseValidator();
-            IsTrialMode = !validator.IsLicensed(AppInfo.License, ProductCode, Timestamps.FixedDate(), AppInfo.PackageName, AppInfo.Platform);
+            IsTrialMode = !validator.IsLicensed(AppInfo.License, ProductCode, Timestamps.FixedDate, AppInfo.PackageName, AppInfo.Platform);
             if (IsTrialMode)
                 Console.WriteLine(AppInfo.TrialMessage);
         }

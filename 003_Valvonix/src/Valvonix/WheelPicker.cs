@@ -1088,7 +1088,7 @@ namespace Valvonix
 				canvas.DrawRect(_bottomSelectionLine, _textPaint);
 			}
 
-			if (LicenseCheck.IsTrialMode())
+			if (LicenseCheck.IsTrialMode)
 			{
 				canvas.Save();
 				_textPaint.Color = _watermarkColor;
@@ -1723,7 +1723,7 @@ namespace Valvonix
 				.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)
 				.Select(s => new { s, ok = parser.TryToPixels(s, displayMetrics, out i) })
 				.Where(a => a.ok)
-				.Select(a => i)
+				.Select(a => (double)PxToDp((float)i))
 				.ToList();
 		}
 

@@ -1,0 +1,19 @@
+// Stand-in of android.os.Build.VERSION: the phone's API level, from the stand-in setting
+// `sdk_int` (MYPOWER_SDK_INT), by default 33 (Android 13, as DeviceInfo.Version's default).
+namespace Android.OS
+{
+    public static partial class Build
+    {
+        public static partial class VERSION
+        {
+            public static BuildVersionCodes SdkInt => (BuildVersionCodes)int.Parse(StandIn.Settings.Get("sdk_int", "33"));
+        }
+    }
+
+    public enum BuildVersionCodes
+    {
+        Lollipop = 21,
+        M = 23,
+        O = 26,
+    }
+}
