@@ -12,7 +12,5 @@ namespace Android.Graphics
 
         /// <summary>The alpha byte (0 transparent, 255 opaque).</summary>
         public byte A => (byte)((uint)argb >> 24);
-
-        public override string ToString() => "#" + argb.ToString("X8");
     }
 }

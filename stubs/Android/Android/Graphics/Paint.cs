@@ -45,7 +45,6 @@ namespace Android.Graphics
         {
             Fill = 0,
             Stroke = 1,
-            FillAndStroke = 2,
         }
 
         public enum Align

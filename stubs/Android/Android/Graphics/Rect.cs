@@ -56,7 +56,6 @@ namespace Android.Graphics
         public enum Op
         {
             Difference = 0,
-            Intersect = 1,
         }
     }
 }

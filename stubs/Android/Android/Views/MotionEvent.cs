@@ -24,11 +24,9 @@ namespace Android.Views
         }
 
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, MetaState metaState)
-            => new MotionEvent { DownTime = downTime, EventTime = eventTime, Action = action, x = x, y = y };
+            => new MotionEvent { EventTime = eventTime, Action = action, x = x, y = y };
 
         public MotionEventActions Action { get; private set; }
-
-        public long DownTime { get; private set; }
 
         public long EventTime { get; private set; }
 

@@ -67,7 +67,7 @@ namespace Android.Views
         }
 
         /// <summary>Runs frames, one each 16 ms, until none has had anything to do for quietMillis.</summary>
-        public void RunFrames(int quietMillis = 300)
+        public void RunFrames(int quietMillis = 1000)
         {
             var quiet = Stopwatch.StartNew();
             while (quiet.ElapsedMilliseconds < quietMillis)

@@ -1,6 +1,6 @@
 // Stand-in of android.widget.OverScroller: scrolls and flings that run over real time (the
 // uptime clock). A fling goes the distance and time of Android's fling physics for its velocity,
-// decelerating, and stops at the bounds (the bounce past them is left out); a scroll eases out.
+// decelerating, and ends where it meets a bound (the bounce past it is left out); a scroll eases out.
 using System;
 using Android.Content;
 
@@ -71,8 +71,10 @@ namespace Android.Widget
                 long elapsed = Environment.TickCount64 - startTime;
                 double t = duration <= 0 ? 1 : Math.Min(1, (double)elapsed / duration);
                 double eased = 1 - (1 - t) * (1 - t);
-                currY = Bound(startY + (finalY - startY) * eased);
-                finished = t >= 1;
+                double y = startY + (finalY - startY) * eased;
+                currY = Bound(y);
+                // A fling ends where it meets a bound.
+                finished = t >= 1 || currY != (int)Math.Round(y);
                 return true;
             }
         }
