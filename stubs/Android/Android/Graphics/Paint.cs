@@ -1,4 +1,4 @@
-// Stand-in of android.graphics.Paint: colour, style and text settings, with text measuring and
+// Stand-in of android.graphics.Paint (with PaintFlags, Typeface and the DrawFilter types): colour, style and text settings, with text measuring and
 // font metrics. No font files are here: the metrics are those of Android's default face (Roboto)
 // and every glyph advances 0.6 em, as in a monospaced face.
 using System;

@@ -1,4 +1,4 @@
-// Stand-ins of android.graphics.Rect (int) and RectF (float): left, top, right, bottom.
+// Stand-ins of android.graphics.Rect (int) and RectF (float): left, top, right, bottom; and of Region.Op (how a clip combines).
 namespace Android.Graphics
 {
     public partial class Rect : Java.Lang.Object
