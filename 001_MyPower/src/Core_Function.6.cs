@@ -48,9 +48,12 @@ namespace MyPower
         private static string ls_PlacemarkAll = "";
         public static string server = "";
         public static int ls_TokenFlag = 0;
-        public static string ls_serverDefault = "MobileChnl.app-host.example";
+        // The setting MYPOWER_SERVER=host:port, read once at start, points the SOAP URL (plain http)
+        // and the document socket's host at that server; without it the code's own addresses stay.
+        private static string ls_serverSetting = Environment.GetEnvironmentVariable("MYPOWER_SERVER");
+        public static string ls_serverDefault = string.IsNullOrEmpty(ls_serverSetting) ? "MobileChnl.app-host.example" : ls_serverSetting.Split(':')[0];
 
-        private static string url = "https://app-host.example/SaSWebService/SaSHostService";
+        private static string url = string.IsNullOrEmpty(ls_serverSetting) ? "https://app-host.example/SaSWebService/SaSHostService" : "http://" + ls_serverSetting + "/SaSWebService/SaSHostService";
         private static string action = "ReqMobileService";
         private static string soapAction = "http://tempuri.org/ISaSHostServiceC/ReqMobileService";
         private static Dictionary<string, string> parms = new Dictionary<string, string>();
