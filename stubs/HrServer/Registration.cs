@@ -1,5 +1,4 @@
 // Stand-in of the HR server's device registration (RQ mode M01,REG).
-using System;
 using System.Net;
 
 namespace StandIn

@@ -5,7 +5,6 @@
 // The modes live in files of their own (Registration.cs, ...), found by their [Mode] attribute.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
