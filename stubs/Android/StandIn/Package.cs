@@ -14,26 +14,19 @@ namespace StandIn
         static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
         static Assembly app;
 
-        static Assembly App
-        {
-            get
-            {
-                if (app != null) return app;
-                app = AssemblyLoadContext.GetLoadContext(typeof(Package).Assembly).Assemblies
-                    .FirstOrDefault(a => !a.IsDynamic && a.GetManifestResourceNames().Contains("AndroidManifest.xml"));
-                return app ?? throw new InvalidOperationException("No app package is installed");
-            }
-        }
+        /// <summary>The installed app: the loaded assembly that embeds AndroidManifest.xml (none yet: null).</summary>
+        static Assembly App => app ??= AssemblyLoadContext.GetLoadContext(typeof(Package).Assembly).Assemblies
+            .FirstOrDefault(a => !a.IsDynamic && a.GetManifestResourceNames().Contains("AndroidManifest.xml"));
 
         static XElement Read(string name)
         {
-            using (var stream = App.GetManifestResourceStream(name))
+            using (var stream = App?.GetManifestResourceStream(name))
                 return stream == null ? null : XDocument.Load(stream).Root;
         }
 
-        static XElement Manifest => Read("AndroidManifest.xml");
+        static XElement Manifest => Read("AndroidManifest.xml") ?? throw new InvalidOperationException("No app package is installed");
 
-        public static string Name => (string)Manifest.Attribute("package");
+        public static string Name => (string)Read("AndroidManifest.xml")?.Attribute("package");
 
         public static string VersionName => (string)Manifest.Attribute(android + "versionName");
 

@@ -1,5 +1,4 @@
-// Stand-in of android.content.Context: the package it belongs to, its resources' strings, the
-// settings provider (ContentResolver) and the system services the app asks for.
+// Stand-in of android.content.Context: its resources' strings, the settings provider (ContentResolver) and the system services the app asks for.
 using Android.App;
 using Android.Content.PM;
 using Android.Locations;
@@ -23,7 +22,6 @@ namespace Android.Content
 
         public ContentResolver ContentResolver => resolver;
         public PackageManager PackageManager => packages;
-        public string PackageName => StandIn.Package.Name;
         public Looper MainLooper => Looper.MainLooper;
 
         public Java.Lang.Object GetSystemService(string name)

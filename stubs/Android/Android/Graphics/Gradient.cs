@@ -1,5 +1,5 @@
 // Stand-in of android.graphics (the part that 002's renderers and status bar use): Color, and the
-// gradient paint a renderer fills its canvas with. The canvas keeps the paints drawn on it.
+// gradient paint a renderer fills its canvas with, and the canvas keeps the paints filled over it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,13 +8,6 @@ namespace Android.Graphics
 {
     public partial struct Color
     {
-        readonly int argb;
-
-        public Color(int argb)
-        {
-            this.argb = argb;
-        }
-
         public static Color Green => new Color(unchecked((int)0xFF008000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Gray => new Color(unchecked((int)0xFF808080));
@@ -44,6 +37,10 @@ namespace Android.Graphics
 
     public partial class Paint : Java.Lang.Object
     {
+        public Paint() : this(0)
+        {
+        }
+
         public bool Dither { get; set; }
         public Shader Shader { get; private set; }
 

@@ -1,5 +1,4 @@
-// Stand-in of android.os: the platform version (from the phone's Android version, the setting
-// `android_version`), the main looper and its handlers, the process, the public storage folders
+// Stand-in of android.os: the main looper and its handlers, the process, the public storage folders
 // (under the phone's storage), and the binder and parcelable interfaces.
 using System;
 using System.Collections.Generic;
@@ -7,31 +6,6 @@ using System.IO;
 
 namespace Android.OS
 {
-    public static partial class Build
-    {
-        public static partial class VERSION
-        {
-            static readonly Dictionary<string, int> levels = new Dictionary<string, int>
-            {
-                ["5.0"] = 21, ["5.1"] = 22, ["6.0"] = 23, ["7.0"] = 24, ["7.1"] = 25, ["8.0"] = 26, ["8.1"] = 27,
-                ["9.0"] = 28, ["10.0"] = 29, ["11.0"] = 30, ["12.0"] = 31, ["12.1"] = 32, ["13.0"] = 33, ["14.0"] = 34, ["15.0"] = 35,
-            };
-
-            public static BuildVersionCodes SdkInt
-            {
-                get
-                {
-                    Version v = Xamarin.Essentials.DeviceInfo.Version;
-                    if (levels.TryGetValue(v.Major + "." + Math.Max(v.Minor, 0), out int level) || levels.TryGetValue(v.Major + ".0", out level))
-                        return (BuildVersionCodes)level;
-                    throw new NotSupportedException("Android " + v + " is not known");
-                }
-            }
-        }
-    }
-
-    public enum BuildVersionCodes { M = 23, O = 26 }
-
     public partial class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();

@@ -1,31 +1,8 @@
-// Stand-in of android.view.View and ViewGroup (the part that 002 uses: a renderer is a view group
-// that draws its children; the decor view keeps the system UI flags).
-using Android.Content;
-using Android.Graphics;
-
+// Stand-in of android.view.View: the system UI flags that a window's decor view keeps.
 namespace Android.Views
 {
-    public partial class View : Java.Lang.Object
+    public partial class View
     {
-        public View(Context context)
-        {
-            Context = context;
-        }
-
-        public Context Context { get; }
-        public int Width { get; internal set; }
-        public int Height { get; internal set; }
         public StatusBarVisibility SystemUiVisibility { get; set; }
-    }
-
-    public partial class ViewGroup : View
-    {
-        public ViewGroup(Context context) : base(context)
-        {
-        }
-
-        protected virtual void DispatchDraw(Canvas canvas)
-        {
-        }
     }
 }

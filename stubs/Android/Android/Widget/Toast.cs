@@ -1,5 +1,4 @@
-// Stand-in of android.widget: a toast shows its text on the phone's screen; a text view is the
-// native view of a label.
+// Stand-in of android.widget.Toast: a toast shows its text on the phone's screen.
 using Android.Content;
 
 namespace Android.Widget
@@ -19,11 +18,4 @@ namespace Android.Widget
     }
 
     public enum ToastLength { Short = 0, Long = 1 }
-
-    public partial class TextView : Android.Views.View
-    {
-        public TextView(Context context) : base(context)
-        {
-        }
-    }
 }
