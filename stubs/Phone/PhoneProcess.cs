@@ -1,0 +1,311 @@
+// Stand-in of the phone, inside one app process: it starts the launcher activity, and it is the
+// touch screen in text. After each command it prints the page on top (modal stack first): its
+// title, each named view with its type and its text or value, the open dialog and the toasts.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using System.Text;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace StandIn
+{
+    public static class PhoneProcess
+    {
+        static readonly List<string> toasts = new List<string>();
+        static string ended;
+
+        public static Dictionary<string, Delegate> Start()
+        {
+            Settings.Shown += text => { lock (toasts) toasts.Add(text); };
+            Activities.Ended += why => ended = why;
+            UiThread.Crashed += e => Activities.End("the app crashed: " + e);
+            UiThread.Start();
+            var context = AssemblyLoadContext.GetLoadContext(typeof(PhoneProcess).Assembly);
+            Activities.Launch(context.LoadFromAssemblyName(new AssemblyName("MyPower.Droid")));
+            long end = Environment.TickCount64 + 15000;
+            while (ended == null && FormsPlatform.Top == null && Environment.TickCount64 < end) System.Threading.Thread.Sleep(50);
+            UiThread.WaitIdle();
+            return new Dictionary<string, Delegate>
+            {
+                ["command"] = new Func<string, string>(Command),
+                ["ended"] = new Func<string>(() => ended),
+                ["service"] = new Func<string, object>(name => OnMain(() =>
+                    typeof(DependencyService).GetMethod(nameof(DependencyService.Get)).MakeGenericMethod(FindType(name)).Invoke(null, new object[] { DependencyFetchTarget.GlobalInstance }))),
+                ["main"] = new Func<Func<object>, object>(OnMain),
+                ["type"] = new Func<string, Type>(FindType),
+            };
+        }
+
+        static object OnMain(Func<object> function)
+        {
+            object result = null;
+            UiThread.Invoke(() => result = function());
+            return result;
+        }
+
+        static Type FindType(string name) =>
+            AssemblyLoadContext.GetLoadContext(typeof(PhoneProcess).Assembly).Assemblies.Select(a => a.GetType(name)).First(t => t != null);
+
+        public static MethodInfo FindMethod(Type type, string name, int arguments) =>
+            new[] { type }.Concat(type.GetInterfaces()).SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .First(m => (m.Name == name || m.Name.EndsWith("." + name)) && m.GetParameters().Length == arguments);
+
+        static string Command(string line)
+        {
+            line = (line ?? "").Trim();
+            if (line.Length == 0 || line == "screen") return Render();
+            if (ended != null) return Render();
+            string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string verb = words[0], name = words.Length > 1 ? words[1] : "", rest = words.Length > 2 ? words[2] : "";
+            string error = null;
+            try
+            {
+                switch (verb)
+                {
+                    case "tap": UiThread.Invoke(() => Tap(Find(name))); break;
+                    case "type": UiThread.Invoke(() => Type(Find(name), rest)); break;
+                    case "pick": UiThread.Invoke(() => Pick(Find(name), rest)); break;
+                    case "back": UiThread.Invoke(Back); break;
+                    case "answer": UiThread.Invoke(() => Answer(line.Substring(6).Trim())); break;
+                    case "set": Settings.Set(name, rest.Length > 0 ? rest : null); break;
+                    case "wait": Wait(line.Substring(4).Trim()); break;
+                    case "quit": Activities.End("the phone's user closed the app"); break;
+                    default: error = "unknown command: " + verb; break;
+                }
+            }
+            catch (AggregateException e) { error = e.InnerException.Message; }
+            catch (Exception e) { error = e.Message; }
+            if (ended == null) UiThread.WaitIdle();
+            string screen = Render();
+            return error == null ? screen : "! " + error + "\n" + screen;
+        }
+
+        static void Wait(string text)
+        {
+            long end = Environment.TickCount64 + 20000;
+            while (Environment.TickCount64 < end && ended == null && !Render().Contains(text)) System.Threading.Thread.Sleep(100);
+        }
+
+        // ---- what the screen shows
+
+        static string Render()
+        {
+            var text = new StringBuilder();
+            lock (toasts)
+            {
+                foreach (var toast in toasts) text.Append("toast: ").Append(toast).Append('\n');
+                toasts.Clear();
+            }
+            if (ended != null) return text.Append("(the app is not running: ").Append(ended).Append(")\n").ToString();
+            UiThread.Invoke(() =>
+            {
+                Page top = FormsPlatform.Top;
+                if (top == null) { text.Append("(no page)\n"); return; }
+                Page page = FormsPlatform.Visible(top);
+                text.Append("== ").Append(page.GetType().Name);
+                if (!string.IsNullOrEmpty(page.Title)) text.Append(" \"").Append(page.Title).Append('"');
+                text.Append(" ==\n");
+                var names = Names(page);
+                Write(page, names, text, "");
+                foreach (var dialog in FormsPlatform.Dialogs)
+                {
+                    if (dialog is AlertArguments a)
+                        text.Append("[alert] ").Append(a.Title).Append(": ").Append(a.Message).Append(" [").Append(string.Join(" | ", new[] { a.Accept, a.Cancel }.Where(s => s != null))).Append("]\n");
+                    else if (dialog is ActionSheetArguments s)
+                        text.Append("[choose] ").Append(s.Title).Append(" [").Append(string.Join(" | ", (s.Buttons ?? Enumerable.Empty<string>()).Append(s.Destruction).Append(s.Cancel).Where(b => b != null))).Append("]\n");
+                }
+            });
+            return text.ToString();
+        }
+
+        /// <summary>The page's named views: the fields that its XAML (or its code) names.</summary>
+        static Dictionary<Element, string> Names(Page page)
+        {
+            var names = new Dictionary<Element, string>();
+            for (Type type = page.GetType(); type != null && type != typeof(Page); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && !names.ContainsKey(element))
+                        names[element] = field.Name;
+            return names;
+        }
+
+        static void Write(Element element, Dictionary<Element, string> names, StringBuilder text, string indent)
+        {
+            if (element is VisualElement v && !v.IsVisible) return;
+            if (names.TryGetValue(element, out string name))
+            {
+                text.Append(indent).Append(name).Append(": ").Append(element.GetType().Name);
+                string value = Value(element);
+                if (value != null) text.Append(' ').Append(value);
+                if (element is VisualElement ve && !ve.IsEnabled) text.Append(" (disabled)");
+                text.Append('\n');
+            }
+            foreach (Element child in Children(element)) Write(child, names, text, indent);
+        }
+
+        static IEnumerable<Element> Children(Element element)
+        {
+            if (element is ListView list) return Rows(list).Select(r => r is ViewCell vc && vc.View != null ? vc.View : (Element)r).ToList();
+            return ((IElementController)element).LogicalChildren.ToList();
+        }
+
+        static string Quote(string s) => s == null ? "\"\"" : "\"" + s.Replace("\n", "\\n") + "\"";
+
+        static string Value(Element element)
+        {
+            switch (element)
+            {
+                case Label l: return Quote(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
+                case Button b: return Quote(b.Text);
+                case Entry e: return Quote(e.Text) + (string.IsNullOrEmpty(e.Text) && !string.IsNullOrEmpty(e.Placeholder) ? " (" + e.Placeholder + ")" : "");
+                case Editor e: return Quote(e.Text);
+                case SearchBar s: return Quote(s.Text);
+                case Switch s: return s.IsToggled ? "on" : "off";
+                case CheckBox c: return c.IsChecked ? "checked" : "unchecked";
+                case RadioButton r: return Quote(r.Content?.ToString()) + (r.IsChecked ? " checked" : "");
+                case Picker p: return Quote(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "") + " of [" + string.Join(" | ", p.Items) + "]";
+                case DatePicker d: return d.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                case TimePicker t: return t.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture);
+                case Slider s: return s.Value.ToString(CultureInfo.InvariantCulture);
+                case Stepper s: return s.Value.ToString(CultureInfo.InvariantCulture);
+                case ProgressBar p: return p.Progress.ToString(CultureInfo.InvariantCulture);
+                case ActivityIndicator a: return a.IsRunning ? "running" : "idle";
+                case Image i: return i.Source is FileImageSource f ? Quote(f.File) : null;
+                case ImageButton i: return i.Source is FileImageSource fi ? Quote(fi.File) : null;
+                case WebView w: return w.Source is UrlWebViewSource u ? Quote(u.Url) : null;
+                case ListView l: return "(" + Rows(l).Count + " rows)";
+                case ItemsView i: return "(" + (i.ItemsSource?.Cast<object>().Count() ?? 0) + " items)";
+                default: return null;
+            }
+        }
+
+        // ListView rows come from its item template, bound to each item.
+        static readonly ConditionalWeakTable<ListView, Tuple<IEnumerable, List<Cell>>> rows = new ConditionalWeakTable<ListView, Tuple<IEnumerable, List<Cell>>>();
+
+        static List<Cell> Rows(ListView list)
+        {
+            var items = list.ItemsSource;
+            if (rows.TryGetValue(list, out var cached) && ReferenceEquals(cached.Item1, items) && cached.Item2.Count == Count(items)) return cached.Item2;
+            var cells = new List<Cell>();
+            foreach (object item in Flatten(list, items))
+            {
+                DataTemplate template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+                Cell cell = template?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
+                cell.BindingContext = item;
+                cell.Parent = list;
+                cells.Add(cell);
+            }
+            rows.AddOrUpdate(list, Tuple.Create(items, cells));
+            return cells;
+        }
+
+        static int Count(IEnumerable items) => items == null ? 0 : items.Cast<object>().Count();
+
+        static IEnumerable<object> Flatten(ListView list, IEnumerable items)
+        {
+            if (items == null) yield break;
+            foreach (object item in items)
+            {
+                if (list.IsGroupingEnabled && item is IEnumerable group && !(item is string))
+                    foreach (object inner in group) yield return inner;
+                else yield return item;
+            }
+        }
+
+        // ---- what the user does
+
+        static Element Find(string name)
+        {
+            Page page = FormsPlatform.Visible(FormsPlatform.Top);
+            var names = Names(page);
+            Element found = names.FirstOrDefault(p => p.Value == name && Shown(p.Key)).Key ?? names.FirstOrDefault(p => p.Value == name).Key;
+            if (found == null) throw new ArgumentException("no view named " + name);
+            return found;
+        }
+
+        static bool Shown(Element element)
+        {
+            for (Element e = element; e != null; e = e.Parent)
+                if (e is VisualElement v && !v.IsVisible) return false;
+            return true;
+        }
+
+        static void Tap(Element element)
+        {
+            if (element is VisualElement v && !v.IsEnabled) throw new InvalidOperationException("the view is disabled");
+            switch (element)
+            {
+                case Button b: ((IButtonController)b).SendClicked(); return;
+                case ImageButton i: ((IButtonController)i).SendClicked(); return;
+                case Switch s: s.IsToggled = !s.IsToggled; return;
+                case CheckBox c: c.IsChecked = !c.IsChecked; return;
+                case RadioButton r: r.IsChecked = true; return;
+            }
+            for (Element e = element; e != null; e = e.Parent)
+            {
+                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tap, new object[] { view });
+                    return;
+                }
+                if (e is ViewCell cell && cell.Parent is ListView list)
+                {
+                    int index = Rows(list).IndexOf(cell);
+                    list.SelectedItem = cell.BindingContext;
+                    list.NotifyRowTapped(0, index, cell);
+                    return;
+                }
+            }
+            throw new InvalidOperationException(element.GetType().Name + " can't be tapped");
+        }
+
+        static void Type(Element element, string text)
+        {
+            switch (element)
+            {
+                case Entry e: e.Text = text; ((IEntryController)e).SendCompleted(); return;
+                case Editor e: e.Text = text; return;
+                case SearchBar s: s.Text = text; return;
+                default: throw new InvalidOperationException(element.GetType().Name + " takes no text");
+            }
+        }
+
+        static void Pick(Element element, string value)
+        {
+            switch (element)
+            {
+                case Picker p: p.SelectedIndex = int.Parse(value); return;
+                case DatePicker d: d.Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture); return;
+                case TimePicker t: t.Time = TimeSpan.ParseExact(value, @"hh\:mm", CultureInfo.InvariantCulture); return;
+                case Slider s: s.Value = double.Parse(value, CultureInfo.InvariantCulture); return;
+                case ListView l:
+                    var cell = Rows(l)[int.Parse(value)];
+                    l.SelectedItem = cell.BindingContext;
+                    l.NotifyRowTapped(0, int.Parse(value), cell);
+                    return;
+                case SelectableItemsView c: c.SelectedItem = c.ItemsSource.Cast<object>().ElementAt(int.Parse(value)); return;
+                default: throw new InvalidOperationException(element.GetType().Name + " has nothing to pick");
+            }
+        }
+
+        static void Back()
+        {
+            Page top = FormsPlatform.Top;
+            if (top != null && top.SendBackButtonPressed()) return;
+            if (FormsPlatform.ModalStack.Count > 0) top.Navigation.PopModalAsync();
+            else if (Activities.Top != null) Activities.Top.Finish();
+        }
+
+        static void Answer(string text)
+        {
+            var dialog = FormsPlatform.Dialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
+            FormsPlatform.Answer(dialog, text);
+        }
+    }
+}
