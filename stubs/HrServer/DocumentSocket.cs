@@ -41,6 +41,15 @@ namespace StandIn
         /// <summary>Sends one message in one write, encrypted as the app reads it.</summary>
         public void Send(string text) => SendBytes(Encoding.UTF8.GetBytes(PowerMobile.MBFuncDirectCrypto(text, PowerMobile.cryptoAction.actionEncrypt, "", 2, "", Keys.SocketDown)));
 
+        /// <summary>Receives raw bytes (a file the app sends): count bytes, or fewer if the app closes.</summary>
+        public byte[] ReceiveBytes(int count)
+        {
+            var bytes = new byte[count];
+            int got = 0, n;
+            while (got < count && (n = stream.Read(bytes, got, count - got)) > 0) got += n;
+            return got == count ? bytes : bytes[..got];
+        }
+
         /// <summary>Sends raw bytes (a file).</summary>
         public void SendBytes(byte[] bytes) { stream.Write(bytes, 0, bytes.Length); stream.Flush(); }
     }

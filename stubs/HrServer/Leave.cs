@@ -70,6 +70,16 @@ namespace StandIn
         public DateTime ReceivedAt { get; set; }
     }
 
+    /// <summary>An attachment the app sent over the document socket (X11); the file is kept in the data folder's leave/.</summary>
+    public class LeaveFile
+    {
+        [PrimaryKey, AutoIncrement] public int Id { get; set; }
+        [Indexed] public int EmployeeId { get; set; }
+        public string Name { get; set; }
+        public int Size { get; set; }
+        public DateTime ReceivedAt { get; set; }
+    }
+
     public partial class HrData
     {
         bool leaveTables;
@@ -84,6 +94,7 @@ namespace StandIn
                     Db.CreateTable<LeaveRight>();
                     Db.CreateTable<LeaveApprover>();
                     Db.CreateTable<LeaveRequest>();
+                    Db.CreateTable<LeaveFile>();
                     leaveTables = true;
                 }
                 return Db;
@@ -116,6 +127,19 @@ namespace StandIn
             r.ReceivedAt = DateTime.Now;
             Lev.Insert(r);
             return r;
+        }
+
+        public List<LeaveFile> LeaveFiles(Employee e) => Lev.Table<LeaveFile>().Where(f => f.EmployeeId == e.Id).ToList();
+
+        public string LeaveFilePath(LeaveFile f) => System.IO.Path.Combine(Folder, "leave", f.Id + "_" + f.Name);
+
+        public LeaveFile AddLeaveFile(Employee e, string name, byte[] bytes)
+        {
+            var f = new LeaveFile { EmployeeId = e.Id, Name = System.IO.Path.GetFileName(name), Size = bytes.Length, ReceivedAt = DateTime.Now };
+            Lev.Insert(f);
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Folder, "leave"));
+            System.IO.File.WriteAllBytes(LeaveFilePath(f), bytes);
+            return f;
         }
 
         public List<LeaveRequest> LeaveRequests(Employee e) => Lev.Table<LeaveRequest>().Where(r => r.EmployeeId == e.Id).ToList();
@@ -237,6 +261,42 @@ namespace StandIn
             if (!DateTime.TryParseExact(rq.P(0), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date))
                 return Reply.Error("E401", "0002", "Invalid date");
             return Reply.Ok(server.Data.LeaveReqState(e, date.Year));
+        }
+
+        /// <summary>GPT: the document socket's port.</summary>
+        [Mode("MX1,GET")]
+        static Reply Port(HrServer server, Request rq) => Reply.Ok("Port[" + server.SocketPort + "]");
+
+        /// <summary>EndPort: the app is done with the port.</summary>
+        [Mode("MX1,END")]
+        static Reply EndPort(HrServer server, Request rq) => Reply.Ok();
+
+        /// <summary>
+        /// X11 Parm[extension,size,name,size]: an attachment up to 1 MB from a registered device is
+        /// taken (RC[I001]), then its bytes; anything else is refused (RC[X59]).
+        /// </summary>
+        [SocketMode("X11")]
+        static void Receive(HrServer server, DocumentSession session)
+        {
+            string[] cc = Request.Args(session.First, "CC");
+            string[] parm = Request.Args(Request.Body(session.First, "RQ"), "Parm");
+            Device d;
+            Employee e;
+            lock (server.Data)
+            {
+                d = cc.Length > 1 && int.TryParse(cc[1], out int cid) ? server.Data.FindDevice(cid) : null;
+                e = d != null && d.Active ? server.Data.Employee(d.EmployeeId) : null;
+            }
+            if (e == null || parm.Length < 3 || !int.TryParse(parm[1], out int size) || size <= 0 || size > 1 << 20 || parm[2].Length == 0)
+            {
+                session.Send("CC[Socket,0,0] RC[X59,0000,Refused]");
+                return;
+            }
+            session.Send("CC[Socket," + d.ConnectId + ",0] RC[I001,0000,OK]");
+            byte[] bytes = session.ReceiveBytes(size);
+            if (bytes.Length < size) return;
+            lock (server.Data) server.Data.AddLeaveFile(e, parm[2], bytes);
+            session.Send("CC[Socket," + d.ConnectId + ",0] RC[I001,0000,Received]");
         }
     }
 }

@@ -126,8 +126,7 @@ namespace MyPower.App_Final
             string ls_Name = flag == "1" ? tmpFile1 : flag == "2" ? tmpFile2 : flag == "3" ? tmpFile3 : "";
             if (ls_Name.Length > 0 && File.Exists(ls_filepath_send))
             {
-                string ls_Folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-                Directory.CreateDirectory(ls_Folder);
+                string ls_Folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.Create);
                 File.Copy(ls_filepath_send, Path.Combine(ls_Folder, ls_Name), true);
             }
             ls_CollectFile = tmpFile1 + "," + tmpFile2 + "," + tmpFile3;
