@@ -369,6 +369,19 @@ namespace MyPower.App_Final
                     string ls_DateTo = endDatePicker.Date.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat);
                     int li_Day = 0;
                     li_Day = Convert.ToInt32(edt_Day.Text, ls_Culture);
+                    // The amount is stored as the send and draft paths store it: WholeDay, h.m or HH:mm-HH:mm.
+                    if (ls_Feature == "Wholeday")
+                    {
+                        ls_Feature = "WholeDay";
+                    }
+                    else if (ls_Feature == "Hour")
+                    {
+                        ls_Feature = (edt_Hour.Text.Length == 0 ? "0" : edt_Hour.Text) + "." + (edt_Minute.Text.Length == 0 ? "0" : edt_Minute.Text);
+                    }
+                    else if (ls_Feature == "Clock")
+                    {
+                        ls_Feature = TimePicker_start.Time.ToString(@"hh\:mm", ls_Culture) + "-" + TimePicker_end.Time.ToString(@"hh\:mm", ls_Culture);
+                    }
                     string ls_WaitingStat = "Waiting";
                     string ls_ProceStat = "Requested";
                     string ls_Type = "1";
@@ -455,7 +468,7 @@ namespace MyPower.App_Final
 
                         // Any existing match for this reference and year stops the send with an
                         // alert.
-                        ls_sqlCommand = "SELECT PropertyDataValue FROM M2TaskActivity WHERE  RecordType = '" + ls_Type + "' AND TaskScheduieID = '" + ls_Year + "' AND ActivityItmNo = '" + EscapeSqlText(RefNo) + "'";
+                        ls_sqlCommand = "SELECT PropertyDataValue FROM M2TaskActivity WHERE  RecordType = '" + ls_Type + "' AND TaskScheduleID = '" + ls_Year + "' AND ActivityItmNo = '" + EscapeSqlText(RefNo) + "'";
 
                         List<M2TaskActivity> bookDate = Core_Function.Database.sqlCommandM2TaskActivity(ls_sqlCommand).Result;
                         if (bookDate.Count > 0)
@@ -476,14 +489,14 @@ namespace MyPower.App_Final
                         else
                         {
 
-                            ls_sqlCommand = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_startDate + "," + ls_endDate + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
+                            ls_sqlCommand = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_DateFrom + "," + ls_DateTo + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
                         + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + ",Approver[Name[" + ls_ApproverStat +
                         "]],RecRefNo[Mobile,0]";
                             // MobileEditFlag "3" marks a row written by this edit. EditMode shows
                             // the first button set for it on the next load.
                             ls_Head = "3";
                             string sxl = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag) VALUES " +
-                            "('" + EscapeSqlText(ls_sqlCommand) + "','" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + EscapeSqlText(ls_Leavecode) + "','" + ls_Year + "','" + ls_startDate + "','" + ls_endDate + "','" + ls_RecordGrp + "','" + ls_RecordType + "','" + ls_ApprStatus + "','" + ls_ProStatus + "','" + ls_Head + "');";
+                            "('" + EscapeSqlText(ls_sqlCommand) + "','" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + EscapeSqlText(ls_Leavecode) + "','" + ls_Year + "','" + ls_DateFrom + "','" + ls_DateTo + "','" + ls_RecordGrp + "','" + ls_RecordType + "','" + ls_ApprStatus + "','" + ls_ProStatus + "','" + ls_Head + "');";
                             Core_Function.Database.sqlCommandM2TaskActivity(sxl);
 
 
@@ -540,7 +553,7 @@ namespace MyPower.App_Final
                         if (book3.Count > 0)
                         {
                             checkcount = book3.Count;
-                            for (int x1 = 0; x1 < checkcount; x1++)
+                            for (int x1 = 0; x1 < book3.Count; x1++)
                             {
 
                                 arrLeave = book3[x1].PropertyDataValue.Split(',');
@@ -667,7 +680,7 @@ namespace MyPower.App_Final
                                 else
                                 {
 
-                                    string ls_sqlCommand2 = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_startDate + "," + ls_endDate + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
+                                    string ls_sqlCommand2 = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_DateFrom + "," + ls_DateTo + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
                                     + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + ",Approver[Name[" + ls_ApproverStat +
                                     "],RecRefNo[Mobile,0]";
                                     ls_Head = "3";
@@ -678,8 +691,8 @@ namespace MyPower.App_Final
                                     "PropertyDataValue = '" + EscapeSqlText(ls_sqlCommand2) +
                                     "', UpdateDatetime ='" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) +
                                     "', ActivityTopic = '" + EscapeSqlText(ls_Leavecode) +
-                                    "', ActivityDateFrom ='" + ls_startDate +
-                                    "', ActivityDateTo = '" + ls_endDate +
+                                    "', ActivityDateFrom ='" + ls_DateFrom +
+                                    "', ActivityDateTo = '" + ls_DateTo +
                                     "' ,RecordType ='" + ls_RecordType +
                                     "' ,MobileEditFlag ='" + ls_Head +
                                     "' WHERE ActivityItmNo = '" + EscapeSqlText(RefNo) + "'");

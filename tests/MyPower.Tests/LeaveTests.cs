@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using MyPower;
+using StandIn;
+using Xunit;
+
+namespace MyPower.Tests
+{
+    /// <summary>The leave pages on the phone against the HR server stand-in (jobs 17–21).</summary>
+    public sealed class LeaveTests : IDisposable
+    {
+        static readonly int Year = DateTime.Now.Year;
+        static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd");
+        readonly string pdf;
+        readonly HrServer server;
+        readonly Employee alice;
+        readonly Phone phone;
+
+        /// <summary>A server with leave types, rights, an approver and an approved leave in January; a phone registered through the app's request code.</summary>
+        public LeaveTests()
+        {
+            string dir = Directory.CreateTempSubdirectory("leave-").FullName;
+            server = new HrServer(Path.Combine(dir, "server"));
+            server.Start();
+            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leavetype C01,S01,ลาป่วย,Sick", "leaveright C01,alice,V01,10,2",
+                "leavetype C01,B01,ลากิจ,Business", "leaveright C01,alice,S01,1", "leaveright C01,alice,B01,0", "approver C01,alice,1,สมชาย/Somchai", "leave C01,alice,V01," + Year + "-01-06," + Year + "-01-07" })
+                server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
+            File.WriteAllText(pdf = Path.Combine(dir, "note.pdf"), "%PDF-1.4 note");
+            phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
+            phone.Do("tap btn_ENG");
+            var core = phone.Type("MyPower.Core_Function");
+            string otp = server.IssueRegistrationOtp("C01", "alice"), reg = null;
+            // The app creates its tables without waiting: the request waits for them.
+            for (int i = 0; reg == null; i++)
+                try { reg = ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", otp, "")).Result; }
+                catch (AggregateException) when (i < 50) { System.Threading.Thread.Sleep(100); }
+            Assert.Equal("", reg);
+            // The language the registration page keeps (row 1500).
+            phone.Call(core.GetProperty("Database").GetValue(null), "sqlCommandInsertM2MobileInfo", "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99999', '1500', 'ENG')");
+            OpenForm();
+        }
+
+        public void Dispose() { phone.Dispose(); server.Dispose(); }
+
+        /// <summary>Opens the leave form for today, as the daily attendance page's leave button does.</summary>
+        void OpenForm() => phone.OnMain(() =>
+        {
+            var app = phone.Type("Xamarin.Forms.Application");
+            dynamic nav = ((dynamic)app.GetProperty("Current").GetValue(null)).MainPage.Navigation;
+            return nav.PushModalAsync((dynamic)Activator.CreateInstance(phone.Type("MyPower.App_Final.Lev_Request"), "0", Today, "Attn", "0", "No"));
+        });
+
+        /// <summary>Taps the named view in a row of a list (the phone's commands reach only the page's own fields).</summary>
+        void TapInRow(string list, int row, string name)
+        {
+            Assert.Null(phone.Ended);
+            object button = phone.OnMain(() =>
+            {
+                dynamic nav = ((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
+                object page = ((IEnumerable<object>)nav.ModalStack).Last();
+                dynamic lv = page.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+                dynamic cell = lv.ItemTemplate.CreateContent();
+                cell.BindingContext = ((System.Collections.IEnumerable)lv.ItemsSource).Cast<System.Collections.IEnumerable>().SelectMany(g => g.Cast<object>()).ElementAt(row);
+                object scope = phone.Type("Xamarin.Forms.Internals.NameScope").GetMethod("GetNameScope").Invoke(null, new object[] { cell });
+                return scope.GetType().GetInterfaces().First(i => i.Name == "INameScope").GetMethod("FindByName").Invoke(scope, new object[] { name });
+            });
+            phone.Call(button, "SendClicked");
+        }
+
+        string Do(params string[] commands)
+        {
+            string screen = null;
+            foreach (string c in commands) screen = phone.Do(c);
+            return screen;
+        }
+
+        List<LeaveRequest> Requests() => server.Data.LeaveRequests(alice);
+
+        [Fact]
+        public void RequestWithReasonAndAttachmentReachesTheListAndTheServer()
+        {
+            Do("tap Radio_Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
+            Assert.Contains("[alert] : Request sent", phone.Screen);
+            Do("answer OK");
+            var sent = Requests().Single(r => r.DateFrom == Today);
+            Assert.Equal(("V01", "Waiting", "Requested", "family trip"), (sent.Code, sent.State, sent.Status, sent.Reason));
+            var file = server.Data.LeaveFiles(alice).Single();
+            Assert.StartsWith(file.Name + ",", sent.Files);
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(server.Data.LeaveFilePath(file)));
+            string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
+            Assert.Contains("myList_" + quarter + ": ListView (1 rows)", Do("tap Lev_List", "tap imgbtn_" + quarter));
+        }
+
+        [Fact]
+        public void DraftIsSentLater()
+        {
+            Do("tap Radio_Vacation", "type edt_reason later", "tap btn_Drafe", "answer ok");
+            Assert.Empty(Requests().Where(r => r.DateFrom == Today));
+            phone.Restart();
+            OpenForm();
+            Assert.Contains("myList_draft: ListView (1 rows)", Do("tap Lev_List"));
+            TapInRow("myList_draft", 0, "imb_View");
+            Do("tap bt_Request", "answer YES", "answer OK");
+            Assert.Equal("later", Requests().Single(r => r.DateFrom == Today).Reason);
+            Assert.DoesNotContain("myList_draft", Do("tap Lev_List"));
+        }
+
+        [Fact]
+        public void RequestsAreEditedCancelledAndDeleted()
+        {
+            string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
+            Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List");
+            TapInRow("myList_draft", 0, "imb_De");
+            Assert.DoesNotContain("myList_draft", Do("answer Yes"));
+            Do("back", "tap Radio_Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List");
+            TapInRow("myList_draft", 0, "imb_View");
+            Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + quarter);
+            TapInRow("myList_" + quarter, 0, "imb_View");
+            Assert.Contains("edt_reason: Editor \"edited\"", phone.Screen);
+            // The approved January leave: cancelling it asks the approvers.
+            Do("tap Lev_List", "tap imgbtn_Q1");
+            TapInRow("myList_Q1", 0, "imb_De");
+            Do("answer Yes");
+            Assert.Equal(("Cancelled", "Approving"), Requests().Where(r => r.DateFrom == Year + "-01-06").Select(r => (r.State, r.Status)).Single());
+        }
+
+        [Fact]
+        public void ListShowsTheChosenYear()
+        {
+            Assert.Contains("Picker_Year: Picker \"" + Year + "\" of [" + Year + " | " + (Year - 1) + " | " + (Year - 2) + "]", Do("tap Lev_List"));
+            Assert.Contains("lbl_Nodata", Do("pick Picker_Year 1"));
+            Assert.Contains("myList_Q1: ListView (1 rows)", Do("pick Picker_Year 0", "tap imgbtn_Q1"));
+        }
+
+        [Fact]
+        public void SummaryShowsWhatWasTakenOfTheServersBalance()
+        {
+            Assert.Contains("lbl_InfoRequest: Label \"Vacation:    2  Day\"", Do("tap Lev_Sum"));
+            Assert.Contains("lbl_InfoRequest3: Label \"2  Day\"", Do("pick Picker_Type 0"));
+        }
+
+        [Fact]
+        public void InformationShowsTypesAndApprovers()
+        {
+            string screen = Do("tap Lev_Info");
+            Assert.Contains("lbl_Name: Label \"\t-\tSomchai\"", screen);
+            Assert.Contains("lbl_ConditionAll: Label \"\t-\tVacation\\n\t-\tSick\\n\t-\tBusiness\"", screen);
+        }
+
+        [Fact]
+        public void AttachmentOpensInTheViewer()
+        {
+            Do("set file " + pdf, "tap img_Doc2");
+            Assert.Contains("== App_ViewRequestPDF ==", Do("tap img_View2"));
+            object page = phone.OnMain(() => ((IEnumerable<object>)((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation.ModalStack).Last());
+            dynamic view = page.GetType().GetField("DisplayPDF", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+            Assert.EndsWith(".pdf", (string)view.Uri);
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes((string)view.Uri));
+        }
+
+        [Fact]
+        public void NoRightLeftHidesTheForm()
+        {
+            string screen = Do("tap Radio_Sick");
+            Assert.Contains("lbl_View: Label \"Right Expired\"", screen);
+            Assert.Contains("lbl_TotalBalance: Label \":    0 Day\"", screen);
+            Assert.DoesNotContain("bt_Request:", screen);
+        }
+
+        [Fact]
+        public void SecondLeaveOnTheSameDayIsRefused()
+        {
+            Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK");
+            OpenForm();
+            Assert.Contains("[alert] : Can't draft", Do("tap Radio_Business", "type edt_reason flu", "tap btn_Drafe"));
+            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap bt_Request", "answer YES"));
+            Assert.Single(Requests().Where(r => r.DateFrom == Today));
+        }
+
+        [Fact]
+        public void DraftOfADayIsReplaced()
+        {
+            Do("tap Radio_Vacation", "type edt_reason a", "tap btn_Drafe", "answer ok");
+            OpenForm();
+            Assert.Contains("[alert] : draft complete", Do("tap Radio_Vacation", "type edt_reason b", "tap btn_Drafe"));
+            Assert.Contains("myList_draft: ListView (1 rows)", Do("answer ok", "tap Lev_List"));
+            TapInRow("myList_draft", 0, "imb_View");
+            Assert.Contains("edt_reason: Editor \"b\"", phone.Screen);
+        }
+
+        [Fact]
+        public void LeaveRecordsAreParsed()
+        {
+            string rec = "L01[Info[V01,TH[ลาพักร้อน],EN[Vacation]," + Today + "," + Today + ",WholeDay,Waiting,Requested,1,Reason[trip],AttachFile[a.pdf,,],Approver[Name[TH[a],EN[b]]]]],RecRefNo[7,2]]]";
+            Assert.Equal(("V01", "ลาพักร้อน", "Vacation", "trip", "a.pdf,,"), (Core_Function.getVerbLeave(rec, "Info"), Core_Function.getVerbLeave(rec, "TH"),
+                Core_Function.getVerbLeave(rec, "EN2"), Core_Function.getVerbLeave(rec, "Reason"), Core_Function.getVerbLeave(rec, "AttachFile")));
+            Assert.Equal("7,2", Core_Function.getVerbLeave(Core_Function.getVerbLeave(rec, "RecRefNo"), "RecRefNo2"));
+            string reply = "RC[I000,0000,Normal] " + server.Data.LeaveReqState(alice, Year) + " CB[0]";
+            Assert.Equal(Year.ToString(), Core_Function.getVerbLeave(reply, "LeaveReqState"));
+            Assert.EndsWith("RecRefNo[1,1]", Core_Function.getVerbLeave(reply, "LeaveReq"));
+            Assert.StartsWith("V01[TH[ลาพักร้อน]", Core_Function.getVerbLeave(reply, "StatInfo"));
+            Assert.StartsWith("01[Name[TH[สมชาย],EN[Somchai]]", Core_Function.getVerbLeave(reply, "ApprovalCond"));
+        }
+    }
+}
