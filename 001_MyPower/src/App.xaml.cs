@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Matcha.BackgroundService;
 using MyPower.Tasks;
+using MyPower.TasksUADSCurrent;
+using MyPower.TasksUADSPrevious;
 using Xamarin.Forms;
 
 namespace MyPower
@@ -27,6 +30,12 @@ namespace MyPower
             MainPage = new NavigationPage(new LoadPage());
         }
 
+        protected override void OnSleep()
+        {
+            // The attendance page disables its stamp button until the position is checked again.
+            MessagingCenter.Send<string>("Start", "OnSleepDailAttendace");
+        }
+
         /// <summary>Reads the menu record that the server sent and sets the modes of the menus.</summary>
         public static Task setMenu()
         {
@@ -45,6 +54,15 @@ namespace MyPower
         public static void RequestDocumnet()
         {
             PeriodicWebCall.RequestPortforRequstFile(0);
+        }
+
+        protected override void OnStart()
+        {
+            // The open days are closed here; Android's BackgroundService runs the ADS poll (with the
+            // UADS of the last days), the file deletion and the document requests.
+            BackgroundAggregatorService.Add(() => new PeriodicWebCallCurrent(900));
+            BackgroundAggregatorService.Add(() => new PeriodicWebCallPrevious(900));
+            BackgroundAggregatorService.StartBackgroundService();
         }
     }
 }

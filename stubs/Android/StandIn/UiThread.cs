@@ -33,11 +33,7 @@ namespace StandIn
             catch (InvalidOperationException) { Interlocked.Decrement(ref pending); }
         }
 
-        public static void PostDelayed(Action action, long milliseconds)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => { timer.Dispose(); Post(action); }, null, milliseconds, Timeout.Infinite);
-        }
+        public static void PostDelayed(Action action, long milliseconds) => Clock.After(milliseconds, () => Post(action));
 
         /// <summary>Runs the action on the main thread and waits for it.</summary>
         public static void Invoke(Action action)

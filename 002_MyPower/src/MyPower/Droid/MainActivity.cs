@@ -47,6 +47,7 @@ namespace MyPower.Droid
             TabLayoutResource = Resource.Layout.Tabbar;
             ToolbarResource = Resource.Layout.toolbar;
             BackgroundAggregator.Init(this);
+            StartService(new Intent(this, typeof(BackgroundService)));
             ImageCircleRenderer.Init();
             CrossFingerprint.SetCurrentActivityResolver(() => { return this; });
             Forms.SetFlags(new string[] { "SwipeView_Experimental" });
