@@ -11,8 +11,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
 
 using PowerMobileLib;
 

@@ -1,7 +1,4 @@
-using Core_Function;
-using MyPower.src;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
+using static MyPower.Core_Function;
 using PowerMobileLib;
 using System;
 using System.Collections.Generic;
@@ -10,11 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace MyPower
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DailyAttendance : ContentPage
 	{
-        private static string Flag_language = "";
-
         private void CheckIn_OnClicked(object sender, EventArgs e)
         {
             // lbl_Time must read "HH:MM". Spaces are removed before splitting, so "08 : 30" gives

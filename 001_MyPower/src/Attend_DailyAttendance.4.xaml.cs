@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyPower
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyAttendance : ContentPage
     {
         /// <summary>

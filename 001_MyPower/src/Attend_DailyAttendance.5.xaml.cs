@@ -1,4 +1,3 @@
-using FFImageLoading.Transformations;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

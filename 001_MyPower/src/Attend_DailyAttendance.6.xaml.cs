@@ -1,4 +1,3 @@
-using MyPowerMobileLib.Attendance;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using FFImageLoading.Transformations;
 using static MyPower.Core_Function;
 
 namespace MyPower

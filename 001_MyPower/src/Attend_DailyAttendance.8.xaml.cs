@@ -1,17 +1,11 @@
 using Matcha.BackgroundService;
-using MyPower.Core_Function;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
+using static MyPower.Core_Function;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
-using static MyPower.Class.clsConstant;
-using static MyPower.Core_Function.Utilities;
 
 using System.Xml.Serialization;
 

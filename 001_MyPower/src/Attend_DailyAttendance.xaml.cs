@@ -4,14 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using static MyPower.Core.Past_Request;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Timers;
 using Xamarin.Essentials;
 using MyPower.DependencyServices;
-using static MyPower.MyPowerGeneric;
 using Plugin.Media;
 
 namespace MyPower
@@ -41,6 +39,14 @@ namespace MyPower
         System.String ls_Incomplete = "";
 
         Location loc_location = new Location(999, 999, 999);
+        Int32 F_DpSA = 0;
+        Int32 ii_OverShift = 0;
+        String ShiftTime_Start = "";
+        String ShiftTime_End = "";
+        String Shift_Check = "";
+        String TypeWorking = "";
+        String ps_Coordinate = "";
+        const Double EarthRadiusKm = 6371;
 
         public DailyAttendance()
         {

@@ -1,6 +1,3 @@
-using FFImageLoading.Forms;
-using MyPower.App_Final.Servic;
-using Plugin.Fingerprint;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,12 +9,6 @@ namespace MyPower
 {
     public partial class DailyAttendance
     {
-        /// <summary>
-        /// Copied once, when the class is first used. A later change to App.Flag_language does not
-        /// reach these labels until the process restarts.
-        /// </summary>
-        private static string Flag_language = App.Flag_language;
-
         private void UnHighLightFrameOut1()
         {
             // A slot whose code is blank but whose hour is not the "HH" placeholder holds a

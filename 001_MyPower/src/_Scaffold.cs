@@ -12,8 +12,11 @@ namespace MyPower
     public partial class Unlock_Passcode : ContentPage { }
     public partial class DeviceRegistration : ContentPage { }
     public partial class Mba_Regis_OTPRegis : ContentPage { }
-    public partial class DailyAttendance : ContentPage
+}
+namespace MyPower.App_Final
+{
+    public partial class Lev_Request : ContentPage
     {
-        public static string ConvertTimeZoneInOut(string ActivityDate, string ls_datetime, string ls_Type, string ls_Mode) => throw new NotImplementedException();
+        public Lev_Request(string a, string b, string c, string d, string e) { }
     }
 }

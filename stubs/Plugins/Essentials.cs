@@ -52,8 +52,11 @@ namespace Xamarin.Essentials
         public double? Accuracy { get; set; }
         public double? VerticalAccuracy { get; set; }
         public bool IsFromMockProvider { get; set; }
+        public AltitudeReferenceSystem AltitudeReferenceSystem { get; set; }
         public DateTimeOffset Timestamp { get; set; }
     }
+
+    public enum AltitudeReferenceSystem { Unspecified, Terrain, Ellipsoid, Geoid, Surface }
 
     public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
 
@@ -78,7 +81,7 @@ namespace Xamarin.Essentials
             var text = Settings.Get("gps");
             if (string.IsNullOrWhiteSpace(text)) return null;
             var f = text.Split(',').Select(s => double.Parse(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
-            return new Location(f[0], f[1]) { Altitude = f.Length > 2 ? f[2] : 0, Accuracy = 5, VerticalAccuracy = 5, Timestamp = DateTimeOffset.UtcNow };
+            return new Location(f[0], f[1]) { Altitude = f.Length > 2 ? f[2] : 0, Accuracy = 5, VerticalAccuracy = 5, AltitudeReferenceSystem = AltitudeReferenceSystem.Ellipsoid, Timestamp = DateTimeOffset.UtcNow };
         }
     }
 

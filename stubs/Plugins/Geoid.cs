@@ -1,6 +1,6 @@
 // Stand-in of GeoidHeightsDotNet: no geoid grid can be had here, so the geoid is taken to lie on the
 // WGS84 ellipsoid (an undulation of zero everywhere).
-namespace GeoidHeights
+namespace GeoidHeightsDotNet
 {
     public static class GeoidHeights
     {

@@ -1,6 +1,4 @@
-using MilaTro.App_Service;
-using MilaTro.DependencyServices;
-using MilaTro.Models;
+using MyPower.DependencyServices;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,20 +6,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace MilaTro
+namespace MyPower
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyAttendance : ContentPage
     {
-        /// <summary>
-        /// Doubles each single quote so a value can sit inside a quoted SQL literal built by string
-        /// concatenation. A null value comes back as null.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value?.Replace("'", "''");
-        }
-
         /// <summary>
         /// Opens the request popup to correct the In2 stamp. The popup's HH and MM fields are
         /// filled from the slot, and lbl_RequestTimeType records which slot the confirm button will
