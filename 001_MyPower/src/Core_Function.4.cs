@@ -256,6 +256,7 @@ namespace MyPower
                         dt_Previous = dt_Previous.AddDays(1);
 
                         st_DateCurrent = dt_Previous.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat);
+                        lsCurrentDate = st_DateCurrent;
 
                         // Days whose Daily State is flagged '3' are skipped, and the shared field
                         // values from the previous day are kept.
@@ -298,9 +299,8 @@ namespace MyPower
                                         string Out1 = getVerb("WorkStampTime", ls_InOut, 1);
                                         string Out2 = getVerb("WorkStampTime", ls_InOut, 3);
                                         string Out3 = getVerb("WorkStampTime", ls_InOut, 5);
-                                        // The stamps are converted with lsCurrentDate, which this
-                                        // path does not assign. The update and TimeInfo queries
-                                        // below use the same value.
+                                        // The stamps are converted with the day's own time-zone
+                                        // offsets; the update and TimeInfo queries use that day too.
                                         In1 = DailyAttendance.ConvertTimeZoneInOut(lsCurrentDate, In1, "In1", "Thai");
                                         In2 = DailyAttendance.ConvertTimeZoneInOut(lsCurrentDate, In2, "In2", "Thai");
                                         In3 = DailyAttendance.ConvertTimeZoneInOut(lsCurrentDate, In3, "In3", "Thai");
