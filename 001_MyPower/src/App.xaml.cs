@@ -27,6 +27,12 @@ namespace MyPower
             MainPage = new NavigationPage(new LoadPage());
         }
 
+        protected override void OnSleep()
+        {
+            // The attendance page disables its stamp button until the position is checked again.
+            MessagingCenter.Send<string>("Start", "OnSleepDailAttendace");
+        }
+
         /// <summary>Reads the menu record that the server sent and sets the modes of the menus.</summary>
         public static Task setMenu()
         {
