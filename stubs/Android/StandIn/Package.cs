@@ -1,6 +1,6 @@
 // Stand-in of the installed app package as Android reads it: the manifest (package name, version,
-// permissions, content providers) and the resources (strings by id) that ship with the app,
-// embedded in its assembly as AndroidManifest.xml and Resources/values/strings.xml.
+// permissions, content providers) that ships with the app, embedded in its assembly as
+// AndroidManifest.xml.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,15 +18,18 @@ namespace StandIn
         static Assembly App => app ??= AssemblyLoadContext.GetLoadContext(typeof(Package).Assembly).Assemblies
             .FirstOrDefault(a => !a.IsDynamic && a.GetManifestResourceNames().Contains("AndroidManifest.xml"));
 
-        static XElement Read(string name)
+        static XElement Installed
         {
-            using (var stream = App?.GetManifestResourceStream(name))
-                return stream == null ? null : XDocument.Load(stream).Root;
+            get
+            {
+                using (var stream = App?.GetManifestResourceStream("AndroidManifest.xml"))
+                    return stream == null ? null : XDocument.Load(stream).Root;
+            }
         }
 
-        static XElement Manifest => Read("AndroidManifest.xml") ?? throw new InvalidOperationException("No app package is installed");
+        static XElement Manifest => Installed ?? throw new InvalidOperationException("No app package is installed");
 
-        public static string Name => (string)Read("AndroidManifest.xml")?.Attribute("package");
+        public static string Name => (string)Installed?.Attribute("package");
 
         public static string VersionName => (string)Manifest.Attribute(android + "versionName");
 
@@ -35,14 +38,5 @@ namespace StandIn
 
         public static bool HasProvider(string authority) =>
             Manifest.Descendants("provider").Any(e => ((string)e.Attribute(android + "authorities") ?? "").Split(';').Contains(authority));
-
-        /// <summary>The string whose id the app's Resource.String holds (android.content.res.Resources.getString).</summary>
-        public static string GetString(int id)
-        {
-            Type strings = App.GetTypes().FirstOrDefault(t => t.Name == "String" && t.DeclaringType?.Name == "Resource");
-            string name = strings?.GetFields().FirstOrDefault(f => f.IsLiteral && (int)f.GetRawConstantValue() == id)?.Name;
-            XElement value = name == null ? null : Read("Resources/values/strings.xml")?.Elements("string").FirstOrDefault(e => (string)e.Attribute("name") == name);
-            return value?.Value ?? throw new InvalidOperationException("String resource ID #0x" + id.ToString("x"));
-        }
     }
 }

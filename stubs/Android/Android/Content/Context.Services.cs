@@ -1,4 +1,5 @@
-// Stand-in of android.content.Context: its resources' strings, the settings provider (ContentResolver) and the system services the app asks for.
+// Stand-in of android.content.Context: its resources' strings, the settings provider
+// (ContentResolver) and the system services the app asks for.
 using Android.App;
 using Android.Content.PM;
 using Android.Locations;
@@ -35,7 +36,7 @@ namespace Android.Content
             }
         }
 
-        public string GetString(int resId) => StandIn.Package.GetString(resId);
+        public string GetString(int resId) => Resources.GetString(resId);
     }
 
     /// <summary>Stand-in of android.content.ContentResolver: the way to the settings provider (Android.Provider.Settings).</summary>

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Threading.Tasks;
+using StandIn;
+using Xunit;
+
+namespace MyPower.Tests
+{
+    /// <summary>The app started on the phone; the shared code's DependencyService requests reach 002.</summary>
+    public sealed class AndroidApp : IDisposable
+    {
+        public string Storage { get; } = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        public Phone Phone { get; }
+
+        public AndroidApp() { Phone = Phone.Boot(Storage); }
+
+        public object Ask(string service, string method, params object[] args) =>
+            Phone.Call(Phone.Service("MyPower.DependencyServices." + service), method, args);
+
+        /// <summary>The phone's screen shows what its main thread has done so far.</summary>
+        public string Screen() { Phone.OnMain(() => null); return Phone.Screen; }
+
+        public void Dispose() => Phone.Dispose();
+    }
+
+    public class AndroidTests : IClassFixture<AndroidApp>
+    {
+        readonly AndroidApp app;
+        public AndroidTests(AndroidApp app) { this.app = app; }
+
+        [Fact]
+        public void VersionIsTheManifests() => Assert.Equal("2.01.001", app.Ask("IAppVersion", "GetCurrentVersionUser"));
+
+        [Fact]
+        public void DirectoriesAreCreatedRenamedAndRemovedInDocuments()
+        {
+            string docs = Path.Combine(app.Storage, "Documents");
+            app.Ask("IDirectory", "CreateDirectory", Path.Combine(docs, "2024"));
+            Assert.Equal(Path.Combine(docs, "2025"), app.Ask("IDirectory", "RenameDirectory", "2024", "2025"));
+            Assert.True(Directory.Exists(Path.Combine(docs, "2025")));
+            app.Ask("IDirectory", "RemoveDirectory");
+            Assert.Empty(Directory.GetDirectories(docs));
+        }
+
+        [Fact]
+        public void MessageIsAToast()
+        {
+            app.Ask("IMessage", "SendMessage", "Saved");
+            Assert.Contains("toast: Saved", app.Screen());
+        }
+
+        [Fact]
+        public void DeviceIdIsThePhonesAndroidId()
+        {
+            app.Phone.Do("set android_id 9774d56d682e549c");
+            Assert.Equal("9774d56d682e549c", app.Ask("INativeHelper", "GetDevicesID"));
+        }
+
+        [Fact]
+        public void PhotoPermissionFollowsThePhone()
+        {
+            Assert.True((bool)app.Ask("IPhotoLibraryPermissionService", "RequestPhotoLibraryPermission"));
+            app.Phone.Do("set denied_permissions READ_MEDIA_IMAGES");
+            Assert.False((bool)app.Ask("IPhotoLibraryPermissionService", "RequestPhotoLibraryPermission"));
+            app.Phone.Do("set denied_permissions");
+        }
+
+        [Fact]
+        public void SavedFileIsTrimmedAndHandedToTheChooser()
+        {
+            string path = Path.Combine(app.Storage, "Download", "slip.pdf");
+            Assert.Equal(path, ((Task<string>)app.Ask("ISaveFile", "SaveFiles", path, new byte[] { 37, 80, 68, 70, 0, 0 })).Result);
+            Assert.Equal(new byte[] { 37, 80, 68, 70 }, File.ReadAllBytes(path));
+            app.Ask("ISaveFile", "OpenFile", path);
+            Assert.Contains("Send email: application/pdf content://com.companyname.mypower.provider/root" + path, app.Screen());
+        }
+
+        [Fact]
+        public void StatusBarColourIsSetOnTheWindow()
+        {
+            dynamic window = ((dynamic)app.Phone.Type("StandIn.Activities").GetProperty("Top").GetValue(null)).Window;
+            Assert.Equal(-1, window.StatusBarColor.ToArgb());
+            app.Ask("IStatusBarStyleManager", "SetColoredStatusBar", "#FFFF4500");
+            app.Screen();
+            Assert.Equal(unchecked((int)0xFFFF4500), window.StatusBarColor.ToArgb());
+        }
+
+        [Fact]
+        public void MockLocationIsTheLastFixs()
+        {
+            app.Phone.Do("set gps 13.75,100.5");
+            Assert.False((bool)app.Ask("IMockLocation", "IsMockLocationEnabled"));
+            app.Phone.Do("set mock_location on");
+            Assert.True((bool)app.Ask("IMockLocation", "IsMockLocationEnabled"));
+        }
+
+        [Fact]
+        public void AutomaticTimeIsThePhonesSetting()
+        {
+            Assert.True((bool)app.Ask("IAutomaticTimeSetter", "SetAutomaticTime"));
+            app.Phone.Do("set auto_time 0");
+            Assert.False((bool)app.Ask("IAutomaticTimeSetter", "SetAutomaticTime"));
+        }
+
+        [Fact]
+        public void ShownCustomWebViewGetsItsRendererWithThePdfViewer()
+        {
+            dynamic navigation = ((dynamic)app.Phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
+            object view = app.Phone.OnMain(() =>
+            {
+                dynamic web = Activator.CreateInstance(app.Phone.Type("MyPower.Controls.CustomWebView"));
+                web.Uri = "/slips/2024-05.pdf";
+                dynamic page = Activator.CreateInstance(app.Phone.Type("Xamarin.Forms.ContentPage"));
+                page.Content = web;
+                app.Phone.Call(navigation, "PushModalAsync", page);
+                return web;
+            });
+            dynamic renderer = app.Phone.Type("Xamarin.Forms.Platform.Android.Platform").GetMethod("GetRenderer").Invoke(null, new[] { view });
+            Assert.Equal("file:///android_asset/pdfjs/web/viewer.html?file=" + WebUtility.UrlEncode("/slips/2024-05.pdf"), renderer.Control.Url);
+            app.Phone.Call(navigation, "PopModalAsync");
+        }
+
+        [Fact]
+        public void WelcomeLabelsShadowEffectIsAttached()
+        {
+            dynamic effect = app.Phone.OnMain(() =>
+            {
+                var platform = app.Phone.Type("StandIn.FormsPlatform");
+                dynamic page = platform.GetMethod("Visible").Invoke(null, new[] { platform.GetProperty("Top").GetValue(null) });
+                foreach (dynamic element in page.Descendants())
+                    foreach (object e in element.Effects)
+                        if (e.GetType().Name == "ShadowEffect") return e.GetType().GetField("Inner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
+                return null;
+            });
+            Assert.Equal("LabelShadowEffect", effect.GetType().Name);
+            Assert.True(effect.IsAttached);
+        }
+    }
+
+    public class CloseAppTests
+    {
+        [Fact]
+        public void CloseAppEndsThePhonesRun()
+        {
+            using var app = new AndroidApp();
+            app.Ask("INativeHelper", "CloseApp");
+            Assert.Equal("the process was killed", app.Phone.Ended);
+        }
+    }
+}
