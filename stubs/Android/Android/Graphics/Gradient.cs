@@ -1,7 +1,6 @@
 // Stand-in of android.graphics (the part that 002's renderers and status bar use): Color, and the
-// gradient paint a renderer fills its canvas with, and the canvas keeps the paints filled over it.
+// gradient paint a renderer fills its canvas with.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace Android.Graphics
@@ -27,12 +26,14 @@ namespace Android.Graphics
         }
     }
 
-    public partial class Canvas : Java.Lang.Object
+    public partial class Canvas
     {
-        /// <summary>The paints filled over the whole canvas, in order.</summary>
-        public List<Paint> Painted { get; } = new List<Paint>();
-
-        public void DrawPaint(Paint paint) => Painted.Add(paint);
+        /// <summary>Fills the whole clip with the paint.</summary>
+        public void DrawPaint(Paint paint)
+        {
+            var clip = new Rect();
+            if (GetClipBounds(clip)) DrawRect(clip, paint);
+        }
     }
 
     public partial class Paint : Java.Lang.Object

@@ -9,7 +9,7 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (packageName != StandIn.Package.Name) throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = StandIn.Package.VersionName };
+            return new PackageInfo { VersionName = StandIn.Package.VersionName };
         }
 
         public partial class NameNotFoundException : Exception
@@ -20,7 +20,6 @@ namespace Android.Content.PM
 
     public partial class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
     }
 
