@@ -319,11 +319,10 @@ namespace MyPower
                 string[] CutTime = ls_TimeWork.Split(',');
                 if (CutTime.Length >= 1)
                 {
-                    // Start is taken at offset 9 of the first range and end at offset 6 of the
-                    // last, so each range must hold at least 14 and 11 characters or Substring
-                    // throws; Split always yields at least one element, so this branch always
-                    // runs.
-                    start = CutTime[0].Substring(9, 5);
+                    // Start is the first five characters of the first range and end is five
+                    // characters from offset 6 of the last ("08:00-17:00"); Split always yields
+                    // at least one element, so this branch always runs.
+                    start = CutTime[0].Substring(0, 5);
                     end = CutTime.Last().Substring(6, 5);
                 }
                 // With no Daily State row the result is empty, not "-".

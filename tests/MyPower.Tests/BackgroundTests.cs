@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using SQLite;
 using StandIn;
 using Xunit;
@@ -16,12 +17,13 @@ namespace MyPower.Tests
     /// </summary>
     public class BackgroundTests : IDisposable
     {
-        static readonly CultureInfo En = CultureInfo.GetCultureInfo("en-US");
+        static readonly CultureInfo En = CultureInfo.InvariantCulture;
         readonly string storage = Directory.CreateTempSubdirectory("mypower-bg-").FullName;
         readonly HrServer server;
         readonly Phone phone;
         readonly List<string> requests = new List<string>();
         readonly SQLiteConnection db;
+        Employee alice;
 
         public BackgroundTests()
         {
@@ -42,57 +44,67 @@ namespace MyPower.Tests
         [Fact]
         public void AttendancePollComesEveryQuarterHourInTheShiftWindowElseEveryFourHours()
         {
-            Register();
-            Menu("Calendar[Mode[Edit]],Document[Mode[No]]");
-            Shift(DateTime.Now.AddHours(8)); // its window (2 h before to 4 h after) is far from now
-            Pass(TimeSpan.FromMinutes(15));
-            Assert.True(Until(() => Polls() == 1));
-            Pass(TimeSpan.FromMinutes(15));
-            Assert.True(Polls() == 1, string.Join("\n", requests));
-            Shift(DateTime.Now);
-            Pass(TimeSpan.FromMinutes(225));
+            Register("Calendar[Mode[Edit]],Document[Mode[No]]");
+            ShiftAt(DateTime.Now); // its window: 2 h before to 4 h after
+            Pass(15);
+            Assert.True(Until(() => Polls() == 1)); // the first poll brings the day's shift
+            Pass(15);
             Assert.True(Until(() => Polls() == 2));
-            Pass(TimeSpan.FromMinutes(15));
+            ShiftAt(DateTime.Now.AddHours(8));
+            Pass(15);
             Assert.True(Until(() => Polls() == 3));
+            Pass(15);
+            Assert.True(Until(() => Polls() == 4));
+            Pass(15);
+            Assert.Equal(4, Polls());
+            Pass(225);
+            Assert.True(Until(() => Polls() == 5));
+        }
+
+        [Fact]
+        public void PendingStampsAreSentWithThePoll()
+        {
+            Register("Calendar[Mode[Edit]],Document[Mode[No]]");
+            string day = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", En), stamps = day + " 08:05W," + day + " 17:10W,,,,";
+            // A corrected day, not submitted (the attendance page's IN-OUT row).
+            db.Execute("INSERT INTO M2TaskActivity (ActivityTopic, ActivityDateFrom, ActivityDateTo, PropertyDataValue) VALUES ('IN-OUT', ?, ?, ?)", day, day, "WorkStampTime[" + stamps + "]");
+            Pass(15);
+            Assert.True(Until(() => { lock (server.Data) return server.Data.Day(alice.Id, day)?.Stamps == stamps; }));
+            // The day-closing tasks read the day's shift the same way.
+            Assert.Equal("08:00-17:00", phone.Call(phone.Type("MyPower.Core_Function"), "ShiftWorking", day));
         }
 
         [Fact]
         public void DownloadsPastTheirRetentionAreDeletedOnTheFirstAndSixteenth()
         {
-            Register();
-            Menu("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
+            Register("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
             string day = DateTime.Now.AddDays(-200).ToString("yyyy-MM-dd", En);
             string old = Download("old.pdf", day, "");       // kept the default 180 days
             string kept = Download("kept.pdf", day, "365");  // kept 365 days
-            Pass(TimeSpan.FromDays(1));
+            Pass(24 * 60);
             // The app deletes on the 1st and the 16th only, by the phone's date (the real one here).
             bool cleanup = DateTime.Now.Day == 1 || DateTime.Now.Day == 16;
             Assert.True(Until(() => File.Exists(old) != cleanup));
             Assert.True(File.Exists(kept));
         }
 
-        void Register()
+        /// <summary>Registers with the app's OTP request; the menu settings are the server's (row 1507).</summary>
+        void Register(string menu)
         {
+            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            server.Data.AddShift("C01", "D1", "DY", "08:00-17:00");
+            server.Data.PlanShift(alice, "D1", "");
             Type core = phone.Type("MyPower.Core_Function");
             phone.OnMain(() => core.GetProperty("Database").GetValue(null)); // it makes its tables
-            Assert.True(Until(() => Scalar("SELECT count(*) FROM sqlite_master WHERE name = 'M2MobileInfo'") == "1"));
-            server.AddEmployee("C01", "alice", "secret", "Alice Example");
-            var request = (System.Threading.Tasks.Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", server.IssueRegistrationOtp("C01", "alice"), "");
-            Assert.Equal("", request.Result);
-            Assert.True(Until(() => Scalar("SELECT count(*) FROM M2MobileInfo WHERE InfoTypeID = 1") == "1"));
+            Assert.True(Until(() => db.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE name = 'M2MobileInfo'") == 1));
+            Assert.Equal("", ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", server.IssueRegistrationOtp("C01", "alice"), "")).Result);
+            db.Execute("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (99992, 1507, ?)", "MobileAppFunc[Menu[" + menu + "]]");
         }
 
-        /// <summary>The menu settings the server gives (row 1507).</summary>
-        void Menu(string menu) =>
-            db.Execute("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (1507, 1507, ?)", "MobileAppFunc[Menu[" + menu + "]]");
-
-        /// <summary>Today's state with a shift of one minute at the given time.</summary>
-        void Shift(DateTime at)
+        /// <summary>The shift on the server starts and ends at the given time.</summary>
+        void ShiftAt(DateTime at)
         {
-            string now = DateTime.Now.ToString("yyyy-MM-dd", En), hhmm = at.ToString("HH:mm", En);
-            db.Execute("DELETE FROM M2TaskActivity WHERE ActivityTopic = 'Daily State'");
-            db.Execute("INSERT INTO M2TaskActivity (ActivityTopic, ActivityDateFrom, ActivityDateTo, ActiveFlag, PropertyDataValue) VALUES ('Daily State', ?, ?, '0', ?)", now, now,
-                "DailyAttnState[" + now.Substring(0, 4) + now.Substring(5, 2) + "[" + now.Substring(8) + "[Info[WorkDay,WorkDay,Yes,D1,None,LeaveInfo[]],WorkStampTime[,,,,,],Task[],TaskInfo[],CheckInToken[Any],ChkAreaInfo[],Shift[D1],ShiftInfo[D1[D1,DY,WorkTime[" + hhmm + "-" + hhmm + "]]],WorkAssign[]]]]");
+            lock (server.Data) server.Data.Db.Execute("UPDATE Shift SET WorkTime = ?", at.ToString("HH:mm", En) + "-" + at.ToString("HH:mm", En));
         }
 
         /// <summary>A downloaded document of the given date, with its retention in days.</summary>
@@ -105,16 +117,14 @@ namespace MyPower.Tests
             return path;
         }
 
-        /// <summary>Lets the time pass on the phone's clock; what falls due runs.</summary>
-        void Pass(TimeSpan time)
+        /// <summary>Lets minutes pass on the phone's clock; what falls due runs.</summary>
+        void Pass(int minutes)
         {
-            phone.Call(phone.Type("StandIn.Clock"), "Advance", time);
+            phone.Call(phone.Type("StandIn.Clock"), "Advance", TimeSpan.FromMinutes(minutes));
             phone.Do("wait");
         }
 
         int Polls() { lock (requests) return requests.Count(r => r.StartsWith("MX2,ADS")); }
-
-        string Scalar(string sql) => db.ExecuteScalar<string>(sql);
 
         static bool Until(Func<bool> check)
         {
