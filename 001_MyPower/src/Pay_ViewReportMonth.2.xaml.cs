@@ -5,9 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using MyPower.DataModels;
 using MyPower.DependencyServices;
-using MyPower.Resources;
 using SQLite;
 using System.Collections.Generic;
 
@@ -591,14 +589,6 @@ namespace MyPower
         private static string SqlValue(string value)
         {
             return value == null ? value : value.Replace("'", "''");
-        }
-
-        private static bool IsInsideFolder(string baseFolder, string path)
-        {
-            string baseFull = Path.GetFullPath(string.IsNullOrEmpty(baseFolder) ? "." : baseFolder)
-                .TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            string full = Path.GetFullPath(path);
-            return full.StartsWith(baseFull, StringComparison.Ordinal);
         }
 
         private static string BytesToString(byte[] byteStr)

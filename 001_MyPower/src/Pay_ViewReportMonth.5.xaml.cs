@@ -3,7 +3,9 @@ using Xamarin.Forms;
 namespace MyPower {
 
     public partial class ViewReportMonth : ContentPage {
-		private sealed partial class ca {
+		private sealed partial class ListViewMonthTemplate {
+			internal ViewReportMonth root;
+
 			/// <summary>
 			/// Builds a fresh row cell each time it is called, so every handler is wired per cell
 			/// to the page's methods through root.

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Core_Power.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
@@ -42,7 +41,7 @@ namespace MyPower
         }
         private ObservableCollection<Group> groupedItems = new ObservableCollection<Group>();
         private List<PersonList> _listOfPeople;
-        class GroupingItem : ObservableCollection<string>
+        internal class GroupingItem : ObservableCollection<string>
         {
             public string SectionLabel { get; set; }
         }

@@ -1,5 +1,4 @@
-using MilaTro.DependencyServices;
-using MilaTro.Model;
+using MyPower.DependencyServices;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,8 +8,9 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Environment = System.Environment;
+using static MyPower.ViewReportYear;
 
-namespace MilaTro
+namespace MyPower
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ViewReportMonth : ContentPage
@@ -24,6 +24,17 @@ namespace MilaTro
         string ls_DateSelect_2 = "";
         string ls_Entry = "";
         int numberRequesFile = 0;
+        static string CONNECTID = "";
+        static int port = 0;
+        static CultureInfo ls_Culture = new CultureInfo("en-US");
+        string ls_Language = "";
+        static string ls_strFilename = "";
+        string ls_oldPassw = "";
+        string ls_filepathNew = "";
+        string ls_filepathOld = "";
+        string ls_filename_send = "";
+        string ls_filepath_send = "";
+        string PathReqFile = "";
 
         public List<PersonList> GetListOfPeople()
         {

@@ -5,7 +5,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
-namespace MilaTro.App_Final
+namespace MyPower.App_Final
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App_WebViewPDF : ContentPage
