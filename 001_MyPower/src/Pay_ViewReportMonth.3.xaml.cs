@@ -633,10 +633,6 @@ namespace MyPower
                     {
                         pdfnew.AddPage(item);
                     }
-                    // pdfnew is replaced by pdfold here, so what gets saved is the imported
-                    // document itself with its own security settings. The pages copied in the loop
-                    // above do not reach the output.
-                    pdfnew = pdfold;
                     pdfnew.SecuritySettings.PermitAnnotations = pdfold.SecuritySettings.PermitAnnotations;
                     pdfnew.SecuritySettings.PermitAssembleDocument = pdfold.SecuritySettings.PermitAssembleDocument;
                     pdfnew.SecuritySettings.PermitExtractContent = pdfold.SecuritySettings.PermitExtractContent;
