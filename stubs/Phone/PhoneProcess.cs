@@ -68,7 +68,7 @@ namespace StandIn
             {
                 switch (verb)
                 {
-                    case "tap": UiThread.Invoke(() => Tap(Find(name))); break;
+                    case "tap": UiThread.Invoke(() => Tap(Find(name, rest))); break;
                     case "type": UiThread.Invoke(() => Type(Find(name), rest)); break;
                     case "pick": UiThread.Invoke(() => Pick(Find(name), rest)); break;
                     case "back": UiThread.Invoke(Back); break;
@@ -146,12 +146,41 @@ namespace StandIn
                 if (element is VisualElement ve && !ve.IsEnabled) text.Append(" (disabled)");
                 text.Append('\n');
             }
+            if (element is ListView list)
+            {
+                // Each row: its labels' texts, then its views by StyleId and its swipe actions.
+                var rowViews = Children(list).ToList();
+                for (int i = 0; i < rowViews.Count; i++)
+                {
+                    text.Append(indent).Append("  [").Append(i).Append(']');
+                    foreach (var label in Descendants(rowViews[i]).OfType<Label>().Where(Shown)) text.Append(' ').Append(Value(label));
+                    text.Append('\n');
+                    Write(rowViews[i], RowNames(rowViews[i], names), text, indent + "    ");
+                }
+                return;
+            }
             foreach (Element child in Children(element)) Write(child, names, text, indent);
+        }
+
+        static IEnumerable<Element> Descendants(Element element) => Children(element).SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        /// <summary>A row's views named by their StyleId, and the actions of its swipe views that can be swiped.</summary>
+        static Dictionary<Element, string> RowNames(Element row, Dictionary<Element, string> names)
+        {
+            var result = new Dictionary<Element, string>(names);
+            foreach (Element e in new[] { row }.Concat(Descendants(row)))
+            {
+                if (!string.IsNullOrEmpty(e.StyleId) && !result.ContainsKey(e)) result[e] = e.StyleId;
+                if (e is SwipeView sv && sv.IsEnabled)
+                    foreach (var item in sv.LeftItems.Concat(sv.RightItems).OfType<SwipeItem>()) result[item] = item.Text;
+            }
+            return result;
         }
 
         static IEnumerable<Element> Children(Element element)
         {
             if (element is ListView list) return Rows(list).Select(r => r is ViewCell vc && vc.View != null ? vc.View : (Element)r).ToList();
+            if (element is SwipeView sv) return sv.LeftItems.Concat(sv.RightItems).OfType<Element>().Concat(((IElementController)sv).LogicalChildren).ToList();
             return ((IElementController)element).LogicalChildren.ToList();
         }
 
@@ -220,11 +249,19 @@ namespace StandIn
 
         // ---- what the user does
 
-        static Element Find(string name)
+        static Element Find(string name, string row = "")
         {
             Page page = FormsPlatform.Visible(FormsPlatform.Top);
             var names = Names(page);
             Element found = names.FirstOrDefault(p => p.Value == name && Shown(p.Key)).Key ?? names.FirstOrDefault(p => p.Value == name).Key;
+            // A view in a list's row: `tap NAME ROW` (the first row that has it when no row is given).
+            foreach (var list in found == null ? Descendants(page).OfType<ListView>().Where(Shown) : Enumerable.Empty<ListView>())
+            {
+                var rowViews = Children(list).ToList();
+                found = (row.Length > 0 ? rowViews.Skip(int.Parse(row)).Take(1) : rowViews)
+                    .Select(r => RowNames(r, new Dictionary<Element, string>()).FirstOrDefault(p => p.Value == name && Shown(p.Key)).Key).FirstOrDefault(e => e != null);
+                if (found != null) break;
+            }
             if (found == null) throw new ArgumentException("no view named " + name);
             return found;
         }
@@ -243,6 +280,7 @@ namespace StandIn
             {
                 case Button b: ((IButtonController)b).SendClicked(); return;
                 case ImageButton i: ((IButtonController)i).SendClicked(); return;
+                case SwipeItem s: ((ISwipeItem)s).OnInvoked(); return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case RadioButton r: r.IsChecked = true; return;

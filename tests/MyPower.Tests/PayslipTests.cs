@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using StandIn;
+using Xunit;
+
+namespace MyPower.Tests
+{
+    /// <summary>Payslips (jobs 22–23) on the phone, against the HR server stand-in.</summary>
+    public class PayslipTests : IDisposable
+    {
+        readonly string folder = Directory.CreateTempSubdirectory("mypower-pay-").FullName;
+        readonly HrServer server;
+        readonly Phone phone;
+        readonly Employee alice;
+        readonly int year = DateTime.Now.Year;
+
+        public PayslipTests()
+        {
+            server = new HrServer(Path.Combine(folder, "server"));
+            server.Start();
+            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            string otp = server.IssueRegistrationOtp("C01", "alice");
+            phone = Phone.Boot(Path.Combine(folder, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
+            // Registered through the app's own request code, once the app has made its tables.
+            Type core = phone.Type("MyPower.Core_Function");
+            string reply = null;
+            for (int i = 0; reply == null && i < 100; i++)
+            {
+                try { reply = ((Task<string>)core.GetMethod("SetupRequest").Invoke(null, new object[] { "RGD1_OTP", otp, "" })).Result; }
+                catch (AggregateException) { System.Threading.Thread.Sleep(100); } // no table yet
+            }
+            Assert.Equal("", reply);
+            // The language that the registration screens keep (row 1500).
+            object db = core.GetProperty("Database").GetValue(null);
+            ((Task)db.GetType().GetMethod("sqlCommandInsertM2MobileInfo").Invoke(db, new object[] { "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99999', '1500', 'ENG')" })).Wait();
+        }
+
+        public void Dispose()
+        {
+            phone.Dispose();
+            server.Dispose();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        void AddPayslip(string period)
+        {
+            string file = Path.Combine(folder, "slip_" + period + ".pdf");
+            using (var pdf = new PdfDocument()) { pdf.AddPage(); pdf.Save(file); }
+            lock (server.Data) server.Data.AddDocument(alice, period, file);
+        }
+
+        /// <summary>The year page, opened as the main menu's My Document tile opens it, after a refresh.</summary>
+        string Year(string expect)
+        {
+            phone.OnMain(() =>
+            {
+                object app = phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null);
+                object main = app.GetType().GetProperty("MainPage").GetValue(app);
+                object nav = main.GetType().GetProperty("Navigation").GetValue(main);
+                return nav.GetType().GetMethod("PushModalAsync", new[] { phone.Type("Xamarin.Forms.Page") }).Invoke(nav, new[] { Activator.CreateInstance(phone.Type("MyPower.ViewReportYear")) });
+            });
+            Assert.Contains("abl_NoDoc1: Label \"No Document\"", phone.Screen);
+            // The page reloads before the documents may have come; a second tap reloads it again.
+            for (int i = 0; i < 10 && !phone.Screen.Contains(expect); i++)
+            {
+                phone.Do("tap imbtn_Refresh");
+                Assert.True(phone.WaitFor("imbtn_Refresh: ImageButton\n"));
+            }
+            return phone.Screen;
+        }
+
+        static bool Opens(string file, string password)
+        {
+            try { PdfReader.Open(file, password, PdfDocumentOpenMode.Import).Dispose(); return true; }
+            catch (PdfReaderException) { return false; }
+        }
+
+        string Slip => Path.Combine(folder, "phone", "Documents", "Payslip", year.ToString(), "1_slip_" + year + "-03.pdf");
+
+        [Fact]
+        public void YearShowsTheMonthsWithDocumentsAfterARefresh()
+        {
+            AddPayslip(year + "-03");
+            AddPayslip(year - 1 + "-11");
+            AddPayslip(year - 2 + "-07");
+            string screen = Year("(2 rows)");
+            Assert.Contains("[0] \"March\"", screen);
+            Assert.Contains("[1] \"November\"", screen);
+            Assert.Contains("HeaderListView: Label \"March " + year + "\"", phone.Do("pick ListViewYear 0"));
+        }
+
+        [Fact]
+        public void MonthDownloadsViewsSharesWithANewPasswordDeletesAndDownloadsAgain()
+        {
+            AddPayslip(year + "-03");
+            Year("(1 rows)");
+            string screen = phone.Do("pick ListViewYear 0");
+            Assert.Contains("[0] \"Payslip March " + year + ".pdf\"", screen);
+            Assert.True(Opens(Slip, "MB00000001*"));
+
+            Assert.Contains("lbl_Heading: Label \"(Payslip March " + year + "...\"", phone.Do("tap img_PDF_On 0"));
+            phone.Do("back");
+            Assert.Contains("Do you want to create password for this document?", phone.Do("tap img_Share 0"));
+            phone.Do("answer Yes");
+            phone.Do("type inp_Passw 1234");
+            Assert.Contains("toast: shared: (Payslip March " + year + ".pdf)_Share.pdf", phone.Do("tap bt_Confirm"));
+            string shared = Path.Combine(folder, "phone", "Shared", "(Payslip March " + year + ".pdf)_Share.pdf");
+            Assert.True(Opens(shared, "1234"));
+            Assert.False(Opens(shared, "MB00000001*"));
+
+            phone.Do("tap Delete 0");
+            Assert.Contains("Delete file completed.", phone.Do("answer OK"));
+            Assert.Contains("img_Download: ImageButton", phone.Do("answer OK"));
+            Assert.False(File.Exists(Slip));
+
+            phone.Do("tap img_Download 0");
+            Assert.Contains("Download file completed", phone.Do("answer OK"));
+            Assert.Contains("img_Share: ImageButton", phone.Screen);
+            Assert.True(Opens(Slip, "MB00000001*"));
+        }
+
+        [Fact]
+        public void AFileNotOpenedByTheDevicePasswordIsDroppedAndAGoneDocumentFailsToDownload()
+        {
+            AddPayslip(year + "-03");
+            Year("(1 rows)");
+            // Another device's copy: it doesn't open with this device's password.
+            using (var pdf = new PdfDocument()) { pdf.AddPage(); pdf.SecuritySettings.UserPassword = "MB00000002*"; pdf.Save(Slip); }
+            string screen = phone.Do("pick ListViewYear 0");
+            Assert.Contains("img_Download: ImageButton", screen);
+            Assert.False(File.Exists(Slip));
+
+            // The server has it no more: X55 without a document, the download fails.
+            lock (server.Data) server.Data.Db.DeleteAll<Document>();
+            phone.Do("tap img_Download 0");
+            Assert.Contains("Mobile Invalid Connection Please try again(EM007 - 2)", phone.Do("answer OK"));
+        }
+
+        [Fact]
+        public void FolderCheckAndPeriodParsing()
+        {
+            var inside = typeof(ViewReportMonth).GetMethod("IsInsideFolder", BindingFlags.Static | BindingFlags.NonPublic);
+            bool In(string path) => (bool)inside.Invoke(null, new object[] { "/d/Documents", path });
+            Assert.True(In("/d/Documents"));
+            Assert.True(In("/d/Documents/Payslip/a.pdf"));
+            Assert.False(In("/d/Documents2/a.pdf"));
+            Assert.False(In("/d/Documents/Payslip/../../a.pdf"));
+
+            Assert.Equal("03", ViewReportYear.getPeriod("Payslip/(2024-03-15)a.pdf", 1));
+            Assert.Equal("", ViewReportYear.getPeriod("(2024-03", 1));
+            Assert.Equal("", ViewReportYear.getPeriod("(2024-03-15)", 3));
+            Assert.Equal("3", ViewReportYear.getPeriod2("ForPeriod[2024,3]", 2));
+        }
+    }
+}
