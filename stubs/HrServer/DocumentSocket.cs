@@ -38,17 +38,17 @@ namespace StandIn
             return n == 0 ? null : PowerMobile.MBFuncDirectCrypto(Encoding.UTF8.GetString(buffer, 0, n), PowerMobile.cryptoAction.cryptDecrypt, "", 2, "", Keys.SocketUp);
         }
 
-        /// <summary>Raw bytes (a file the app sends), count of them; null when the app stops first.</summary>
+        /// <summary>Sends one message in one write, encrypted as the app reads it.</summary>
+        public void Send(string text) => SendBytes(Encoding.UTF8.GetBytes(PowerMobile.MBFuncDirectCrypto(text, PowerMobile.cryptoAction.actionEncrypt, "", 2, "", Keys.SocketDown)));
+
+        /// <summary>Receives raw bytes (a file the app sends): count bytes, or fewer if the app closes.</summary>
         public byte[] ReceiveBytes(int count)
         {
             var bytes = new byte[count];
-            for (int at = 0, n; at < count; at += n)
-                if ((n = stream.Read(bytes, at, count - at)) == 0) return null;
-            return bytes;
+            int got = 0, n;
+            while (got < count && (n = stream.Read(bytes, got, count - got)) > 0) got += n;
+            return got == count ? bytes : bytes[..got];
         }
-
-        /// <summary>Sends one message in one write, encrypted as the app reads it.</summary>
-        public void Send(string text) => SendBytes(Encoding.UTF8.GetBytes(PowerMobile.MBFuncDirectCrypto(text, PowerMobile.cryptoAction.actionEncrypt, "", 2, "", Keys.SocketDown)));
 
         /// <summary>Sends raw bytes (a file).</summary>
         public void SendBytes(byte[] bytes) { stream.Write(bytes, 0, bytes.Length); stream.Flush(); }

@@ -154,7 +154,7 @@ namespace StandIn
             }
             s.Send("CC[Socket," + cid + ",0]RC[I001,0000,OK]");
             byte[] bytes = s.ReceiveBytes(size);
-            if (bytes == null) return;
+            if (bytes.Length < size) return;
             string dir = Path.Combine(server.Data.Folder, "received");
             Directory.CreateDirectory(dir);
             lock (server.Data)
