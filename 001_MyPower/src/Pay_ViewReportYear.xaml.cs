@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Core_Power.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
@@ -42,7 +41,7 @@ namespace MyPower
         }
         private ObservableCollection<Group> groupedItems = new ObservableCollection<Group>();
         private List<PersonList> _listOfPeople;
-        class GroupingItem : ObservableCollection<string>
+        internal class GroupingItem : ObservableCollection<string>
         {
             public string SectionLabel { get; set; }
         }
@@ -66,7 +65,7 @@ namespace MyPower
                 imgbt_IconRefresh.Margin = new Thickness(0, -10, 0, 0);
             }
 
-            var ls_QUERY = "select FilePathInfo as DataValue1,ProcComment as DataValue20 from m2taskactivitymember where FilePathInfo != \"\"";
+            var ls_QUERY = "select FilePathInfo as DataValue1,ProcComment as DataValue20 from m2taskactivitymember where FilePathInfo != ''";
             List<TmpSelect> res = Core_Function.Database.sqlCommandTmpSelect(ls_QUERY).Result;
             DateTime ldt_start = DateTime.Now;
             if (res.Count > 0)
