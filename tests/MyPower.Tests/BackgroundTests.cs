@@ -75,6 +75,29 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void ADocumentAddedOnTheServerIsInThePayslipListAfterFourHours()
+        {
+            Register("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
+            db.Execute("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (99999, 1500, 'ENG')");
+            string pdf = Path.Combine(storage, "slip.pdf"), year = DateTime.Now.Year.ToString(En);
+            using (var doc = new PdfSharp.Pdf.PdfDocument()) { doc.AddPage(); doc.Save(pdf); }
+            lock (server.Data) server.Data.AddDocument(alice, year + "-03", pdf);
+            string slip = Path.Combine(storage, "phone", "Documents", "Payslip", year, "1_slip.pdf");
+            Pass(239);
+            Assert.False(File.Exists(slip));
+            Pass(1);
+            Assert.True(Until(() => File.Exists(slip)));
+            phone.OnMain(() =>
+            {
+                object app = phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null);
+                object main = app.GetType().GetProperty("MainPage").GetValue(app);
+                object nav = main.GetType().GetProperty("Navigation").GetValue(main);
+                return nav.GetType().GetMethod("PushModalAsync", new[] { phone.Type("Xamarin.Forms.Page") }).Invoke(nav, new[] { Activator.CreateInstance(phone.Type("MyPower.ViewReportYear")) });
+            });
+            Assert.True(phone.WaitFor("[0] \"March\""));
+        }
+
+        [Fact]
         public void DownloadsPastTheirRetentionAreDeletedOnTheFirstAndSixteenth()
         {
             Register("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
