@@ -1,6 +1,5 @@
 using BiometricAuthentication;
 using LabelEffects;
-using MyPower.Class;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,7 +7,8 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.Xaml;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using MyPower.DependencyServices;

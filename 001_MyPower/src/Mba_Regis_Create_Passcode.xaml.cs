@@ -4,7 +4,7 @@ using MyPower.DependencyServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 using Visual = Xamarin.Forms.VisualElement;
 
@@ -230,42 +230,42 @@ namespace MyPower
         /// </summary>
         private void SetiOSPlatform()
         {
-            bt_1.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_2.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_3.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_4.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_5.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_6.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_7.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_8.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_9.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            bt_0.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_iOS");
-            f1.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
-            f2.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
-            f3.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
-            f4.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
-            f5.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
-            f6.SetDynamicResource(Visual.StyleProperty, "CircleCheck_iOS");
+            bt_1.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_2.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_3.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_4.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_5.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_6.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_7.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_8.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_9.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            bt_0.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_iOS");
+            f1.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
+            f2.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
+            f3.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
+            f4.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
+            f5.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
+            f6.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_iOS");
         }
 
         private void SetAndroidPlatform()
         {
-            bt_1.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_2.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_3.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_4.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_5.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_6.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_7.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_8.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_9.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            bt_0.SetDynamicResource(Visual.StyleProperty, "PasscodeButton_Android");
-            f1.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
-            f2.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
-            f3.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
-            f4.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
-            f5.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
-            f6.SetDynamicResource(Visual.StyleProperty, "CircleCheck_Android");
+            bt_1.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_2.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_3.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_4.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_5.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_6.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_7.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_8.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_9.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            bt_0.SetDynamicResource(VisualElement.StyleProperty, "PasscodeButton_Android");
+            f1.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
+            f2.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
+            f3.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
+            f4.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
+            f5.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
+            f6.SetDynamicResource(VisualElement.StyleProperty, "CircleCheck_Android");
         }
     }
 }

@@ -92,7 +92,7 @@ namespace MyPower
                 if (li_status_code == 0)
                 {
                     // Shows the server's message and clears the entry so the user can retry.
-                    error_message = Core_Function.getVerb("E", ls_res);
+                    error_message = Core_Function.getVerb("E", ls_res, 0);
                     lbl_Alert.Text = error_message;
                     edt_device_registration.Text = "";
                     btn_Regis.IsEnabled = true;

@@ -1,17 +1,24 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MyPower.XMLData;
 using System.Net.Security;
 using Plugin.Fingerprint.Abstractions;
 using Plugin.Fingerprint;
-using Plugin.Fingerprint.Dialog;
 
 namespace MyPower
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HRPLoginOTP : ContentPage
 	{
+		// The views that InitializeComponent below builds and the other pieces use.
+		private ImageButton btn_back;
+		private Label lbl_head, lbl_OTP_Code, lbl_Number, lbl_Reference_code, RefCode, lbl_Resend_i, lbl_Resend_ii, lbl_CountOTPIncorrect, lbl_SendMail_i, lbl_SendMail_ii, lbl_activity;
+		private Entry edt_OTP_Code;
+		private BoxView underline_otp;
+		private FlexLayout fl_Resend, fl_footer;
+		private Button btn_ConfirmOTP;
+		private ContentView pop_activity;
+		private ActivityIndicator activity;
+
 		public HRPLoginOTP ()
 		{
 			InitializeComponent ();

@@ -5,11 +5,9 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static MyPower.MbaCommon;
 
 namespace MyPower
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	public partial class HRPLoginOTP : ContentPage
 	{
         /// <summary>

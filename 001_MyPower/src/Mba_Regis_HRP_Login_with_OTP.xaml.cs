@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 using MyPower.DependencyServices;
-using MyPower.Filter;
-using MyPower.Office;
 namespace MyPower
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

@@ -3,7 +3,8 @@ using System.Globalization;
 using System.Threading.Tasks;
 using BiometricAuthentication;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 
 namespace MyPower

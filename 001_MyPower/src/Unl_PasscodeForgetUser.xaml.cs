@@ -17,7 +17,7 @@ using Plugin.Fingerprint.Abstractions;
 using Plugin.Fingerprint;
 
 
-using MyPower.BiometricAuthentication;
+using BiometricAuthentication;
 
 namespace MyPower
 {

@@ -1,4 +1,4 @@
-namespace MilaTro.App_Final
+namespace MyPower.App_Final
 {
     using System;
     using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace MilaTro.App_Final
         {
             this.InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            DependencyService.Get<MilaTro.DependencyServices.IStatusBarStyleManager>().SetWhiteStatusBar();
+            DependencyService.Get<MyPower.DependencyServices.IStatusBarStyleManager>().SetWhiteStatusBar();
             languagemode();
 
             //-------------------------------------------------------------------------------------------------------

@@ -1,15 +1,14 @@
-using MilaTro.DependencyServices;
-using MilaTro.Resources;
+using MyPower.DependencyServices;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 
-namespace MilaTro.App_Final
+namespace MyPower.App_Final
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App_ForgetPasscodeCreate : ContentPage
