@@ -1,48 +1,15 @@
-// Stand-in of the Plugin.Fingerprint plug-in: the finger that the phone's user lays on the sensor
-// is the setting `fingerprint` (`set fingerprint ok|fail|none`): ok = an enrolled finger that
-// matches, fail = one that doesn't, none or unset = no enrolled fingerprint.
+// Stand-in of Plugin.Fingerprint (not served for .NET): the finger the phone's user lays on the
+// sensor is the setting `fingerprint`: "match" (an enrolled finger), "nomatch", "cancel"; unset or
+// "none", the phone has no enrolled fingerprint. The prompt shows on the phone's screen.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Fingerprint.Abstractions;
-
-namespace Plugin.Fingerprint
-{
-    public static class CrossFingerprint
-    {
-        static Func<object> activityResolver;
-
-        public static IFingerprint Current { get; } = new SensorFingerprint();
-
-        public static void SetCurrentActivityResolver(Func<object> resolver) => activityResolver = resolver;
-
-        sealed class SensorFingerprint : IFingerprint
-        {
-            static string Finger() => (StandIn.Settings.Get("fingerprint", "none") ?? "none").Trim().ToLowerInvariant();
-
-            public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) =>
-                Task.FromResult(Finger() == "ok" || Finger() == "fail");
-
-            public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default)
-            {
-                string finger = Finger();
-                var status = finger == "ok" ? FingerprintAuthenticationResultStatus.Succeeded
-                    : finger == "fail" ? FingerprintAuthenticationResultStatus.Failed
-                    : FingerprintAuthenticationResultStatus.NotAvailable;
-                StandIn.Settings.Show(authRequestConfig.Title + " " + authRequestConfig.Reason + ": " + status);
-                return Task.FromResult(new FingerprintAuthenticationResult { Status = status });
-            }
-        }
-    }
-}
+using StandIn;
 
 namespace Plugin.Fingerprint.Abstractions
 {
-    public interface IFingerprint
-    {
-        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
-        Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default);
-    }
+    public enum FingerprintAuthenticationResultStatus { Unknown, Succeeded, FallbackRequested, Failed, Canceled, TooManyAttempts, UnknownError, NotAvailable, Denied }
 
     public class AuthenticationRequestConfiguration
     {
@@ -56,12 +23,50 @@ namespace Plugin.Fingerprint.Abstractions
         public string Reason { get; }
     }
 
-    public enum FingerprintAuthenticationResultStatus { Unknown, Succeeded, FallbackRequested, Failed, Canceled, TooManyAttempts, UnknownError, NotAvailable, Denied }
-
     public class FingerprintAuthenticationResult
     {
         public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
         public FingerprintAuthenticationResultStatus Status { get; set; }
         public string ErrorMessage { get; set; }
+    }
+
+    public interface IFingerprint
+    {
+        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
+        Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default);
+    }
+}
+
+namespace Plugin.Fingerprint
+{
+    public static partial class CrossFingerprint
+    {
+        static Func<object> activityResolver;
+
+        public static IFingerprint Current { get; } = new PhoneFingerprint();
+
+        /// <summary>The activity that hosts the prompt (an Android activity).</summary>
+        public static void SetCurrentActivityResolver(Func<object> resolver) => activityResolver = resolver;
+
+        sealed class PhoneFingerprint : IFingerprint
+        {
+            static string Finger => Settings.Get("fingerprint", "none").ToLowerInvariant();
+
+            public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(Finger != "none");
+
+            public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration config, CancellationToken cancellationToken = default)
+            {
+                if (activityResolver?.Invoke() == null) throw new InvalidOperationException("No current activity to show the fingerprint prompt on");
+                Settings.Show(config.Title + ": " + config.Reason);
+                var status = Finger switch
+                {
+                    "match" => FingerprintAuthenticationResultStatus.Succeeded,
+                    "nomatch" => FingerprintAuthenticationResultStatus.Failed,
+                    "cancel" => FingerprintAuthenticationResultStatus.Canceled,
+                    _ => FingerprintAuthenticationResultStatus.NotAvailable,
+                };
+                return Task.FromResult(new FingerprintAuthenticationResult { Status = status });
+            }
+        }
     }
 }
