@@ -23,7 +23,11 @@ namespace MyPower
         {
             // The last argument stores DateTime values as ticks. SharedCache lets connections to
             // the same file share one cache.
-            return new SQLiteAsyncConnection(Constants.DatabasePath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache, true);
+            var connection = new SQLiteAsyncConnection(Constants.DatabasePath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache, true);
+            // The app's SQL writes some string literals in double quotes (""): SQLite's legacy
+            // reading of them (SQLITE_DBCONFIG_DQS_DML) is switched on, as its default build has it.
+            SQLitePCL.raw.sqlite3_db_config(connection.GetConnection().Handle, 1013, 1, out _);
+            return connection;
         });
 
         private static SQLiteAsyncConnection Database
@@ -42,8 +46,7 @@ namespace MyPower
 
         public TodoItemDatabase()
         {
-            // The constructor only starts table creation; the tasks are not awaited, so the first
-            // queries can run before the tables exist.
+            // The tables exist before the first query runs.
             InitializeAsync();
         }
         
@@ -55,32 +58,32 @@ namespace MyPower
                 // is set only when at least one table is created in this call.
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(TodoItem).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(TodoItem)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(TodoItem)).Wait();
                     initialized = true;
                 }
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(M2TaskActivityMember).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskActivityMember)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskActivityMember)).Wait();
                     initialized = true;
                 }
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(M2TaskActivity).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskActivity)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskActivity)).Wait();
                     initialized = true;
                 }
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(M2TaskPropertyValue).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskPropertyValue)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2TaskPropertyValue)).Wait();
                     initialized = true;
                 }
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(M2MobileInfo).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2MobileInfo)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(M2MobileInfo)).Wait();
                     initialized = true;
                 }
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == typeof(PaymentDocuments).Name))
                 {
-                    Database.CreateTablesAsync(CreateFlags.None, typeof(PaymentDocuments)).ConfigureAwait(true);
+                    Database.CreateTablesAsync(CreateFlags.None, typeof(PaymentDocuments)).Wait();
                     initialized = true;
                 }
             }

@@ -318,13 +318,9 @@ namespace MyPower
                         Vibration.Vibrate(duration);
                         if (countss > 5)
                         {
-                            // The app closes only when the alert returns true, which means the
-                            // user tapped the confirm button.
-                            var answer = await DisplayAlert("", "คุณกรอก Passcode ผิดเกิน 5 ครั้ง", "ตกลง", "").ConfigureAwait(true);
-                            if (answer == true)
-                            {
-                                DependencyService.Get<INativeHelper>().CloseApp();
-                            }
+                            // The alert has the one button; the app closes when it is tapped.
+                            await DisplayAlert("", "คุณกรอก Passcode ผิดเกิน 5 ครั้ง", "ตกลง").ConfigureAwait(true);
+                            DependencyService.Get<INativeHelper>().CloseApp();
                         }
                     }
                     catch (FeatureNotSupportedException)

@@ -72,7 +72,8 @@ namespace StandIn
             Employee employee;
             if (rq.P(0).Length > 0)
             {
-                employee = db.Table<Employee>().Where(e => e.CompanyCode == rq.P(0)).ToList()
+                string company = rq.P(0);
+                employee = db.Table<Employee>().Where(e => e.CompanyCode == company).ToList()
                     .FirstOrDefault(e => HrData.Sha256Hex(e.UserName) == rq.P(1) && e.PasswordHash == rq.P(2));
                 if (employee == null) return InvalidUser();
             }
