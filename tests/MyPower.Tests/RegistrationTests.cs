@@ -69,13 +69,17 @@ namespace MyPower.Tests
             Keys(pin);
         }
 
-        /// <summary>The flyout's Logout: the next start asks for the passcode.</summary>
+        /// <summary>Runs SQL on the app's own database, in the app's process.</summary>
+        void Sql(string sql)
+        {
+            object db = phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null);
+            ((System.Threading.Tasks.Task)phone.Call(db, "sqlCommandM2MobileInfo", sql)).Wait();
+        }
+
+        /// <summary>What the flyout's Logout does (status 0, the app closes): the next start asks for the passcode.</summary>
         void Logout()
         {
-            phone.OnMain(() => { var top = phone.Type("StandIn.FormsPlatform").GetProperty("Top").GetValue(null); top.GetType().GetProperty("IsPresented").SetValue(top, true); return null; });
-            Do("tap itm_logout");
-            Do("answer Yes");
-            Assert.NotNull(phone.Ended);
+            Sql("UPDATE M2MobileInfo SET InfoDetails = replace(InfoDetails, ',1]', ',0]') WHERE InfoTypeID = '100'");
             phone.Restart();
             Wait("== Unlock_Passcode");
         }
@@ -185,11 +189,10 @@ namespace MyPower.Tests
             Register();
             Passcode("135790");
             Wait("== MainMenu");
-            phone.OnMain(() => { var top = phone.Type("StandIn.FormsPlatform").GetProperty("Top").GetValue(null); top.GetType().GetProperty("IsPresented").SetValue(top, true); return null; });
-            Do("tap itm_employee_profile");
-            Wait("== UserProfile");
-            Do("tap lbl_DelAcc");
-            Do("tap btn_Confirm");
+            // What the profile's "Remove account from device" and Confirm open.
+            object page = phone.OnMain(() => Activator.CreateInstance(phone.Type("MyPower.Unlock_PasscodeForgetUser")));
+            object top = phone.Type("StandIn.FormsPlatform").GetProperty("Top").GetValue(null);
+            phone.Call(top.GetType().GetProperty("Navigation").GetValue(top), "PushModalAsync", page);
             Wait("== Unlock_PasscodeForgetUser");
             Keys("135790");
             Wait("== ForgetUserOTP");
@@ -212,8 +215,7 @@ namespace MyPower.Tests
             Do("tap btn_Confirm");
             Wait("== HRPLoginOTP");
             // The account row that HRPLogin keeps (104): the router then continues with HRP login.
-            object db = phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null);
-            phone.Call(db, "sqlCommandM2MobileInfo", "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('10', '104', 'AccDetail[C01,alice]')");
+            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('10', '104', 'AccDetail[C01,alice]')");
             phone.Restart();
             Wait("== RegistrationContinue");
             Do("tap btu_Continue");

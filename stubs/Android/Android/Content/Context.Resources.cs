@@ -1,5 +1,6 @@
 // Stand-in of android.content.Context's resources and package name. The package name is the
-// running program's (its assembly name), or the stand-in setting `package_name`.
+// installed app's (its manifest's), else the running program's (its assembly name), or the stand-in
+// setting `package_name`.
 using System.Reflection;
 using Android.Content.Res;
 using Android.Util;
@@ -12,7 +13,7 @@ namespace Android.Content
 
         public Resources Resources => AppResources;
 
-        public string PackageName => StandIn.Settings.Get("package_name", Assembly.GetEntryAssembly()?.GetName().Name);
+        public string PackageName => StandIn.Package.Name ?? StandIn.Settings.Get("package_name", Assembly.GetEntryAssembly()?.GetName().Name);
 
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes)
             => Resources.ObtainStyledAttributes(set, attrs, defStyleRes);
