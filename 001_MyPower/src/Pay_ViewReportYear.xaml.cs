@@ -65,7 +65,7 @@ namespace MyPower
                 imgbt_IconRefresh.Margin = new Thickness(0, -10, 0, 0);
             }
 
-            var ls_QUERY = "select FilePathInfo as DataValue1,ProcComment as DataValue20 from m2taskactivitymember where FilePathInfo != ''";
+            var ls_QUERY = "select FilePathInfo as DataValue1,ProcComment as DataValue20 from m2taskactivitymember where FilePathInfo != \"\"";
             List<TmpSelect> res = Core_Function.Database.sqlCommandTmpSelect(ls_QUERY).Result;
             DateTime ldt_start = DateTime.Now;
             if (res.Count > 0)
