@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using SQLite;
 using StandIn;
 using Xunit;
@@ -22,7 +21,7 @@ namespace MyPower.Tests
         readonly HrServer server;
         readonly Phone phone;
         readonly List<string> requests = new List<string>();
-        readonly SQLiteConnection db;
+        SQLiteConnection db;
         Employee alice;
 
         public BackgroundTests()
@@ -31,20 +30,19 @@ namespace MyPower.Tests
             server.Log += line => { lock (requests) requests.Add(line); };
             server.Start();
             phone = Phone.Boot(Path.Combine(storage, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
-            db = new SQLiteConnection(Path.Combine(storage, "phone", "Documents", "MyPower.db3"));
         }
 
         public void Dispose()
         {
             phone.Dispose();
-            db.Dispose();
+            db?.Dispose();
             server.Dispose();
         }
 
         [Fact]
         public void AttendancePollComesEveryQuarterHourInTheShiftWindowElseEveryFourHours()
         {
-            Register("Calendar[Mode[Edit]],Document[Mode[No]]");
+            Register();
             ShiftAt(DateTime.Now); // its window: 2 h before to 4 h after
             Pass(15);
             Assert.True(Until(() => Polls() == 1)); // the first poll brings the day's shift
@@ -64,7 +62,7 @@ namespace MyPower.Tests
         [Fact]
         public void PendingStampsAreSentWithThePoll()
         {
-            Register("Calendar[Mode[Edit]],Document[Mode[No]]");
+            Register();
             string day = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", En), stamps = day + " 08:05W," + day + " 17:10W,,,,";
             // A corrected day, not submitted (the attendance page's IN-OUT row).
             db.Execute("INSERT INTO M2TaskActivity (ActivityTopic, ActivityDateFrom, ActivityDateTo, PropertyDataValue) VALUES ('IN-OUT', ?, ?, ?)", day, day, "WorkStampTime[" + stamps + "]");
@@ -77,8 +75,7 @@ namespace MyPower.Tests
         [Fact]
         public void ADocumentAddedOnTheServerIsInThePayslipListAfterFourHours()
         {
-            Register("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
-            db.Execute("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (99999, 1500, 'ENG')");
+            Register();
             string pdf = Path.Combine(storage, "slip.pdf"), year = DateTime.Now.Year.ToString(En);
             using (var doc = new PdfSharp.Pdf.PdfDocument()) { doc.AddPage(); doc.Save(pdf); }
             lock (server.Data) server.Data.AddDocument(alice, year + "-03", pdf);
@@ -100,7 +97,7 @@ namespace MyPower.Tests
         [Fact]
         public void DownloadsPastTheirRetentionAreDeletedOnTheFirstAndSixteenth()
         {
-            Register("Calendar[Mode[No]],Document[Mode[View],Share[No]]");
+            Register();
             string day = DateTime.Now.AddDays(-200).ToString("yyyy-MM-dd", En);
             string old = Download("old.pdf", day, "");       // kept the default 180 days
             string kept = Download("kept.pdf", day, "365");  // kept 365 days
@@ -111,17 +108,21 @@ namespace MyPower.Tests
             Assert.True(File.Exists(kept));
         }
 
-        /// <summary>Registers with the app's OTP request; the menu settings are the server's (row 1507).</summary>
-        void Register(string menu)
+        /// <summary>Registers through the start screens up to the passcode; the menu settings are the server's.</summary>
+        void Register()
         {
             alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
             server.Data.AddShift("C01", "D1", "DY", "08:00-17:00");
             server.Data.PlanShift(alice, "D1", "");
-            Type core = phone.Type("MyPower.Core_Function");
-            phone.OnMain(() => core.GetProperty("Database").GetValue(null)); // it makes its tables
-            Assert.True(Until(() => db.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE name = 'M2MobileInfo'") == 1));
-            Assert.Equal("", ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", server.IssueRegistrationOtp("C01", "alice"), "")).Result);
-            db.Execute("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (99992, 1507, ?)", "MobileAppFunc[Menu[" + menu + "]]");
+            phone.Do("tap btn_ENG");
+            phone.Do("tap btn_OTP");
+            phone.Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
+            phone.Do("tap btn_Confirm");
+            Assert.True(phone.WaitFor("== HRPLoginOTP"));
+            phone.Do("type edt_OTP_Code " + System.Text.RegularExpressions.Regex.Match(server.Sms.Last(), @"OTP: (\d{6})").Groups[1].Value);
+            phone.Do("tap btn_ConfirmOTP");
+            Assert.True(phone.WaitFor("== CreatePasscode"));
+            db = new SQLiteConnection(Path.Combine(storage, "phone", "Documents", "MyPower.db3"));
         }
 
         /// <summary>The shift on the server starts and ends at the given time.</summary>
