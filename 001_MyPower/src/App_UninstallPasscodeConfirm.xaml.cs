@@ -1,4 +1,3 @@
-using MyPower.Core;
 using System;
 using System.Collections.Generic;
 using Xamarin.Essentials;

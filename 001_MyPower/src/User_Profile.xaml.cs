@@ -1,9 +1,6 @@
 using ImageCircle.Forms.Plugin.Abstractions;
 using MyPower;
-using MyPower.Core_Function;
 using MyPower.DependencyServices;
-using MyPower.Main_Function;
-using MyPower.Models;
 using System;
 using System.IO;
 using System.Net.Http;
@@ -11,18 +8,13 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PowerMobileLibrary.Kernel.MobileFunc;
-using static PowerMobileLibrary.Kernel.SettingString;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using static MyPower.GlobalModel.GlobalModel;
 using Page = Xamarin.Forms.Page;
-using PowerMobileLibrary.Kernel;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using FlyoutPage = Xamarin.Forms.FlyoutPage;
 using GeoidHeights;
-using MyPower.Components._2_Mba;
-using PowerMobileLibrary.SpecialParameter;
-using FFImageLoading.Forms;
 
 namespace MyPower
 {

@@ -7,11 +7,11 @@ namespace MyPower
 {
     public partial class CreatePasscode : ContentPage { }
     public partial class RegistrationContinue : ContentPage { }
-    public partial class MainMenu : ContentPage { }
-    public partial class Mba_Regis_Navigation : ContentPage { }
     public partial class Unlock_Passcode : ContentPage { }
     public partial class DeviceRegistration : ContentPage { }
     public partial class Mba_Regis_OTPRegis : ContentPage { }
+    public partial class Unlock_PasscodeForgetUser : ContentPage { }
+    public partial class ViewReportYear : ContentPage { }
     public partial class DailyAttendance : ContentPage
     {
         public static string ConvertTimeZoneInOut(string ActivityDate, string ls_datetime, string ls_Type, string ls_Mode) => throw new NotImplementedException();

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace MilaTro.App_Final
+namespace MyPower.App_Final
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Contact_Admin : ContentPage
