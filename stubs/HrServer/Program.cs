@@ -12,6 +12,7 @@ namespace StandIn
   --employee  adds an employee (or sets the password and name of one)
   --otp       issues a registration OTP for an employee; it is printed as the SMS that brings it
   --document  adds a PDF document for an employee and a month
+  --menu COMPANY,USER,CALENDAR,CLOCKSTAMP,DOCUMENT,SHARE   an employee's menu (e.g. No,Detect,View,SecYes)
 While it runs, standard input takes: employee ..., otp ..., document ..., quit";
 
         static int Main(string[] args)
@@ -60,6 +61,7 @@ While it runs, standard input takes: employee ..., otp ..., document ..., quit";
                     else if (name == "otp" && f.Length == 2) server.IssueRegistrationOtp(f[0], f[1]);
                     else if (name == "document" && f.Length == 4)
                         server.Data.AddDocument(server.Data.FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]), f[2], f[3]);
+                    else if (server.Data.HomeCommand(name, value)) { }
                     else if (name != "data" && name != "port" && name != "socket-port" && name != "ntp-port") throw new ArgumentException(Usage);
                 }
                 return true;
