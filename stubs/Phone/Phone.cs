@@ -55,7 +55,7 @@ namespace StandIn
             process = (Dictionary<string, Delegate>)start.Invoke(null, null);
         }
 
-        /// <summary>Runs one command (tap, type, pick, back, answer, set, wait, quit) and returns the screen.</summary>
+        /// <summary>Runs one command (tap, type, pick, back, menu, answer, set, wait, quit) and returns the screen.</summary>
         public string Do(string command) => ((Func<string, string>)process["command"])(command);
 
         /// <summary>What the screen shows now.</summary>

@@ -72,6 +72,7 @@ namespace StandIn
                     case "type": UiThread.Invoke(() => Type(Find(name), rest)); break;
                     case "pick": UiThread.Invoke(() => Pick(Find(name), rest)); break;
                     case "back": UiThread.Invoke(Back); break;
+                    case "menu": UiThread.Invoke(() => ((FlyoutPage)FormsPlatform.Top).IsPresented = true); break;
                     case "answer": UiThread.Invoke(() => Answer(line.Substring(6).Trim())); break;
                     case "set": Settings.Set(name, rest.Length > 0 ? rest : null); break;
                     case "wait": Wait(line.Substring(4).Trim()); break;

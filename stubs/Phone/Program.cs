@@ -1,5 +1,5 @@
 // The phone as a program: `dotnet run --project stubs/Phone [-- --storage DIR]`; then type
-// commands (tap NAME, type NAME TEXT, pick NAME INDEX, back, answer TEXT, set NAME VALUE, wait TEXT, quit).
+// commands (tap NAME, type NAME TEXT, pick NAME INDEX, back, menu, answer TEXT, set NAME VALUE, wait TEXT, quit).
 using System;
 using System.IO;
 

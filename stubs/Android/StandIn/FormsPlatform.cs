@@ -34,9 +34,10 @@ namespace StandIn
         {
             application = app;
             var proxy = (NavigationProxy)typeof(Application).GetProperty("NavigationProxy", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(app);
-            proxy.Inner = modals;
+            // Dialogs first: the pages that the start pushes (queued until Inner is set) may have one pending.
             MessagingCenter.Subscribe<Page, AlertArguments>(modals, "Xamarin.SendAlert", (page, args) => Open(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(modals, "Xamarin.ShowActionSheet", (page, args) => Open(args));
+            proxy.Inner = modals;
             app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") Show(app.MainPage); };
             Show(app.MainPage);
         }

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using StandIn;
+using Xunit;
+
+namespace MyPower.Tests
+{
+    /// <summary>
+    /// A phone registered for alice (passcode 135792, English) that opens on the main menu, against
+    /// the HR server stand-in. The registration runs the app's own requests in the phone's process.
+    /// </summary>
+    public sealed class RegisteredPhone : IDisposable
+    {
+        readonly string dir = Directory.CreateTempSubdirectory("mypower-home-").FullName;
+        public HrServer Server { get; }
+        public Phone Phone { get; }
+        public string Documents => Path.Combine(dir, "phone", "Documents");
+
+        public RegisteredPhone(string menu = "Edit,Detect,View,SecYes")
+        {
+            Server = new HrServer(Path.Combine(dir, "server"));
+            Server.Start();
+            Server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            Server.Data.HomeCommand("menu", "C01,alice," + menu);
+            string otp = Server.IssueRegistrationOtp("C01", "alice");
+            Phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + Server.Port });
+            Phone.Do("tap btn_ENG");
+            Sql("SELECT * FROM M2MobileInfo");
+            Request("RGD1_OTP", otp);
+            Request("RGU1_OTP", otp);
+            string sms = Server.Sms.Last();
+            Request("RGU2", sms.Substring(sms.IndexOf("OTP: ") + 5, 6) + "," + otp);
+            // The rows that ConfirmPasscode and the language choice write.
+            string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('6', '101', 'ACCode[," + HrData.Sha256Hex("135792") + "]', '" + now + "')");
+            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('7', '100', 'ACStatus[LIn,Norm],ACVerify[" + now + "," + now + ",1]', '" + now + "')");
+            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('9', '1500', 'ENG', '" + now + "')");
+            Phone.Restart();
+        }
+
+        public string Request(string mode, string verb) =>
+            ((Task<string>)Phone.Call(Phone.Type("MyPower.Core_Function"), "SetupRequest", mode, verb, "")).Result;
+
+        /// <summary>Runs the app's SQL in its process (retried until the app has made its tables).</summary>
+        public List<string> Sql(string sql)
+        {
+            object db = Phone.OnMain(() => Phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null));
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    var task = (Task)Phone.Call(db, "sqlCommandM2MobileInfo", sql);
+                    task.Wait();
+                    return ((System.Collections.IEnumerable)task.GetType().GetProperty("Result").GetValue(task)).Cast<object>()
+                        .Select(r => (string)r.GetType().GetProperty("InfoDetails").GetValue(r)).ToList();
+                }
+                catch (AggregateException) when (i < 50) { Thread.Sleep(100); }
+            }
+        }
+
+        public void Keys(string digits)
+        {
+            foreach (char d in digits) Phone.Do("tap bt_" + d);
+        }
+
+        /// <summary>Taps the main menu's refresh and waits until its loading pop-up has gone.</summary>
+        public string Refresh()
+        {
+            string screen = Phone.Do("tap imgbt_Refresh");
+            for (int i = 0; i < 100 && screen.Contains("pop_activity"); i++, Thread.Sleep(100)) screen = Phone.Screen;
+            return screen;
+        }
+
+        public void Dispose()
+        {
+            Phone.Dispose();
+            Server.Dispose();
+        }
+    }
+
+    public class HomeTests
+    {
+        [Fact]
+        public void MainMenuShowsTheUserAndTheTilesTheServerAllowsThenLogsOut()
+        {
+            using var home = new RegisteredPhone("Edit,Detect,No,No");
+            string screen = home.Refresh();
+            Assert.Contains("lbl_NameofUser: Label \"Alice Example\"", screen);
+            Assert.Contains("mnu_calendar: StackLayout\n", screen);
+            Assert.Contains("mnu_document: StackLayout (disabled)", screen);
+            home.Phone.Do("menu");
+            Assert.Contains("[alert] : Do you want to Logout and close myPower ? [Yes | No]", home.Phone.Do("tap itm_logout"));
+            home.Phone.Do("answer Yes");
+            Assert.NotNull(home.Phone.Ended);
+            home.Phone.Restart();
+            Assert.Contains("== Unlock_Passcode", home.Phone.Screen);
+        }
+
+        [Fact]
+        public void ProfilePhotoIsPickedAndSaved()
+        {
+            using var home = new RegisteredPhone();
+            string photo = Path.Combine(home.Documents, "..", "picked.png");
+            File.WriteAllBytes(photo, new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
+            home.Phone.Do("menu");
+            Assert.Contains("lbl_DisplaynameShow: Label \"Alice Example\"", home.Phone.Do("tap itm_employee_profile"));
+            home.Phone.Do("set photo " + photo);
+            home.Phone.Do("tap Img_Settings");
+            Assert.Contains("[alert] : Save Completed [OK]", home.Phone.Do("tap btn_Save"));
+            Assert.Equal(File.ReadAllBytes(photo), File.ReadAllBytes(Path.Combine(home.Documents, "ImageProfile.png")));
+        }
+
+        [Fact]
+        public void PasscodeChangesOldNewConfirm()
+        {
+            using var home = new RegisteredPhone();
+            home.Phone.Do("menu");
+            home.Phone.Do("tap itm_settings");
+            home.Phone.Do("tap FrameChangePasscode");
+            home.Keys("135792");
+            Assert.True(home.Phone.WaitFor("== ChangePasscodeCreate"));
+            home.Keys("246801");
+            Assert.True(home.Phone.WaitFor("== ChangePasscodeConfirm"));
+            home.Keys("246801");
+            Assert.True(home.Phone.WaitFor("== AppSettings"));
+            Assert.Equal("ACCode[," + HrData.Sha256Hex("246801") + "]", home.Sql("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '101'").Single());
+        }
+
+        [Fact]
+        public void LanguageSwitchChangesSettingsAndMenu()
+        {
+            using var home = new RegisteredPhone();
+            home.Phone.Do("menu");
+            home.Phone.Do("tap itm_settings");
+            Assert.Contains("[alert] : Do you want to change the language ? [Yes | No]", home.Phone.Do("tap lbl_THA"));
+            Assert.Contains("lbl_Heading: Label \"ตั้งค่า\"", home.Phone.Do("answer Yes"));
+            Assert.Contains("lbl_Attendance: Label \"ลงเวลาทำงาน\"", home.Phone.Do("tap Img_Back"));
+        }
+
+        [Fact]
+        public void MenuRecordGivesTheFourModes()
+        {
+            using var home = new RegisteredPhone("View,Manual,View,SecYes");
+            Type app = home.Phone.Type("MyPower.App");
+            home.Phone.OnMain(() => app.GetMethod("setMenu").Invoke(null, null));
+            Assert.Equal(new[] { "View", "Manual", "View", "SecYes" },
+                new[] { "ls_CaendarMode", "ls_CaendarClockStamp", "ls_DocumentMode", "ls_DocumentShare" }.Select(f => (string)app.GetField(f).GetValue(null)));
+        }
+
+        [Fact]
+        public void DisconnectedDeviceIsWipedAndClosed()
+        {
+            using var home = new RegisteredPhone();
+            var device = home.Server.Data.Devices().Single();
+            device.Active = false;
+            home.Server.Data.Db.Update(device);
+            Assert.Contains("E106", home.Request("MNTF", ""));
+            home.Phone.Restart();
+            Assert.Contains("[alert] : Your devices has been disconnected. Please re-gister. [OK]", home.Phone.Screen);
+            home.Phone.Do("answer OK");
+            Assert.NotNull(home.Phone.Ended);
+            Assert.Empty(Directory.GetFiles(home.Documents));
+        }
+    }
+}
