@@ -14,7 +14,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Page = Xamarin.Forms.Page;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 using FlyoutPage = Xamarin.Forms.FlyoutPage;
-using GeoidHeights;
 
 namespace MyPower
 {
