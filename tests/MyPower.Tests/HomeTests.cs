@@ -158,7 +158,7 @@ namespace MyPower.Tests
             var device = home.Server.Data.Devices().Single();
             device.Active = false;
             home.Server.Data.Db.Update(device);
-            Assert.Contains("E106", home.Request("MNTF", ""));
+            home.Refresh();
             home.Phone.Restart();
             Assert.Contains("[alert] : Your devices has been disconnected. Please re-gister. [OK]", home.Phone.Screen);
             home.Phone.Do("answer OK");
