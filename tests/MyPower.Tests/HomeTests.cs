@@ -38,6 +38,7 @@ namespace MyPower.Tests
             string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('6', '101', 'ACCode[," + HrData.Sha256Hex("135792") + "]', '" + now + "')");
             Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('7', '100', 'ACStatus[LIn,Norm],ACVerify[" + now + "," + now + ",1]', '" + now + "')");
+            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('8', '200', 'BioFlag[0]', '" + now + "')");
             Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('9', '1500', 'ENG', '" + now + "')");
             Phone.Restart();
         }
@@ -131,11 +132,14 @@ namespace MyPower.Tests
         }
 
         [Fact]
-        public void LanguageSwitchChangesSettingsAndMenu()
+        public void SettingsSwitchFingerprintAndLanguage()
         {
             using var home = new RegisteredPhone();
+            home.Phone.Do("set fingerprint match");
             home.Phone.Do("menu");
-            home.Phone.Do("tap itm_settings");
+            Assert.Contains("lbl_Version: Label \"Version 2.01.001\"", home.Phone.Do("tap itm_settings"));
+            Assert.Contains("ChangeFinger: Switch on", home.Phone.Do("tap ChangeFinger"));
+            Assert.Equal("BioFlag[1]", home.Sql("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '200'").Single());
             Assert.Contains("[alert] : Do you want to change the language ? [Yes | No]", home.Phone.Do("tap lbl_THA"));
             Assert.Contains("lbl_Heading: Label \"ตั้งค่า\"", home.Phone.Do("answer Yes"));
             Assert.Contains("lbl_Attendance: Label \"ลงเวลาทำงาน\"", home.Phone.Do("tap Img_Back"));
