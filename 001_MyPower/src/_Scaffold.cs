@@ -11,7 +11,6 @@ namespace MyPower
     public partial class DeviceRegistration : ContentPage { }
     public partial class Mba_Regis_OTPRegis : ContentPage { }
     public partial class Unlock_PasscodeForgetUser : ContentPage { }
-    public partial class ViewReportYear : ContentPage { }
 }
 namespace MyPower.App_Final
 {
