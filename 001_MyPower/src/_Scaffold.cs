@@ -3,15 +3,6 @@
 using System;
 using Xamarin.Forms;
 
-namespace MyPower
-{
-    public partial class CreatePasscode : ContentPage { }
-    public partial class RegistrationContinue : ContentPage { }
-    public partial class Unlock_Passcode : ContentPage { }
-    public partial class DeviceRegistration : ContentPage { }
-    public partial class Mba_Regis_OTPRegis : ContentPage { }
-    public partial class Unlock_PasscodeForgetUser : ContentPage { }
-}
 namespace MyPower.App_Final
 {
     public partial class Lev_Request : ContentPage
