@@ -10,8 +10,8 @@ using Xunit;
 namespace MyPower.Tests
 {
     /// <summary>
-    /// A phone registered for alice (passcode 135792, English) that opens on the main menu, against
-    /// the HR server stand-in. The registration runs the app's own requests in the phone's process.
+    /// A phone registered for alice on its screens (English, passcode 135792), on the main menu,
+    /// against the HR server stand-in.
     /// </summary>
     public sealed class RegisteredPhone : IDisposable
     {
@@ -26,41 +26,30 @@ namespace MyPower.Tests
             Server.Start();
             Server.AddEmployee("C01", "alice", "secret", "Alice Example");
             Server.Data.HomeCommand("menu", "C01,alice," + menu);
-            string otp = Server.IssueRegistrationOtp("C01", "alice");
             Phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + Server.Port });
             Phone.Do("tap btn_ENG");
-            Sql("SELECT * FROM M2MobileInfo");
-            Request("RGD1_OTP", otp);
-            Request("RGU1_OTP", otp);
+            Phone.Do("tap btn_OTP");
+            Phone.Do("type ety_OTP " + Server.IssueRegistrationOtp("C01", "alice"));
+            Phone.Do("tap btn_Confirm");
+            Assert.True(Phone.WaitFor("== HRPLoginOTP"));
             string sms = Server.Sms.Last();
-            Request("RGU2", sms.Substring(sms.IndexOf("OTP: ") + 5, 6) + "," + otp);
-            // The rows that ConfirmPasscode and the language choice write.
-            string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('6', '101', 'ACCode[," + HrData.Sha256Hex("135792") + "]', '" + now + "')");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('7', '100', 'ACStatus[LIn,Norm],ACVerify[" + now + "," + now + ",1]', '" + now + "')");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('8', '200', 'BioFlag[0]', '" + now + "')");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails, InfoDatetime) VALUES ('9', '1500', 'ENG', '" + now + "')");
-            Phone.Restart();
+            Phone.Do("type edt_OTP_Code " + sms.Substring(sms.IndexOf("OTP: ") + 5, 6));
+            Phone.Do("tap btn_ConfirmOTP");
+            Assert.True(Phone.WaitFor("== CreatePasscode"));
+            Keys("135792");
+            Assert.True(Phone.WaitFor("== ConfirmPasscode"));
+            Keys("135792");
+            Assert.True(Phone.WaitFor("== MainMenu"));
         }
 
-        public string Request(string mode, string verb) =>
-            ((Task<string>)Phone.Call(Phone.Type("MyPower.Core_Function"), "SetupRequest", mode, verb, "")).Result;
-
-        /// <summary>Runs the app's SQL in its process (retried until the app has made its tables).</summary>
+        /// <summary>Runs the app's SQL in its process; the InfoDetails of the rows.</summary>
         public List<string> Sql(string sql)
         {
             object db = Phone.OnMain(() => Phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null));
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    var task = (Task)Phone.Call(db, "sqlCommandM2MobileInfo", sql);
-                    task.Wait();
-                    return ((System.Collections.IEnumerable)task.GetType().GetProperty("Result").GetValue(task)).Cast<object>()
-                        .Select(r => (string)r.GetType().GetProperty("InfoDetails").GetValue(r)).ToList();
-                }
-                catch (AggregateException) when (i < 50) { Thread.Sleep(100); }
-            }
+            var task = (Task)Phone.Call(db, "sqlCommandM2MobileInfo", sql);
+            task.Wait();
+            return ((System.Collections.IEnumerable)task.GetType().GetProperty("Result").GetValue(task)).Cast<object>()
+                .Select(r => (string)r.GetType().GetProperty("InfoDetails").GetValue(r)).ToList();
         }
 
         public void Keys(string digits)
@@ -116,7 +105,7 @@ namespace MyPower.Tests
         }
 
         [Fact]
-        public void PasscodeChangesOldNewConfirm()
+        public void PasscodeChangesOldNewConfirmThenUnlocks()
         {
             using var home = new RegisteredPhone();
             home.Phone.Do("menu");
@@ -128,7 +117,16 @@ namespace MyPower.Tests
             Assert.True(home.Phone.WaitFor("== ChangePasscodeConfirm"));
             home.Keys("246801");
             Assert.True(home.Phone.WaitFor("== AppSettings"));
-            Assert.Equal("ACCode[," + HrData.Sha256Hex("246801") + "]", home.Sql("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '101'").Single());
+            home.Phone.Do("tap Img_Back");
+            home.Phone.Do("menu");
+            home.Phone.Do("tap itm_logout");
+            home.Phone.Do("answer Yes");
+            home.Phone.Restart();
+            Assert.True(home.Phone.WaitFor("== Unlock_Passcode"));
+            home.Keys("135792");
+            Assert.True(home.Phone.WaitFor("lbl_ShowError: Label"));
+            home.Keys("246801");
+            Assert.True(home.Phone.WaitFor("== MainMenu"));
         }
 
         [Fact]
