@@ -3,12 +3,6 @@
 using System;
 using Xamarin.Forms;
 
-namespace MyPower
-{
-    public partial class MainMenu : ContentPage { }
-    public partial class Mba_Regis_Navigation : ContentPage { }
-    public partial class UserProfile : ContentPage { }
-}
 namespace MyPower.App_Final
 {
     public partial class Lev_Request : ContentPage

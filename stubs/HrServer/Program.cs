@@ -14,6 +14,7 @@ namespace StandIn
   --document  adds a PDF document for an employee and a month
   --area COMPANY,NAME,LAT:LON:ALT,RADIUS   a work area;  --shift COMPANY,CODE,KIND,HH:mm-HH:mm[,...]   a shift
   --plan COMPANY,USER,CODE[,DAYSOFF]       an employee's shift (days off default: Saturday Sunday)
+  --menu COMPANY,USER,CALENDAR,CLOCKSTAMP,DOCUMENT,SHARE   an employee's menu (e.g. No,Detect,View,SecYes)
 While it runs, standard input takes: employee ..., otp ..., document ..., quit";
 
         static int Main(string[] args)
@@ -63,6 +64,7 @@ While it runs, standard input takes: employee ..., otp ..., document ..., quit";
                     else if (name == "document" && f.Length == 4)
                         server.Data.AddDocument(server.Data.FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]), f[2], f[3]);
                     else if (server.Data.AttendanceCommand(name, f)) { }
+                    else if (server.Data.HomeCommand(name, value)) { }
                     else if (name != "data" && name != "port" && name != "socket-port" && name != "ntp-port") throw new ArgumentException(Usage);
                 }
                 return true;
