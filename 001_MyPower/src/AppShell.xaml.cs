@@ -12,7 +12,7 @@ namespace MyPower
         {
             InitializeComponent();
 
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             // Throws if no platform registers IStatusBarStyleManager. The ARGB value is opaque
             // OrangeRed, matching the Shell background.
             DependencyService.Get<IStatusBarStyleManager>().SetColoredStatusBar("#FFFF4500");
