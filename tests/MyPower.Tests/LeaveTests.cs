@@ -35,25 +35,29 @@ namespace MyPower.Tests
             phone.Do("tap btn_ENG");
             var core = phone.Type("MyPower.Core_Function");
             string otp = server.IssueRegistrationOtp("C01", "alice"), reg = null;
-            // The app creates its tables without waiting: the request waits for them.
-            for (int i = 0; reg == null; i++)
+            for (int i = 0; reg == null; i++) // the app creates its tables without waiting
                 try { reg = ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", otp, "")).Result; }
                 catch (AggregateException) when (i < 50) { System.Threading.Thread.Sleep(100); }
             Assert.Equal("", reg);
-            // The language the registration page keeps (row 1500).
-            phone.Call(core.GetProperty("Database").GetValue(null), "sqlCommandInsertM2MobileInfo", "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99999', '1500', 'ENG')");
-            OpenForm();
+            // The rows the registration and user screens leave: language, menu settings.
+            foreach (string row in new[] { "'99999', '1500', 'ENG'", "'99992', '1507', 'MobileAppFunc[Menu[Calendar[Mode[Edit],InOut[ClockStamp[Manual],Mode[Edit]],Leave[Mode[Yes]]]]]'", "'99997', '1502', '0'" })
+                phone.Call(core.GetProperty("Database").GetValue(null), "sqlCommandInsertM2MobileInfo", "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (" + row + ")");
         }
 
         public void Dispose() { phone.Dispose(); server.Dispose(); }
 
-        /// <summary>Opens the leave form for today, as the daily attendance page's leave button does.</summary>
-        void OpenForm() => phone.OnMain(() =>
+        /// <summary>Opens daily attendance as the main menu does, then its leave button: the leave form of today.</summary>
+        void OpenForm()
         {
-            var app = phone.Type("Xamarin.Forms.Application");
-            dynamic nav = ((dynamic)app.GetProperty("Current").GetValue(null)).MainPage.Navigation;
-            return nav.PushModalAsync((dynamic)Activator.CreateInstance(phone.Type("MyPower.App_Final.Lev_Request"), "0", Today, "Attn", "0", "No"));
-        });
+            phone.Call(phone.Type("MyPower.App"), "setMenu");
+            phone.OnMain(() =>
+            {
+                dynamic nav = ((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
+                return nav.PushModalAsync((dynamic)Activator.CreateInstance(phone.Type("MyPower.DailyAttendance")));
+            });
+            Assert.True(phone.WaitFor("request_Leave"));
+            Assert.Contains("== Lev_Request ==", phone.Do("tap request_Leave"));
+        }
 
         /// <summary>Taps the named view in a row of a list (the phone's commands reach only the page's own fields).</summary>
         void TapInRow(string list, int row, string name)
@@ -84,14 +88,15 @@ namespace MyPower.Tests
         [Fact]
         public void RequestWithReasonAndAttachmentReachesTheListAndTheServer()
         {
+            OpenForm();
             Do("tap Radio_Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
             Assert.Contains("[alert] : Request sent", phone.Screen);
             Do("answer OK");
             var sent = Requests().Single(r => r.DateFrom == Today);
             Assert.Equal(("V01", "Waiting", "Requested", "family trip"), (sent.Code, sent.State, sent.Status, sent.Reason));
-            var file = server.Data.LeaveFiles(alice).Single();
+            var file = server.Data.ReceivedFiles().Single();
             Assert.StartsWith(file.Name + ",", sent.Files);
-            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(server.Data.LeaveFilePath(file)));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(file.Path));
             string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
             Assert.Contains("myList_" + quarter + ": ListView (1 rows)", Do("tap Lev_List", "tap imgbtn_" + quarter));
         }
@@ -99,6 +104,7 @@ namespace MyPower.Tests
         [Fact]
         public void DraftIsSentLater()
         {
+            OpenForm();
             Do("tap Radio_Vacation", "type edt_reason later", "tap btn_Drafe", "answer ok");
             Assert.Empty(Requests().Where(r => r.DateFrom == Today));
             phone.Restart();
@@ -113,6 +119,7 @@ namespace MyPower.Tests
         [Fact]
         public void RequestsAreEditedCancelledAndDeleted()
         {
+            OpenForm();
             string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
             Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List");
             TapInRow("myList_draft", 0, "imb_De");
@@ -132,6 +139,7 @@ namespace MyPower.Tests
         [Fact]
         public void ListShowsTheChosenYear()
         {
+            OpenForm();
             Assert.Contains("Picker_Year: Picker \"" + Year + "\" of [" + Year + " | " + (Year - 1) + " | " + (Year - 2) + "]", Do("tap Lev_List"));
             Assert.Contains("lbl_Nodata", Do("pick Picker_Year 1"));
             Assert.Contains("myList_Q1: ListView (1 rows)", Do("pick Picker_Year 0", "tap imgbtn_Q1"));
@@ -140,6 +148,7 @@ namespace MyPower.Tests
         [Fact]
         public void SummaryShowsWhatWasTakenOfTheServersBalance()
         {
+            OpenForm();
             Assert.Contains("lbl_InfoRequest: Label \"Vacation:    2  Day\"", Do("tap Lev_Sum"));
             Assert.Contains("lbl_InfoRequest3: Label \"2  Day\"", Do("pick Picker_Type 0"));
         }
@@ -147,6 +156,7 @@ namespace MyPower.Tests
         [Fact]
         public void InformationShowsTypesAndApprovers()
         {
+            OpenForm();
             string screen = Do("tap Lev_Info");
             Assert.Contains("lbl_Name: Label \"\t-\tSomchai\"", screen);
             Assert.Contains("lbl_ConditionAll: Label \"\t-\tVacation\\n\t-\tSick\\n\t-\tBusiness\"", screen);
@@ -155,6 +165,7 @@ namespace MyPower.Tests
         [Fact]
         public void AttachmentOpensInTheViewer()
         {
+            OpenForm();
             Do("set file " + pdf, "tap img_Doc2");
             Assert.Contains("== App_ViewRequestPDF ==", Do("tap img_View2"));
             object page = phone.OnMain(() => ((IEnumerable<object>)((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation.ModalStack).Last());
@@ -166,6 +177,7 @@ namespace MyPower.Tests
         [Fact]
         public void NoRightLeftHidesTheForm()
         {
+            OpenForm();
             string screen = Do("tap Radio_Sick");
             Assert.Contains("lbl_View: Label \"Right Expired\"", screen);
             Assert.Contains("lbl_TotalBalance: Label \":    0 Day\"", screen);
@@ -175,6 +187,7 @@ namespace MyPower.Tests
         [Fact]
         public void SecondLeaveOnTheSameDayIsRefused()
         {
+            OpenForm();
             Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK");
             OpenForm();
             Assert.Contains("[alert] : Can't draft", Do("tap Radio_Business", "type edt_reason flu", "tap btn_Drafe"));
@@ -185,12 +198,23 @@ namespace MyPower.Tests
         [Fact]
         public void DraftOfADayIsReplaced()
         {
+            OpenForm();
             Do("tap Radio_Vacation", "type edt_reason a", "tap btn_Drafe", "answer ok");
             OpenForm();
             Assert.Contains("[alert] : draft complete", Do("tap Radio_Vacation", "type edt_reason b", "tap btn_Drafe"));
             Assert.Contains("myList_draft: ListView (1 rows)", Do("answer ok", "tap Lev_List"));
             TapInRow("myList_draft", 0, "imb_View");
             Assert.Contains("edt_reason: Editor \"b\"", phone.Screen);
+        }
+
+        [Fact]
+        public void WorkDayLeaveIsRefusedOnADayOff()
+        {
+            server.Data.PlanShift(alice, "D1", DateTime.Now.DayOfWeek.ToString());
+            foreach (var c in new[] { "leavetype C01,W01,ลาพิเศษ,Special,WorkDay", "leaveright C01,alice,W01,3" })
+                server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
+            OpenForm();
+            Assert.Contains("[alert] : this type of leave cannot be taken on holidays.", Do("pick Picker_Type 0"));
         }
 
         [Fact]

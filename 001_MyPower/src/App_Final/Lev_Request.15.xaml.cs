@@ -91,7 +91,7 @@ namespace MyPower.App_Final
                 {
                     clientSocket.Connect(server, port);
                     NetworkStream serverStream = clientSocket.GetStream();
-                    string ConnectString = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X11,0000,Parm[" + Path.GetExtension(ls_Name) + "," + lb_File.Length + "," + ls_Name + "," + lb_File.Length + "]]";
+                    string ConnectString = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X11,0000,Parm[.pdf," + lb_File.Length + "," + ls_Name + "," + lb_File.Length + "]]";
                     byte[] outStream = Encoding.UTF8.GetBytes(Core_Function.getCypherText(ConnectString));
                     serverStream.Write(outStream, 0, outStream.Length);
                     byte[] numArray = new byte[clientSocket.ReceiveBufferSize];
