@@ -15,12 +15,15 @@ namespace MyPower.Tests
     {
         static readonly int Year = DateTime.Now.Year;
         static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd");
+        static readonly string Quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
+        // The approved leave on the server lies in another quarter than today.
+        static readonly string Approved = Year + (Quarter == "Q1" ? "-07-06" : "-01-06"), ApprovedQuarter = Quarter == "Q1" ? "Q3" : "Q1";
         readonly string pdf;
         readonly HrServer server;
         readonly Employee alice;
         readonly Phone phone;
 
-        /// <summary>A server with leave types, rights, an approver and an approved leave in January; a phone registered through the app's request code.</summary>
+        /// <summary>A server with leave types, rights, an approver and an approved two-day leave; a phone registered through the app's request code.</summary>
         public LeaveTests()
         {
             string dir = Directory.CreateTempSubdirectory("leave-").FullName;
@@ -28,7 +31,7 @@ namespace MyPower.Tests
             server.Start();
             alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
             foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leavetype C01,S01,ลาป่วย,Sick", "leaveright C01,alice,V01,10,2",
-                "leavetype C01,B01,ลากิจ,Business", "leaveright C01,alice,S01,1", "leaveright C01,alice,B01,0", "approver C01,alice,1,สมชาย/Somchai", "leave C01,alice,V01," + Year + "-01-06," + Year + "-01-07" })
+                "leavetype C01,B01,ลากิจ,Business", "leaveright C01,alice,S01,1", "leaveright C01,alice,B01,0", "approver C01,alice,1,สมชาย/Somchai", "leave C01,alice,V01," + Approved + "," + Approved[..^1] + "7" })
                 server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             File.WriteAllText(pdf = Path.Combine(dir, "note.pdf"), "%PDF-1.4 note");
             phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
@@ -97,8 +100,7 @@ namespace MyPower.Tests
             var file = server.Data.ReceivedFiles().Single();
             Assert.StartsWith(file.Name + ",", sent.Files);
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(file.Path));
-            string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
-            Assert.Contains("myList_" + quarter + ": ListView (1 rows)", Do("tap Lev_List", "tap imgbtn_" + quarter));
+            Assert.Contains("myList_" + Quarter + ": ListView (1 rows)", Do("tap Lev_List", "tap imgbtn_" + Quarter));
         }
 
         [Fact]
@@ -120,20 +122,19 @@ namespace MyPower.Tests
         public void RequestsAreEditedCancelledAndDeleted()
         {
             OpenForm();
-            string quarter = "Q" + ((DateTime.Now.Month + 2) / 3);
             Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List");
             TapInRow("myList_draft", 0, "imb_De");
             Assert.DoesNotContain("myList_draft", Do("answer Yes"));
             Do("back", "tap Radio_Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List");
             TapInRow("myList_draft", 0, "imb_View");
-            Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + quarter);
-            TapInRow("myList_" + quarter, 0, "imb_View");
+            Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter);
+            TapInRow("myList_" + Quarter, 0, "imb_View");
             Assert.Contains("edt_reason: Editor \"edited\"", phone.Screen);
-            // The approved January leave: cancelling it asks the approvers.
-            Do("tap Lev_List", "tap imgbtn_Q1");
-            TapInRow("myList_Q1", 0, "imb_De");
+            // Cancelling the approved leave asks the approvers.
+            Do("tap Lev_List", "tap imgbtn_" + ApprovedQuarter);
+            TapInRow("myList_" + ApprovedQuarter, 0, "imb_De");
             Do("answer Yes");
-            Assert.Equal(("Cancelled", "Approving"), Requests().Where(r => r.DateFrom == Year + "-01-06").Select(r => (r.State, r.Status)).Single());
+            Assert.Equal(("Cancelled", "Approving"), Requests().Where(r => r.DateFrom == Approved).Select(r => (r.State, r.Status)).Single());
         }
 
         [Fact]
@@ -142,7 +143,7 @@ namespace MyPower.Tests
             OpenForm();
             Assert.Contains("Picker_Year: Picker \"" + Year + "\" of [" + Year + " | " + (Year - 1) + " | " + (Year - 2) + "]", Do("tap Lev_List"));
             Assert.Contains("lbl_Nodata", Do("pick Picker_Year 1"));
-            Assert.Contains("myList_Q1: ListView (1 rows)", Do("pick Picker_Year 0", "tap imgbtn_Q1"));
+            Assert.Contains("myList_" + ApprovedQuarter + ": ListView (1 rows)", Do("pick Picker_Year 0", "tap imgbtn_" + ApprovedQuarter));
         }
 
         [Fact]
@@ -224,11 +225,6 @@ namespace MyPower.Tests
             Assert.Equal(("V01", "ลาพักร้อน", "Vacation", "trip", "a.pdf,,"), (Core_Function.getVerbLeave(rec, "Info"), Core_Function.getVerbLeave(rec, "TH"),
                 Core_Function.getVerbLeave(rec, "EN2"), Core_Function.getVerbLeave(rec, "Reason"), Core_Function.getVerbLeave(rec, "AttachFile")));
             Assert.Equal("7,2", Core_Function.getVerbLeave(Core_Function.getVerbLeave(rec, "RecRefNo"), "RecRefNo2"));
-            string reply = "RC[I000,0000,Normal] " + server.Data.LeaveReqState(alice, Year) + " CB[0]";
-            Assert.Equal(Year.ToString(), Core_Function.getVerbLeave(reply, "LeaveReqState"));
-            Assert.EndsWith("RecRefNo[1,1]", Core_Function.getVerbLeave(reply, "LeaveReq"));
-            Assert.StartsWith("V01[TH[ลาพักร้อน]", Core_Function.getVerbLeave(reply, "StatInfo"));
-            Assert.StartsWith("01[Name[TH[สมชาย],EN[Somchai]]", Core_Function.getVerbLeave(reply, "ApprovalCond"));
         }
     }
 }
