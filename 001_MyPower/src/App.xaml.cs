@@ -21,7 +21,6 @@ namespace MyPower
         /// <summary>A day handed to the attendance page to open.</summary>
         public static string SendRcvDate = "";
         public static string ls_FolderPath;
-        public static string Flag_language = "";
         public static bool StatusRequest;
 
         public App()

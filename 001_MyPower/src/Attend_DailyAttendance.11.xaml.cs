@@ -11,6 +11,8 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 
 using PowerMobileLib;
 

@@ -1,3 +1,5 @@
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 using static MyPower.Core_Function;
 using PowerMobileLib;
 using System;

@@ -1,4 +1,6 @@
 using Matcha.BackgroundService;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 using static MyPower.Core_Function;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Plugin.Fingerprint;
 using System;
 using System.Collections.Generic;
 using System.Linq;

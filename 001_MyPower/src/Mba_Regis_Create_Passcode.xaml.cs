@@ -4,7 +4,8 @@ using MyPower.DependencyServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using VisualElement = Xamarin.Forms.VisualElement;
 using Xamarin.Forms.Xaml;
 using Visual = Xamarin.Forms.VisualElement;
 

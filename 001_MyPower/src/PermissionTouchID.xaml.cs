@@ -4,7 +4,9 @@ using System.Threading.Tasks;
 using BiometricAuthentication;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using FlyoutPage = Xamarin.Forms.FlyoutPage;
 using Xamarin.Forms.Xaml;
 
 namespace MyPower

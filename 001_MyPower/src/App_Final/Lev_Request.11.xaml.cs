@@ -1,3 +1,5 @@
+using ImageCircle.Forms.Plugin.Abstractions;
+using Plugin.Fingerprint;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System;

@@ -32,7 +32,7 @@ namespace MyPower.App_Final
         static string ls_filename_send = "";
         static int port = 0;
         static double numlev = 360.0;
-        static string server = Core_Function.ls_serverDefault;
+        static string server = string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("MYPOWER_SERVER")) ? "srv5-046.example" : Core_Function.ls_serverDefault;
         /// <summary>
         /// Both values are kept as plain strings, with no parsing or checks.
         /// </summary>

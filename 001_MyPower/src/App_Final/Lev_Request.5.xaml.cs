@@ -1,3 +1,4 @@
+using ImageCircle.Forms.Plugin.Abstractions;
 using PowerMobileLib;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using System.Net.Sockets;
 using System.Runtime.Serialization;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
+using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 

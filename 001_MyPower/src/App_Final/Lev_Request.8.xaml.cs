@@ -5,6 +5,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using PowerMobileLib;
 using System.Threading.Tasks;
+using ImageCircle.Forms.Plugin.Abstractions;
 using System.IO.Compression;
 using PdfSharp.Fonts;
 using PdfSharp.Pdf;

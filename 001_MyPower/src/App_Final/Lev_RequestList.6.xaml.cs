@@ -1,4 +1,6 @@
 using Xamarin.Forms;
+using Plugin.Fingerprint.Abstractions;
+using Plugin.Fingerprint;
 
 namespace MyPower.App_Final
 {

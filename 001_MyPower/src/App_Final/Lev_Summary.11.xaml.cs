@@ -7,6 +7,8 @@ using System.Transactions;
 using SQLite;
 using Matcha.BackgroundService;
 using PowerMobileLib;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 using Path = System.IO.Path;
 namespace MyPower.App_Final
 {

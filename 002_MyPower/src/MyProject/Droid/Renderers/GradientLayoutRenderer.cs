@@ -2,6 +2,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using MyPower.Renderers;
 using Android.Content;
+using Android.Graphics.Drawables;
 using Android.Graphics;
 
 

@@ -3,6 +3,7 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 using Xamarin.Forms;
+using Android.Graphics.Drawables;
 
 [assembly: ExportRenderer(typeof(GradientButton), typeof(MyUIDemo.Droid.CustomRenderer.GradientButtonRenderer))]
 namespace MyUIDemo.Droid.CustomRenderer
