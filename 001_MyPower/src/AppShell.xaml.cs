@@ -2,6 +2,7 @@ using MyPower.DependencyServices;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Xamarin.Forms.Xaml;
 
 namespace MyPower
@@ -12,7 +13,7 @@ namespace MyPower
         {
             InitializeComponent();
 
-            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
             // Throws if no platform registers IStatusBarStyleManager. The ARGB value is opaque
             // OrangeRed, matching the Shell background.
             DependencyService.Get<IStatusBarStyleManager>().SetColoredStatusBar("#FFFF4500");

@@ -57,7 +57,7 @@ namespace MyPower
         private static string action = "ReqMobileService";
         private static string soapAction = "http://tempuri.org/ISaSHostServiceC/ReqMobileService";
         private static Dictionary<string, string> parms = new Dictionary<string, string>();
-        public static CultureInfo ls_Culture = new CultureInfo("en-US");
+        private static CultureInfo ls_Culture = new CultureInfo("en-US");
 
         /// <summary>
         /// Returns the top-level comma-separated argument at position index inside the first

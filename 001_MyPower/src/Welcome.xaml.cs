@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 
 using System.Net.Http;
@@ -26,7 +27,7 @@ namespace MyPower
         public Welcome()
         {
             InitializeComponent();
-            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
             DependencyService.Get<DependencyServices.IStatusBarStyleManager>().SetWhiteStatusBar();
             this.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
 
