@@ -27,12 +27,6 @@ namespace StandIn
             Db.InsertOrReplace(m);
             return true;
         }
-
-        public NotifySignUp NotifySignUp(int connectId)
-        {
-            Db.CreateTable<NotifySignUp>();
-            return Db.Find<NotifySignUp>(connectId);
-        }
     }
 
     static class Home

@@ -1,18 +1,16 @@
 // Stand-in of Xamarin.Essentials (the served package's .NET build throws on every device call):
-// only the members that the app calls. Position, network state, permissions and picked files come
-// from StandIn.Settings, never from a constant.
+// only the members that the app calls. The position, network state, device name and Android version
+// come from StandIn.Settings, never from a constant; a vibration shows on the phone's screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using StandIn;
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { None = 1, Internet = 4 }
 
     public static class Connectivity
     {
@@ -30,64 +28,52 @@ namespace Xamarin.Essentials
         public override bool Equals(object obj) => obj is DevicePlatform p && Equals(p);
         public override int GetHashCode() => name?.GetHashCode() ?? 0;
         public override string ToString() => name;
-        public static bool operator ==(DevicePlatform a, DevicePlatform b) => a.Equals(b);
-        public static bool operator !=(DevicePlatform a, DevicePlatform b) => !a.Equals(b);
     }
 
     public static class DeviceInfo
     {
+        // The Android release of each API level from 21 (5.0) on: the phone's level is the setting
+        // `sdk_int`, which Build.VERSION.SdkInt reads too.
+        static readonly string[] releases = { "5.0", "5.1", "6.0", "7.0", "7.1", "8.0", "8.1", "9.0", "10.0", "11.0", "12.0", "12.0", "13.0", "14.0", "15.0", "16.0" };
+
         public static string Name => Settings.Get("device_name", "Android stand-in");
-        public static Version Version => Version.Parse(Settings.Get("android_version", "13.0"));
-        public static DevicePlatform Platform => DevicePlatform.Android;
+        public static Version Version => Version.Parse(releases[int.Parse(Settings.Get("sdk_int", "33"), CultureInfo.InvariantCulture) - 21]);
     }
 
     public class Location
     {
-        public Location() { }
         public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
         public Location(double latitude, double longitude, double altitude) : this(latitude, longitude) { Altitude = altitude; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         public double? Altitude { get; set; }
-        public double? Accuracy { get; set; }
-        public double? VerticalAccuracy { get; set; }
-        public bool IsFromMockProvider { get; set; }
         public AltitudeReferenceSystem AltitudeReferenceSystem { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
     }
 
-    public enum AltitudeReferenceSystem { Unspecified, Terrain, Ellipsoid, Geoid, Surface }
+    public enum AltitudeReferenceSystem { Ellipsoid = 2 }
 
-    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+    public enum GeolocationAccuracy { Default = 0, Best = 5 }
 
+    /// <summary>The phone has one fix (the setting `gps`), whatever accuracy is asked.</summary>
     public class GeolocationRequest
     {
-        public GeolocationRequest() { }
-        public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
-        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) : this(accuracy) { Timeout = timeout; }
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
-        public TimeSpan Timeout { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy) { }
     }
 
     public static class Geolocation
     {
         /// <summary>The position set with `set gps LAT,LON[,ALT]`; null (no fix) when none is set.</summary>
-        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Current());
-        public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken token) => Task.FromResult(Current());
-        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Current());
-
-        static Location Current()
+        public static Task<Location> GetLocationAsync(GeolocationRequest request)
         {
             var text = Settings.Get("gps");
-            if (string.IsNullOrWhiteSpace(text)) return null;
+            if (string.IsNullOrWhiteSpace(text)) return Task.FromResult<Location>(null);
             var f = text.Split(',').Select(s => double.Parse(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
-            return new Location(f[0], f[1]) { Altitude = f.Length > 2 ? f[2] : 0, Accuracy = 5, VerticalAccuracy = 5, AltitudeReferenceSystem = AltitudeReferenceSystem.Ellipsoid, Timestamp = DateTimeOffset.UtcNow };
+            return Task.FromResult(new Location(f[0], f[1], f.Length > 2 ? f[2] : 0) { AltitudeReferenceSystem = AltitudeReferenceSystem.Ellipsoid });
         }
     }
 
     public class Placemark
     {
-        public Location Location { get; set; }
         public string CountryCode { get; set; }
         public string CountryName { get; set; }
         public string FeatureName { get; set; }
@@ -109,10 +95,9 @@ namespace Xamarin.Essentials
 
     public static class Vibration
     {
-        public static int Count { get; private set; }
-        public static void Vibrate() => Count++;
-        public static void Vibrate(TimeSpan duration) => Count++;
-        public static void Vibrate(double milliseconds) => Count++;
+        /// <summary>The phone's screen shows the vibration (Android's default length is 500 ms).</summary>
+        public static void Vibrate() => Vibrate(TimeSpan.FromMilliseconds(500));
+        public static void Vibrate(TimeSpan duration) => Settings.Show("vibrate " + duration.TotalMilliseconds + " ms");
     }
 }
 
@@ -120,18 +105,9 @@ namespace Xamarin.Essentials
 {
     public class FeatureNotSupportedException : NotSupportedException
     {
-        public FeatureNotSupportedException() { }
-        public FeatureNotSupportedException(string message) : base(message) { }
-    }
-
-    public class FeatureNotEnabledException : InvalidOperationException
-    {
-        public FeatureNotEnabledException() { }
-        public FeatureNotEnabledException(string message) : base(message) { }
     }
 
     public class PermissionException : UnauthorizedAccessException
     {
-        public PermissionException(string message) : base(message) { }
     }
 }

@@ -9,7 +9,7 @@ using StandIn;
 
 namespace Plugin.Fingerprint.Abstractions
 {
-    public enum FingerprintAuthenticationResultStatus { Unknown, Succeeded, FallbackRequested, Failed, Canceled, TooManyAttempts, UnknownError, NotAvailable, Denied }
+    public enum FingerprintAuthenticationResultStatus { Succeeded = 1, Failed = 3, Canceled = 4, NotAvailable = 7 }
 
     public class AuthenticationRequestConfiguration
     {
@@ -27,7 +27,6 @@ namespace Plugin.Fingerprint.Abstractions
     {
         public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
         public FingerprintAuthenticationResultStatus Status { get; set; }
-        public string ErrorMessage { get; set; }
     }
 
     public interface IFingerprint

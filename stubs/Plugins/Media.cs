@@ -8,7 +8,7 @@ using StandIn;
 
 namespace Plugin.Media.Abstractions
 {
-    public enum PhotoSize { Full, Small, Medium, Large, Custom, MaxWidthHeight }
+    public enum PhotoSize { Small = 1 }
 
     public class PickMediaOptions
     {
@@ -25,7 +25,6 @@ namespace Plugin.Media.Abstractions
 
     public class MediaPermissionException : Exception
     {
-        public MediaPermissionException(params string[] permissions) : base("Permission denied") { }
     }
 
     public interface IMedia

@@ -6,7 +6,7 @@ using StandIn;
 
 namespace Xamarin.Essentials
 {
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Denied = 1, Granted = 3 }
 
     public static class Permissions
     {

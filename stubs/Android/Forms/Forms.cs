@@ -44,11 +44,12 @@ namespace Xamarin.Forms
             public IResourceDictionary GetSystemResources() => new ResourceDictionary();
         }
 
+        /// <summary>A 360 x 640 dp screen at the density of the setting `density` (as DisplayMetrics reads it).</summary>
         sealed class PhoneDeviceInfo : DeviceInfo
         {
-            public override Size PixelScreenSize => new Size(1080, 1920);
+            public override Size PixelScreenSize => new Size(360 * ScalingFactor, 640 * ScalingFactor);
             public override Size ScaledScreenSize => new Size(360, 640);
-            public override double ScalingFactor => 3;
+            public override double ScalingFactor => new global::Android.Util.DisplayMetrics().Density;
         }
 
         sealed class PhonePlatformServices : IPlatformServices

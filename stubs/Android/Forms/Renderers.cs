@@ -11,8 +11,6 @@ namespace Xamarin.Forms.Platform.Android
 {
     public partial interface IVisualElementRenderer : IRegisterable
     {
-        VisualElement Element { get; }
-        AView View { get; }
         void SetElement(VisualElement element);
     }
 
@@ -40,8 +38,6 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public TElement Element { get; private set; }
-        VisualElement IVisualElementRenderer.Element => Element;
-        public AView View => this;
 
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
@@ -92,10 +88,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         [Obsolete("Use WebViewRenderer(Context)")]
         public WebViewRenderer() : base(Forms.Context)
-        {
-        }
-
-        public WebViewRenderer(Context context) : base(context)
         {
         }
 

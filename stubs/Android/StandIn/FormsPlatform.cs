@@ -24,7 +24,6 @@ namespace StandIn
         /// <summary>Raised for each page that is shown, with each of its elements (renderers, effects).</summary>
         public static event Action<Element> Shown;
 
-        public static Application Application => application;
         public static IReadOnlyList<Page> ModalStack => modals.ModalStack;
 
         /// <summary>The open dialogs: AlertArguments and ActionSheetArguments, the newest last.</summary>

@@ -12,13 +12,7 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
 
-        public bool IsFinishing { get; private set; }
-
-        public virtual void Finish()
-        {
-            IsFinishing = true;
-            StandIn.Activities.Finish(this);
-        }
+        public virtual void Finish() => StandIn.Activities.Finish(this);
 
         internal void RunCreate(Bundle state) => OnCreate(state);
         internal void RunStart() => OnStart();

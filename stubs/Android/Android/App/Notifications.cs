@@ -58,12 +58,12 @@ namespace Android.App
         public void SetVibrationPattern(long[] pattern) => VibrationPattern = pattern;
     }
 
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationImportance { Default = 3, Max = 5 }
 
-    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
+    public enum NotificationVisibility { Private = 0 }
 
     [System.Flags]
-    public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
+    public enum NotificationDefaults { All = -1 }
 
-    public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
+    public enum NotificationPriority { Default = 0 }
 }

@@ -25,8 +25,8 @@ namespace Android.App
         public bool Exported { get; set; }
     }
 
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
+    public enum StartCommandResult { Sticky = 1 }
 
     [System.Flags]
-    public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    public enum StartCommandFlags { }
 }

@@ -21,8 +21,8 @@ namespace Android.Graphics
             static RectF Copy(RectF r) { var c = new RectF(); c.Set(r); return c; }
         }
 
-        /// <summary>One draw as it shows: its text (null for a rect or a line), its anchor in screen px, its colour.</summary>
-        public sealed record Drawing(string Text, float X, float Y, Color Color);
+        /// <summary>One draw as it shows: its text (null for a rect or a line) and its anchor's x in screen px.</summary>
+        public sealed record Drawing(string Text, float X);
 
         readonly Stack<State> saved = new Stack<State>();
         State state;
@@ -136,8 +136,8 @@ namespace Android.Graphics
             bool clippedOut = state.ClippedOut.Any(o => r.Left >= o.Left && r.Right <= o.Right && r.Top >= o.Top && r.Bottom <= o.Bottom);
             if (!inClip || clippedOut || state.Alpha <= 0 || paint.Color.A == 0)
                 return;
-            new Matrix { Values = state.Matrix }.MapPoint(x, y, out var sx, out var sy);
-            Drawn.Add(new Drawing(text, sx, sy, paint.Color));
+            new Matrix { Values = state.Matrix }.MapPoint(x, y, out var sx, out _);
+            Drawn.Add(new Drawing(text, sx));
         }
 
         RectF ToScreen(RectF rect)

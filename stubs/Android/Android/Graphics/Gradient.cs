@@ -9,8 +9,6 @@ namespace Android.Graphics
     {
         public static Color Green => new Color(unchecked((int)0xFF008000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Gray => new Color(unchecked((int)0xFF808080));
-        public static Color Transparent => new Color(0x00FFFFFF);
 
         public int ToArgb() => argb;
 
@@ -50,7 +48,7 @@ namespace Android.Graphics
 
     public partial class Shader : Java.Lang.Object
     {
-        public enum TileMode { Clamp, Repeat, Mirror }
+        public enum TileMode { Mirror = 2 }
     }
 
     public partial class LinearGradient : Shader

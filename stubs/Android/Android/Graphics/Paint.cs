@@ -57,10 +57,7 @@ namespace Android.Graphics
         public partial class FontMetrics : Java.Lang.Object
         {
             public float Top;
-            public float Ascent;
-            public float Descent;
             public float Bottom;
-            public float Leading;
         }
 
         public Color Color { get; set; } = new Color(unchecked((int)0xFF000000));
@@ -87,8 +84,6 @@ namespace Android.Graphics
         public FontMetrics GetFontMetrics() => new FontMetrics
         {
             Top = -1.056f * TextSize,
-            Ascent = -0.928f * TextSize,
-            Descent = 0.244f * TextSize,
             Bottom = 0.271f * TextSize,
         };
 

@@ -1,5 +1,6 @@
 // Stand-in of android.os.Build.VERSION: the phone's API level, from the stand-in setting
-// `sdk_int` (MYPOWER_SDK_INT), by default 33 (Android 13, as DeviceInfo.Version's default).
+// `sdk_int` (MYPOWER_SDK_INT), by default 33 (Android 13); Xamarin.Essentials' DeviceInfo.Version
+// gives the release of the same setting.
 namespace Android.OS
 {
     public static partial class Build

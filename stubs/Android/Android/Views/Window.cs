@@ -37,7 +37,7 @@ namespace Android.Views
     }
 
     [System.Flags]
-    public enum StatusBarVisibility { Visible = 0 }
+    public enum StatusBarVisibility { }
 
     [System.Flags]
     public enum SystemUiFlags { Visible = 0, LightStatusBar = 0x2000 }

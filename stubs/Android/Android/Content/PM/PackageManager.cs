@@ -24,7 +24,7 @@ namespace Android.Content.PM
     }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1 }
+    public enum PackageInfoFlags { }
 
     public enum Permission { Denied = -1, Granted = 0 }
 }
