@@ -55,23 +55,7 @@ namespace StandIn
 
     public partial class HrData
     {
-        bool attendanceTables;
-
-        SQLiteConnection Attn
-        {
-            get
-            {
-                if (!attendanceTables)
-                {
-                    Db.CreateTable<WorkArea>();
-                    Db.CreateTable<Shift>();
-                    Db.CreateTable<ShiftPlan>();
-                    Db.CreateTable<AttendanceDay>();
-                    attendanceTables = true;
-                }
-                return Db;
-            }
-        }
+        SQLiteConnection Attn => With(typeof(WorkArea), typeof(Shift), typeof(ShiftPlan), typeof(AttendanceDay));
 
         public WorkArea AddWorkArea(string company, string name, string centre, int radius)
         {

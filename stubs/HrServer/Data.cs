@@ -56,6 +56,8 @@ namespace StandIn
 
     public partial class HrData : IDisposable
     {
+        readonly HashSet<Type> tables = new HashSet<Type>();
+
         public string Folder { get; }
         /// <summary>The open database, for queries of the server's areas and of tests.</summary>
         public SQLiteConnection Db { get; }
@@ -69,6 +71,14 @@ namespace StandIn
             Db.CreateTable<RegistrationOtp>();
             Db.CreateTable<Device>();
             Db.CreateTable<Document>();
+        }
+
+        /// <summary>The database with an area's tables, each made on first use.</summary>
+        SQLiteConnection With(params Type[] types)
+        {
+            foreach (var t in types)
+                if (tables.Add(t)) Db.CreateTable(t);
+            return Db;
         }
 
         public static string Sha256Hex(string text) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(text)));

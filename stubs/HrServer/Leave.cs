@@ -73,23 +73,7 @@ namespace StandIn
 
     public partial class HrData
     {
-        bool leaveTables;
-
-        SQLiteConnection Lev
-        {
-            get
-            {
-                if (!leaveTables)
-                {
-                    Db.CreateTable<LeaveType>();
-                    Db.CreateTable<LeaveRight>();
-                    Db.CreateTable<LeaveApprover>();
-                    Db.CreateTable<LeaveRequest>();
-                    leaveTables = true;
-                }
-                return Db;
-            }
-        }
+        SQLiteConnection Lev => With(typeof(LeaveType), typeof(LeaveRight), typeof(LeaveApprover), typeof(LeaveRequest));
 
         public LeaveType AddLeaveType(string company, string code, string thai, string english, string dayType = "AnyDay", string reason = "No")
         {
@@ -122,7 +106,7 @@ namespace StandIn
         public List<LeaveRequest> LeaveRequests(Employee e) => Lev.Table<LeaveRequest>().Where(r => r.EmployeeId == e.Id).ToList();
 
         /// <summary>The data commands of this area: leavetype COMPANY,CODE,THAI,ENGLISH[,DAYTYPE]; leaveright COMPANY,USER,CODE,DAYS[,CARRIED];
-        /// approver COMPANY,USER,LEVEL,THAI/ENGLISH; leave COMPANY,USER,CODE,FROM[,TO] (an approved leave).</summary>
+        /// approver COMPANY,USER,LEVEL,THAI/ENGLISH[,DEPT]; leave COMPANY,USER,CODE,FROM[,TO] (an approved leave).</summary>
         public bool LeaveCommand(string name, string value)
         {
             string[] f = value.Split(',');
@@ -133,7 +117,7 @@ namespace StandIn
             else if (name == "approver" && f.Length >= 4)
             {
                 string[] n = f[3].Split('/');
-                AddApprover(Emp(), int.Parse(f[2], CultureInfo.InvariantCulture), n[0], n.Length > 1 ? n[1] : n[0], "HR");
+                AddApprover(Emp(), int.Parse(f[2], CultureInfo.InvariantCulture), n[0], n.Length > 1 ? n[1] : n[0], f.Length > 4 ? f[4] : "");
             }
             else if (name == "leave" && f.Length >= 4)
                 AddLeaveRequest(Emp(), new LeaveRequest { Code = f[2], DateFrom = f[3], DateTo = f.Length > 4 ? f[4] : f[3], Feature = "WholeDay",

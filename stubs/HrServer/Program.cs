@@ -16,7 +16,7 @@ namespace StandIn
   --plan COMPANY,USER,CODE[,DAYSOFF]       an employee's shift (days off default: Saturday Sunday)
   --menu COMPANY,USER,CALENDAR,CLOCKSTAMP,DOCUMENT,SHARE   an employee's menu (e.g. No,Detect,View,SecYes)
   --leavetype COMPANY,CODE,THAI,ENGLISH[,WorkDay|AnyDay]   --leaveright COMPANY,USER,CODE,DAYS[,CARRIED]
-  --approver COMPANY,USER,LEVEL,THAI/ENGLISH               --leave COMPANY,USER,CODE,FROM[,TO]   (an approved leave)
+  --approver COMPANY,USER,LEVEL,THAI/ENGLISH[,DEPT]        --leave COMPANY,USER,CODE,FROM[,TO]   (an approved leave)
 While it runs, standard input takes: employee ..., otp ..., document ..., quit";
 
         static int Main(string[] args)
