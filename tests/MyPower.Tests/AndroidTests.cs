@@ -78,6 +78,14 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void OpenFileShowsItsTypeToTheViewers()
+        {
+            string path = Path.Combine(app.Storage, "Download", "leave.JPG");
+            app.Phone.Call(app.Phone.Service("TestFiles_XF.Interface.IOpenFile"), "OpenFile", path);
+            Assert.Contains("Open with: image/jpeg content://com.companyname.mypower.provider/root" + path, app.Screen());
+        }
+
+        [Fact]
         public void StatusBarColourIsSetOnTheWindow()
         {
             dynamic window = ((dynamic)app.Phone.Type("StandIn.Activities").GetProperty("Top").GetValue(null)).Window;
