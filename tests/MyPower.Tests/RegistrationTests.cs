@@ -94,6 +94,10 @@ namespace MyPower.Tests
             Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
             Do("tap btn_Confirm");
             string screen = Wait("== HRPLoginOTP");
+            // The connect ID that the server gave this device is in the app's database.
+            object db = phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null);
+            dynamic connect = ((dynamic)phone.Call(db, "sqlCommandM2MobileInfo", "SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '1'")).Result;
+            Assert.StartsWith("Connect[" + server.Data.Devices().Single().ConnectId + ",", (string)connect[0].InfoDetails);
             Assert.Contains("RefCode: Label \"" + Regex.Match(server.Sms.Last(), @"code (\w+)").Groups[1].Value + "\"", screen);
             for (int i = 1; i <= 3; i++)
             {
