@@ -1,4 +1,4 @@
-// Stand-in of AndroidX Core: the notification builder, the permission checks and requests (a
+// Stand-in of AndroidX Core: the notification builder (its title and text), the permission checks and requests (a
 // permission is granted when the app's manifest declares it and the phone's setting
 // `denied_permissions`, a comma-separated list such as READ_MEDIA_IMAGES, does not deny it), and
 // the FileProvider that turns a file into a content URI of the provider the manifest declares.
@@ -18,24 +18,18 @@ namespace AndroidX.Core.App
 
             public Builder(Context context, string channelId)
             {
-                notification.ChannelId = channelId;
             }
 
-            public int Defaults { get; private set; }
-            public long[] Vibrate { get; private set; }
-            public Android.Net.Uri Sound { get; private set; }
-            public int Priority { get; private set; }
-            public bool AutoCancel { get; private set; }
-
-            public Builder SetAutoCancel(bool autoCancel) { AutoCancel = autoCancel; return this; }
-            public Builder SetSmallIcon(int icon) { notification.SmallIcon = icon; return this; }
+            // The phone's screen shows a notification's title and text only (see NotificationManager).
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetSmallIcon(int icon) => this;
             public Builder SetContentTitle(string title) { notification.ContentTitle = title; return this; }
             public Builder SetContentText(string text) { notification.ContentText = text; return this; }
-            public Builder SetDefaults(int defaults) { Defaults = defaults; return this; }
-            public Builder SetVibrate(long[] pattern) { Vibrate = pattern; return this; }
-            public Builder SetSound(Android.Net.Uri sound) { Sound = sound; return this; }
-            public Builder SetPriority(int priority) { Priority = priority; return this; }
-            public Builder SetOngoing(bool ongoing) { notification.Ongoing = ongoing; return this; }
+            public Builder SetDefaults(int defaults) => this;
+            public Builder SetVibrate(long[] pattern) => this;
+            public Builder SetSound(Android.Net.Uri sound) => this;
+            public Builder SetPriority(int priority) => this;
+            public Builder SetOngoing(bool ongoing) => this;
             public Notification Build() => notification;
         }
     }

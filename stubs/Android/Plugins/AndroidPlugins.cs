@@ -63,36 +63,26 @@ namespace Firebase
 {
     public partial class FirebaseApp : Java.Lang.Object
     {
-        FirebaseApp(FirebaseOptions options)
+        FirebaseApp()
         {
-            Options = options;
         }
-
-        public FirebaseOptions Options { get; }
 
         public static FirebaseApp InitializeApp(Context context) => null;
 
-        public static FirebaseApp InitializeApp(Context context, FirebaseOptions options) => new FirebaseApp(options);
+        // Nothing here talks to Firebase, so the app's options are not kept.
+        public static FirebaseApp InitializeApp(Context context, FirebaseOptions options) => new FirebaseApp();
     }
 
     public partial class FirebaseOptions : Java.Lang.Object
     {
-        public string ApplicationId { get; private set; }
-        public string ApiKey { get; private set; }
-        public string DatabaseUrl { get; private set; }
-        public string StorageBucket { get; private set; }
-        public string GcmSenderId { get; private set; }
-
         public partial class Builder : Java.Lang.Object
         {
-            readonly FirebaseOptions options = new FirebaseOptions();
-
-            public Builder SetApplicationId(string value) { options.ApplicationId = value; return this; }
-            public Builder SetApiKey(string value) { options.ApiKey = value; return this; }
-            public Builder SetDatabaseUrl(string value) { options.DatabaseUrl = value; return this; }
-            public Builder SetStorageBucket(string value) { options.StorageBucket = value; return this; }
-            public Builder SetGcmSenderId(string value) { options.GcmSenderId = value; return this; }
-            public FirebaseOptions Build() => options;
+            public Builder SetApplicationId(string value) => this;
+            public Builder SetApiKey(string value) => this;
+            public Builder SetDatabaseUrl(string value) => this;
+            public Builder SetStorageBucket(string value) => this;
+            public Builder SetGcmSenderId(string value) => this;
+            public FirebaseOptions Build() => new FirebaseOptions();
         }
     }
 }

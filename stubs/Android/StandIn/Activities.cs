@@ -38,7 +38,6 @@ namespace StandIn
         {
             if (IsEnded) return;
             Activity previous = Top;
-            previous?.RunPause();
             var activity = (Activity)Activator.CreateInstance(type);
             lock (stack) stack.Add(activity);
             activity.RunCreate(null);
@@ -55,7 +54,7 @@ namespace StandIn
         {
             bool wasTop = Top == activity;
             lock (stack) { if (!stack.Remove(activity)) return; }
-            if (wasTop) { activity.RunPause(); activity.RunStop(); Top?.RunResume(); }
+            if (wasTop) { activity.RunStop(); Top?.RunResume(); }
             activity.RunDestroy();
             if (Top == null) End("the last activity finished");
         }

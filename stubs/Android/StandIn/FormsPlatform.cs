@@ -18,9 +18,6 @@ namespace StandIn
         static readonly List<object> dialogs = new List<object>();
         static Application application;
 
-        /// <summary>Raised when the screen changes (a page is shown, a dialog opens or closes).</summary>
-        public static event Action Changed;
-
         /// <summary>Raised for each page that is shown, with each of its elements (renderers, effects).</summary>
         public static event Action<Element> Shown;
 
@@ -65,13 +62,11 @@ namespace StandIn
             lock (dialogs) dialogs.Remove(dialog);
             if (dialog is AlertArguments alert) alert.SetResult(text == alert.Accept || (alert.Accept == null && text == alert.Cancel) ? alert.Accept != null : false);
             else if (dialog is ActionSheetArguments sheet) sheet.SetResult(text);
-            Changed?.Invoke();
         }
 
         static void Open(object dialog)
         {
             lock (dialogs) dialogs.Add(dialog);
-            Changed?.Invoke();
         }
 
         internal static void Show(Page page)
@@ -79,7 +74,6 @@ namespace StandIn
             if (page == null) return;
             Enable(page);
             ((IPageController)page).SendAppearing();
-            Changed?.Invoke();
         }
 
         static void Enable(Element element)
@@ -119,7 +113,6 @@ namespace StandIn
                 }
                 ((IPageController)page).SendDisappearing();
                 if (Top != null) ((IPageController)Top).SendAppearing();
-                Changed?.Invoke();
                 return Task.FromResult(page);
             }
 

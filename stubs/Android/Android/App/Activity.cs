@@ -8,7 +8,6 @@ namespace Android.App
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
 
@@ -17,7 +16,6 @@ namespace Android.App
         internal void RunCreate(Bundle state) => OnCreate(state);
         internal void RunStart() => OnStart();
         internal void RunResume() => OnResume();
-        internal void RunPause() => OnPause();
         internal void RunStop() => OnStop();
         internal void RunDestroy() => OnDestroy();
     }

@@ -29,19 +29,12 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; private set; }
         public string Type { get; private set; }
-        public ActivityFlags Flags { get; private set; }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        // How the task keeps the started app, and its leave to read the URI: the apps that take
+        // the intent here (StandIn.Chooser) only show it.
+        public Intent AddFlags(ActivityFlags flags) => this;
 
-        public Intent SetFlags(ActivityFlags flags)
-        {
-            Flags = flags;
-            return this;
-        }
+        public Intent SetFlags(ActivityFlags flags) => this;
 
         public Intent SetType(string type)
         {

@@ -41,9 +41,9 @@ namespace Android.Graphics
         }
 
         public bool Dither { get; set; }
-        public Shader Shader { get; private set; }
 
-        public Shader SetShader(Shader shader) => Shader = shader;
+        // A recorded frame keeps what shows where, not how it is filled (see Canvas), so the shader is not kept.
+        public Shader SetShader(Shader shader) => shader;
     }
 
     public partial class Shader : Java.Lang.Object
@@ -55,23 +55,10 @@ namespace Android.Graphics
     {
         public LinearGradient(float x0, float y0, float x1, float y1, int[] colors, float[] positions, TileMode tile)
         {
-            X0 = x0; Y0 = y0; X1 = x1; Y1 = y1;
-            Colors = colors;
-            Positions = positions;
-            Tile = tile;
         }
 
         public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile)
-            : this(x0, y0, x1, y1, new[] { color0.ToArgb(), color1.ToArgb() }, null, tile)
         {
         }
-
-        public float X0 { get; }
-        public float Y0 { get; }
-        public float X1 { get; }
-        public float Y1 { get; }
-        public int[] Colors { get; }
-        public float[] Positions { get; }
-        public TileMode Tile { get; }
     }
 }

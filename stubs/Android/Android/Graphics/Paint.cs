@@ -1,4 +1,4 @@
-// Stand-in of android.graphics.Paint (with PaintFlags, Typeface and the DrawFilter types): colour, style and text settings, with text measuring and
+// Stand-in of android.graphics.Paint (with PaintFlags, Typeface and the DrawFilter types): colour and text settings, with text measuring and
 // font metrics. No font files are here: the metrics are those of Android's default face (Roboto)
 // and every glyph advances 0.6 em, as in a monospaced face.
 using System;
@@ -33,7 +33,6 @@ namespace Android.Graphics
     public partial class Paint : Java.Lang.Object
     {
         Typeface typeface;
-        Style style = Style.Fill;
 
         public Paint(PaintFlags flags)
         {
@@ -79,7 +78,10 @@ namespace Android.Graphics
             return typeface;
         }
 
-        public void SetStyle(Style style) => this.style = style;
+        // Fill or stroke changes no bounds of what a recorded frame keeps.
+        public void SetStyle(Style style)
+        {
+        }
 
         public FontMetrics GetFontMetrics() => new FontMetrics
         {

@@ -14,17 +14,16 @@ namespace Android.OS
     /// <summary>Runs actions on the main thread after a delay, until they are removed.</summary>
     public partial class Handler : Java.Lang.Object
     {
-        readonly List<Posted> pending = new List<Posted>();
+        readonly List<Action> pending = new List<Action>();
 
         public Handler(Looper looper) { }
 
         public bool PostDelayed(Action action, long delayMillis)
         {
-            var posted = new Posted(action);
-            lock (pending) pending.Add(posted);
+            lock (pending) pending.Add(action);
             StandIn.UiThread.PostDelayed(() =>
             {
-                lock (pending) { if (!pending.Remove(posted)) return; }
+                lock (pending) { if (!pending.Remove(action)) return; }
                 action();
             }, delayMillis);
             return true;
@@ -32,13 +31,7 @@ namespace Android.OS
 
         public void RemoveCallbacks(Action action)
         {
-            lock (pending) pending.RemoveAll(p => p.Action == action);
-        }
-
-        sealed class Posted
-        {
-            public Posted(Action action) { Action = action; }
-            public Action Action { get; }
+            lock (pending) pending.RemoveAll(p => p == action);
         }
     }
 

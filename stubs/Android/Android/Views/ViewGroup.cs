@@ -11,15 +11,10 @@ namespace Android.Views
         {
             public const int WrapContent = -2;
 
+            // A view here measures to the spec it is given, so the wanted size is not kept.
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
-
-            public int Width { get; set; }
-
-            public int Height { get; set; }
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in of android.view.Window: an activity's window keeps its flags (secure, translucent
-// status, system bar backgrounds), its status bar colour and its decor view's system UI flags.
+// Stand-in of android.view.Window: an activity's window keeps its status bar colour and its decor
+// view's system UI flags. Its window flags (secure, translucent status, system bar backgrounds)
+// change nothing that the phone's text screen shows.
 using Android.Content;
 using Android.Graphics;
 
@@ -14,18 +15,21 @@ namespace Android.Views
 
         public View DecorView { get; }
 
-        /// <summary>The window's flags (window.Attributes.Flags on a device).</summary>
-        public WindowManagerFlags Flags { get; private set; }
-
         public Color StatusBarColor { get; private set; }
 
         public void SetStatusBarColor(Color color) => StatusBarColor = color;
 
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+        public void AddFlags(WindowManagerFlags flags)
+        {
+        }
 
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+        public void ClearFlags(WindowManagerFlags flags)
+        {
+        }
 
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask)
+        {
+        }
     }
 
     [System.Flags]
