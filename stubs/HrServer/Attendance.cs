@@ -55,23 +55,20 @@ namespace StandIn
 
     public partial class HrData
     {
-        SQLiteConnection Attn => With(typeof(WorkArea), typeof(Shift), typeof(ShiftPlan), typeof(AttendanceDay));
-
-        public WorkArea AddWorkArea(string company, string name, string centre, int radius)
-        {
-            var a = new WorkArea { CompanyCode = company, Name = name, Centre = centre, Radius = radius };
-            Attn.Insert(a);
-            return a;
-        }
+        public void AddWorkArea(string company, string name, string centre, int radius) =>
+            Db.Insert(new WorkArea { CompanyCode = company, Name = name, Centre = centre, Radius = radius });
 
         public void AddShift(string company, string code, string kind, string workTime) =>
-            Attn.Insert(new Shift { CompanyCode = company, Code = code, Kind = kind, WorkTime = workTime });
+            Db.Insert(new Shift { CompanyCode = company, Code = code, Kind = kind, WorkTime = workTime });
 
-        public void PlanShift(Employee e, string shiftCode, string daysOff = "Saturday Sunday") =>
-            Attn.InsertOrReplace(new ShiftPlan { EmployeeId = e.Id, ShiftCode = shiftCode, DaysOff = daysOff });
+        public void PlanShift(Employee e, string shiftCode, string daysOff) =>
+            Db.InsertOrReplace(new ShiftPlan { EmployeeId = e.Id, ShiftCode = shiftCode, DaysOff = daysOff });
 
         public AttendanceDay Day(int employeeId, string date) =>
-            Attn.Table<AttendanceDay>().FirstOrDefault(d => d.EmployeeId == employeeId && d.Date == date);
+            Db.Table<AttendanceDay>().FirstOrDefault(d => d.EmployeeId == employeeId && d.Date == date);
+
+        /// <summary>Whether the date is one of the plan's days off (an employee with no plan has none).</summary>
+        static bool IsDayOff(ShiftPlan plan, DateTime date) => plan != null && plan.DaysOff.Split(' ').Contains(date.DayOfWeek.ToString());
 
         /// <summary>The data commands of this area: area COMPANY,NAME,LAT:LON:ALT,RADIUS; shift COMPANY,CODE,KIND,WORKTIME; plan COMPANY,USER,CODE[,DAYSOFF].</summary>
         public bool AttendanceCommand(string name, string[] f)
@@ -79,7 +76,7 @@ namespace StandIn
             if (name == "area" && f.Length == 4) AddWorkArea(f[0], f[1], f[2], int.Parse(f[3], CultureInfo.InvariantCulture));
             else if (name == "shift" && f.Length == 4) AddShift(f[0], f[1], f[2], f[3]);
             else if (name == "plan" && f.Length >= 3)
-                PlanShift(FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]), f[2], f.Length > 3 ? f[3] : "Saturday Sunday");
+                PlanShift(KnownEmployee(f[0], f[1]), f[2], f.Length > 3 ? f[3] : "Saturday Sunday");
             else return false;
             return true;
         }
@@ -87,13 +84,13 @@ namespace StandIn
         /// <summary>One day in the ADS format: Info, WorkStampTime, Task, TaskInfo, CheckInToken, ChkAreaInfo, Shift, ShiftInfo, WorkAssign.</summary>
         public string DailyAttnState(Employee e, DateTime date)
         {
-            var plan = Attn.Find<ShiftPlan>(e.Id);
-            bool off = plan != null && plan.DaysOff.Split(' ').Contains(date.DayOfWeek.ToString());
+            var plan = Db.Find<ShiftPlan>(e.Id);
+            bool off = IsDayOff(plan, date);
             string type = off ? "DayOff" : "WorkDay";
             string shift = plan == null || off ? "None" : plan.ShiftCode;
-            var shifts = Attn.Table<Shift>().Where(s => s.CompanyCode == e.CompanyCode).ToList();
+            var shifts = Db.Table<Shift>().Where(s => s.CompanyCode == e.CompanyCode).ToList();
             // Area entries: code[name,lat:lon:alt,radius,id]; the page reads fields 0 to 2 of each.
-            var areas = Attn.Table<WorkArea>().Where(a => a.CompanyCode == e.CompanyCode).ToList()
+            var areas = Db.Table<WorkArea>().Where(a => a.CompanyCode == e.CompanyCode).ToList()
                 .Select(a => "A" + a.Id + "[" + a.Name + "," + a.Centre + "," + a.Radius + "," + a.Id + "]");
             string stamps = Day(e.Id, date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))?.Stamps ?? ",,,,,";
             return date.ToString("yyyyMM", CultureInfo.InvariantCulture) + "[" + date.ToString("dd", CultureInfo.InvariantCulture)
@@ -119,7 +116,7 @@ namespace StandIn
                     d.Stamps = Request.Body(body, "WorkStampTime");
                     d.WorkTimeInfo = Request.Body(body, "WorkTimeInfo");
                     d.SentAt = DateTime.Now;
-                    if (d.Id == 0) Attn.Insert(d); else Attn.Update(d);
+                    if (d.Id == 0) Db.Insert(d); else Db.Update(d);
                     days++;
                 }
             }
@@ -140,7 +137,7 @@ namespace StandIn
         {
             var e = server.Data.Employee(rq.Device.EmployeeId);
             if (rq.DT.StartsWith("LeaveReqState[", StringComparison.Ordinal))
-                return Leave.Upload(server.Data, e, rq.DT);
+                return server.Data.StoreLeaveUpload(e, rq.DT) != null ? Reply.Ok() : Reply.Error("E402", "0001", "No leave request in the upload");
             if (rq.DT.Length > 0)
                 return server.Data.StoreDailyAttnState(e, rq.DT) > 0 ? Reply.Ok() : Reply.Error("E401", "0001", "No day in the upload");
             if (!DateTime.TryParseExact(rq.P(0), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime from))

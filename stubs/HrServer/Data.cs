@@ -1,5 +1,5 @@
 // Stand-in of the HR server's data: one SQLite file (hrserver.db3) in the data folder.
-// Later areas add their tables (attendance, leave, ...) in files of their own.
+// Later areas (attendance, leave, ...) keep their tables and queries in files of their own.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,8 +56,6 @@ namespace StandIn
 
     public partial class HrData : IDisposable
     {
-        readonly HashSet<Type> tables = new HashSet<Type>();
-
         public string Folder { get; }
         /// <summary>The open database, for queries of the server's areas and of tests.</summary>
         public SQLiteConnection Db { get; }
@@ -67,18 +65,10 @@ namespace StandIn
             Folder = Path.GetFullPath(folder);
             Directory.CreateDirectory(Folder);
             Db = new SQLiteConnection(Path.Combine(Folder, "hrserver.db3"));
-            Db.CreateTable<Employee>();
-            Db.CreateTable<RegistrationOtp>();
-            Db.CreateTable<Device>();
-            Db.CreateTable<Document>();
-        }
-
-        /// <summary>The database with an area's tables, each made on first use.</summary>
-        SQLiteConnection With(params Type[] types)
-        {
-            foreach (var t in types)
-                if (tables.Add(t)) Db.CreateTable(t);
-            return Db;
+            Db.CreateTables(CreateFlags.None, typeof(Employee), typeof(RegistrationOtp), typeof(Device), typeof(Document),
+                typeof(UserOtp), typeof(MenuSetting), typeof(Mail), typeof(NotifySignUp), typeof(DocumentDelivery), typeof(ReceivedFile),
+                typeof(WorkArea), typeof(Shift), typeof(ShiftPlan), typeof(AttendanceDay),
+                typeof(LeaveType), typeof(LeaveRight), typeof(LeaveApprover), typeof(LeaveRequest));
         }
 
         public static string Sha256Hex(string text) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(text)));
@@ -97,6 +87,10 @@ namespace StandIn
 
         public Employee FindEmployee(string company, string user) =>
             Db.Table<Employee>().FirstOrDefault(e => e.CompanyCode == company && e.UserName == user);
+
+        /// <summary>The employee a data command names; an unknown one is an error of the command.</summary>
+        public Employee KnownEmployee(string company, string user) =>
+            FindEmployee(company, user) ?? throw new ArgumentException("No employee " + company + "," + user);
 
         public Employee Employee(int id) => Db.Find<Employee>(id);
 

@@ -47,17 +47,10 @@ namespace StandIn
             return ms.ToArray();
         }
 
-        public System.Collections.Generic.List<DocumentDelivery> Deliveries(int connectId)
-        {
-            Db.CreateTable<DocumentDelivery>();
-            return Db.Table<DocumentDelivery>().Where(d => d.ConnectId == connectId).ToList();
-        }
+        public System.Collections.Generic.List<DocumentDelivery> Deliveries(int connectId) =>
+            Db.Table<DocumentDelivery>().Where(d => d.ConnectId == connectId).ToList();
 
-        public System.Collections.Generic.List<ReceivedFile> ReceivedFiles()
-        {
-            Db.CreateTable<ReceivedFile>();
-            return Db.Table<ReceivedFile>().ToList();
-        }
+        public System.Collections.Generic.List<ReceivedFile> ReceivedFiles() => Db.Table<ReceivedFile>().ToList();
     }
 
     public partial class HrServer
@@ -159,7 +152,6 @@ namespace StandIn
             Directory.CreateDirectory(dir);
             lock (server.Data)
             {
-                server.Data.Db.CreateTable<ReceivedFile>();
                 var f = new ReceivedFile { ConnectId = device.ConnectId, Name = name, ReceivedAt = DateTime.Now };
                 server.Data.Db.Insert(f);
                 f.Path = Path.Combine(dir, f.Id + "_" + name);

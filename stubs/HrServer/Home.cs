@@ -20,8 +20,7 @@ namespace StandIn
         {
             string[] f = value.Split(',');
             if (name != "menu" || f.Length != 6) return false;
-            var e = FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]);
-            Db.CreateTable<MenuSetting>();
+            var e = KnownEmployee(f[0], f[1]);
             var m = Db.Find<MenuSetting>(e.Id) ?? new MenuSetting { EmployeeId = e.Id };
             (m.Calendar, m.ClockStamp, m.Document, m.Share) = (f[2], f[3], f[4], f[5]);
             Db.InsertOrReplace(m);
@@ -35,7 +34,6 @@ namespace StandIn
         [Mode("M12,MNTF")]
         static Reply Notify(HrServer server, Request rq)
         {
-            server.Data.Db.CreateTable<NotifySignUp>();
             server.Data.Db.InsertOrReplace(new NotifySignUp { ConnectId = rq.Device.ConnectId, Service = rq.P(0), Token = rq.P(2), Date = rq.P(3) });
             return Reply.Ok();
         }

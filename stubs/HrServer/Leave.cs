@@ -73,44 +73,29 @@ namespace StandIn
 
     public partial class HrData
     {
-        SQLiteConnection Lev => With(typeof(LeaveType), typeof(LeaveRight), typeof(LeaveApprover), typeof(LeaveRequest));
+        public void AddLeaveType(string company, string code, string thai, string english, string dayType) =>
+            Db.Insert(new LeaveType { CompanyCode = company, Code = code, Thai = thai, English = english, DayType = dayType });
 
-        public LeaveType AddLeaveType(string company, string code, string thai, string english, string dayType = "AnyDay", string reason = "No")
+        public void SetLeaveRight(Employee e, string code, int year, double days, double carried)
         {
-            var t = new LeaveType { CompanyCode = company, Code = code, Thai = thai, English = english, DayType = dayType, ReasonNeeded = reason };
-            Lev.Insert(t);
-            return t;
-        }
-
-        public void SetLeaveRight(Employee e, string code, int year, double days, double carried = 0)
-        {
-            var r = Lev.Table<LeaveRight>().FirstOrDefault(x => x.EmployeeId == e.Id && x.Code == code && x.Year == year)
+            var r = Db.Table<LeaveRight>().FirstOrDefault(x => x.EmployeeId == e.Id && x.Code == code && x.Year == year)
                 ?? new LeaveRight { EmployeeId = e.Id, Code = code, Year = year };
             r.Days = days;
             r.Carried = carried;
-            if (r.Id == 0) Lev.Insert(r); else Lev.Update(r);
+            if (r.Id == 0) Db.Insert(r); else Db.Update(r);
         }
 
         public void AddApprover(Employee e, int level, string thai, string english, string dept) =>
-            Lev.Insert(new LeaveApprover { EmployeeId = e.Id, Level = level, Thai = thai, English = english, Dept = dept });
+            Db.Insert(new LeaveApprover { EmployeeId = e.Id, Level = level, Thai = thai, English = english, Dept = dept });
 
-        public LeaveRequest AddLeaveRequest(Employee e, LeaveRequest r)
-        {
-            r.EmployeeId = e.Id;
-            r.Seq = r.Seq == 0 ? 1 : r.Seq;
-            r.ReceivedAt = DateTime.Now;
-            Lev.Insert(r);
-            return r;
-        }
-
-        public List<LeaveRequest> LeaveRequests(Employee e) => Lev.Table<LeaveRequest>().Where(r => r.EmployeeId == e.Id).ToList();
+        public List<LeaveRequest> LeaveRequests(Employee e) => Db.Table<LeaveRequest>().Where(r => r.EmployeeId == e.Id).ToList();
 
         /// <summary>The data commands of this area: leavetype COMPANY,CODE,THAI,ENGLISH[,DAYTYPE]; leaveright COMPANY,USER,CODE,DAYS[,CARRIED];
         /// approver COMPANY,USER,LEVEL,THAI/ENGLISH[,DEPT]; leave COMPANY,USER,CODE,FROM[,TO] (an approved leave).</summary>
         public bool LeaveCommand(string name, string value)
         {
             string[] f = value.Split(',');
-            Employee Emp() => FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]);
+            Employee Emp() => KnownEmployee(f[0], f[1]);
             if (name == "leavetype" && f.Length >= 4) AddLeaveType(f[0], f[1], f[2], f[3], f.Length > 4 ? f[4] : "AnyDay");
             else if (name == "leaveright" && f.Length >= 4)
                 SetLeaveRight(Emp(), f[2], DateTime.Now.Year, double.Parse(f[3], CultureInfo.InvariantCulture), f.Length > 4 ? double.Parse(f[4], CultureInfo.InvariantCulture) : 0);
@@ -120,14 +105,14 @@ namespace StandIn
                 AddApprover(Emp(), int.Parse(f[2], CultureInfo.InvariantCulture), n[0], n.Length > 1 ? n[1] : n[0], f.Length > 4 ? f[4] : "");
             }
             else if (name == "leave" && f.Length >= 4)
-                AddLeaveRequest(Emp(), new LeaveRequest { Code = f[2], DateFrom = f[3], DateTo = f.Length > 4 ? f[4] : f[3], Feature = "WholeDay",
-                    State = "FinalApproved", Status = "Completed", Level = "-1", Reason = "", Files = ",," });
+                Db.Insert(new LeaveRequest { EmployeeId = Emp().Id, Code = f[2], DateFrom = f[3], DateTo = f.Length > 4 ? f[4] : f[3], Feature = "WholeDay",
+                    State = "FinalApproved", Status = "Completed", Level = "-1", Reason = "", Files = ",,", Seq = 1, ReceivedAt = DateTime.Now });
             else return false;
             return true;
         }
 
-        /// <summary>Days a request takes: whole days (work days only for WorkDay types), halves, hours of an 8-hour day.</summary>
-        public static double LeaveDays(LeaveRequest r, string dayType)
+        /// <summary>Days a request takes: whole days (not the employee's days off for WorkDay types), halves, hours of an 8-hour day.</summary>
+        static double LeaveDays(LeaveRequest r, string dayType, ShiftPlan plan)
         {
             var inv = CultureInfo.InvariantCulture;
             if (r.Feature == "FHalf" || r.Feature == "SHalf") return 0.5;
@@ -143,7 +128,7 @@ namespace StandIn
             }
             double days = 0;
             for (DateTime d = DateTime.Parse(r.DateFrom, inv); d <= DateTime.Parse(r.DateTo, inv); d = d.AddDays(1))
-                if (dayType != "WorkDay" || (d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday)) days++;
+                if (dayType != "WorkDay" || !IsDayOff(plan, d)) days++;
             return days;
         }
 
@@ -156,9 +141,10 @@ namespace StandIn
         public string LeaveReqState(Employee e, int year)
         {
             var inv = CultureInfo.InvariantCulture;
-            var types = Lev.Table<LeaveType>().Where(t => t.CompanyCode == e.CompanyCode).ToList();
+            var types = Db.Table<LeaveType>().Where(t => t.CompanyCode == e.CompanyCode).ToList();
             var requests = LeaveRequests(e).Where(r => r.DateFrom.StartsWith(year.ToString(inv))).ToList();
-            var approvers = Lev.Table<LeaveApprover>().Where(a => a.EmployeeId == e.Id).OrderByDescending(a => a.Level).ToList();
+            var plan = Db.Find<ShiftPlan>(e.Id);
+            var approvers = Db.Table<LeaveApprover>().Where(a => a.EmployeeId == e.Id).OrderByDescending(a => a.Level).ToList();
             LeaveType TypeOf(string code) => types.FirstOrDefault(t => t.Code == code) ?? new LeaveType { Code = code, Thai = code, English = code };
             string chain = string.Join(",", approvers.Select(a => a.Level.ToString("00", inv) + "[Name[TH[" + a.Thai + "],EN[" + a.English + "]],Dept[" + a.Dept + "]]"));
             string first = approvers.Count == 0 ? "" : "TH[" + approvers.Last().Thai + "],EN[" + approvers.Last().English + "]";
@@ -166,10 +152,10 @@ namespace StandIn
                 "L01[Info[" + r.Code + ",TH[" + TypeOf(r.Code).Thai + "],EN[" + TypeOf(r.Code).English + "]," + r.DateFrom + "," + r.DateTo + "," + r.Feature + ","
                 + r.State + "," + r.Status + "," + r.Level + ",Reason[" + r.Reason + "],AttachFile[" + r.Files + "],Approver[Name[" + first + "]]]],RecRefNo[" + r.Id + "," + r.Seq + "]]]"));
             // The app cuts the list one character before ",StatInfo[": that character ends the last request.
-            string stat = string.Join(",", Lev.Table<LeaveRight>().Where(x => x.EmployeeId == e.Id && x.Year == year).ToList().Select(x =>
+            string stat = string.Join(",", Db.Table<LeaveRight>().Where(x => x.EmployeeId == e.Id && x.Year == year).ToList().Select(x =>
             {
                 var t = TypeOf(x.Code);
-                double taken = requests.Where(r => r.Code == x.Code && r.State == "FinalApproved").Sum(r => LeaveDays(r, t.DayType));
+                double taken = requests.Where(r => r.Code == x.Code && r.State == "FinalApproved").Sum(r => LeaveDays(r, t.DayType, plan));
                 return x.Code + "[TH[" + t.Thai + "],EN[" + t.English + "],StatRange[" + year + "-01-01," + year + "-12-31],RightInfo["
                     + x.Days.ToString(inv) + "," + x.Carried.ToString(inv) + "," + (x.Days + x.Carried - taken).ToString(inv) + "," + year + "-12-31],RequestCond["
                     + t.DayType + "," + t.Features + ",0," + t.ReasonNeeded + "," + t.AttachNeeded + ",-,Yes,Yes,Yes]]";
@@ -188,7 +174,7 @@ namespace StandIn
             if (f.Length < 9) return null;
             string[] refNo = Core_Function.getVerbLeave(Core_Function.getVerbLeave(rec, "RecRefNo"), "RecRefNo2").Split(',');
             var r = refNo[0] == "Mobile" || !int.TryParse(refNo[0], out int id) ? new LeaveRequest { EmployeeId = e.Id }
-                : Lev.Table<LeaveRequest>().FirstOrDefault(x => x.Id == id && x.EmployeeId == e.Id);
+                : Db.Table<LeaveRequest>().FirstOrDefault(x => x.Id == id && x.EmployeeId == e.Id);
             if (r == null) return null;
             r.Code = Core_Function.getVerbLeave(rec, "Info");
             r.DateFrom = f[3];
@@ -202,15 +188,8 @@ namespace StandIn
             r.Files = Core_Function.getVerbLeave(rec, "AttachFile");
             r.Seq++;
             r.ReceivedAt = DateTime.Now;
-            if (r.Id == 0) Lev.Insert(r); else Lev.Update(r);
+            if (r.Id == 0) Db.Insert(r); else Db.Update(r);
             return r;
         }
-    }
-
-    static class Leave
-    {
-        /// <summary>UADS with DT[LeaveReqState[...]] (Attendance.cs hands it here): the request is stored.</summary>
-        internal static Reply Upload(HrData data, Employee e, string upload) =>
-            data.StoreLeaveUpload(e, upload) != null ? Reply.Ok() : Reply.Error("E402", "0001", "No leave request in the upload");
     }
 }

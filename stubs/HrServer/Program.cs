@@ -64,7 +64,7 @@ While it runs, standard input takes: employee ..., otp ..., document ..., quit";
                     if (name == "employee" && f.Length == 4) server.AddEmployee(f[0], f[1], f[2], f[3]);
                     else if (name == "otp" && f.Length == 2) server.IssueRegistrationOtp(f[0], f[1]);
                     else if (name == "document" && f.Length == 4)
-                        server.Data.AddDocument(server.Data.FindEmployee(f[0], f[1]) ?? throw new ArgumentException("No employee " + f[0] + "," + f[1]), f[2], f[3]);
+                        server.Data.AddDocument(server.Data.KnownEmployee(f[0], f[1]), f[2], f[3]);
                     else if (server.Data.AttendanceCommand(name, f)) { }
                     else if (server.Data.HomeCommand(name, value)) { }
                     else if (server.Data.LeaveCommand(name, value)) { }

@@ -134,7 +134,7 @@ namespace StandIn
         {
             lock (Data)
             {
-                var e = Data.FindEmployee(company, user) ?? throw new ArgumentException("No employee " + company + "," + user);
+                var e = Data.KnownEmployee(company, user);
                 string otp = Data.IssueRegistrationOtp(e);
                 SendSms(e, "myPower registration OTP: " + otp.Substring(0, 4) + "-" + otp.Substring(4));
                 return otp;

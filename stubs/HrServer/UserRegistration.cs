@@ -2,6 +2,7 @@
 // and REGS2), removing the user from the device (M11,UNRS1 and UNRS2), forgetting the device
 // (M02,UNR), and mail to the HR admin or the user (MX3,MAIL).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using SQLite;
@@ -49,14 +50,6 @@ namespace StandIn
     {
         const string OtherDevices = " your registered user on other device(s) will be un-registered";
 
-        static SQLiteConnection Db(HrServer server)
-        {
-            server.Data.Db.CreateTable<UserOtp>();
-            server.Data.Db.CreateTable<MenuSetting>();
-            server.Data.Db.CreateTable<Mail>();
-            return server.Data.Db;
-        }
-
         static Reply InvalidUser() => Reply.Error("E305", "0006", "Invalid user reference info. for request");
         static Reply InvalidOtp() => Reply.Error("E305", "0005", "Invalid OTP");
 
@@ -68,12 +61,11 @@ namespace StandIn
         [Mode("M10,REGS1")]
         static Reply Login(HrServer server, Request rq)
         {
-            var db = Db(server);
             Employee employee;
             if (rq.P(0).Length > 0)
             {
                 string company = rq.P(0);
-                employee = db.Table<Employee>().Where(e => e.CompanyCode == company).ToList()
+                employee = server.Data.Db.Table<Employee>().Where(e => e.CompanyCode == company).ToList()
                     .FirstOrDefault(e => HrData.Sha256Hex(e.UserName) == rq.P(1) && e.PasswordHash == rq.P(2));
                 if (employee == null) return InvalidUser();
             }
@@ -84,7 +76,7 @@ namespace StandIn
                 employee = server.Data.Employee(issued.EmployeeId);
             }
             var otp = SendOtp(server, rq.Device, employee, "REG");
-            bool others = server.Data.Devices().Any(d => d.Active && d.EmployeeId == employee.Id && d.ConnectId != rq.Device.ConnectId);
+            bool others = OtherActiveDevices(server, rq.Device, employee.Id).Any();
             return Reply.Ok("RefCode[" + otp.RefCode + "]" + (others ? " UserAlert[1," + OtherDevices + "]" : ""));
         }
 
@@ -96,11 +88,10 @@ namespace StandIn
         [Mode("M10,REGS2")]
         static Reply ConfirmLogin(HrServer server, Request rq)
         {
-            var db = Db(server);
-            var otp = Pending(db, rq.Device, "REG");
-            if (otp == null || otp.Otp != rq.P(4)) return InvalidOtp();
-            db.Delete(otp);
-            foreach (var other in server.Data.Devices().Where(d => d.Active && d.EmployeeId == otp.EmployeeId && d.ConnectId != rq.Device.ConnectId))
+            var db = server.Data.Db;
+            var otp = TakeOtp(db, rq.Device, "REG", rq.P(4));
+            if (otp == null) return InvalidOtp();
+            foreach (var other in OtherActiveDevices(server, rq.Device, otp.EmployeeId))
             {
                 other.Active = false;
                 db.Update(other);
@@ -126,10 +117,8 @@ namespace StandIn
         [Mode("M11,UNRS2")]
         static Reply ConfirmRemoveUser(HrServer server, Request rq)
         {
-            var db = Db(server);
-            var otp = Pending(db, rq.Device, "UNR");
-            if (otp == null || otp.Otp != rq.P(0)) return InvalidOtp();
-            db.Delete(otp);
+            var db = server.Data.Db;
+            if (TakeOtp(db, rq.Device, "UNR", rq.P(0)) == null) return InvalidOtp();
             rq.Device.EmployeeId = 0;
             db.Update(rq.Device);
             return Reply.Ok();
@@ -149,7 +138,7 @@ namespace StandIn
         static Reply SendMail(HrServer server, Request rq)
         {
             if (rq.P(0).Length == 0) return Reply.Error("E305", "0001", "No recipient");
-            Db(server).Insert(new Mail
+            server.Data.Db.Insert(new Mail
             {
                 ConnectId = rq.Device.ConnectId, EmployeeId = rq.Device.EmployeeId, To = rq.P(0),
                 Subject = Request.Body(rq.RQ, "Subject"), Content = Request.Body(rq.RQ, "Content"), SentAt = DateTime.Now,
@@ -157,13 +146,23 @@ namespace StandIn
             return Reply.Ok();
         }
 
-        static UserOtp Pending(SQLiteConnection db, Device device, string purpose) =>
-            db.Table<UserOtp>().Where(o => o.ConnectId == device.ConnectId && o.Purpose == purpose).FirstOrDefault();
+        /// <summary>The device's pending OTP of the purpose when the given one is it (it is then used up); else null.</summary>
+        static UserOtp TakeOtp(SQLiteConnection db, Device device, string purpose, string given)
+        {
+            var otp = db.Table<UserOtp>().Where(o => o.ConnectId == device.ConnectId && o.Purpose == purpose).FirstOrDefault();
+            if (otp == null || otp.Otp != given) return null;
+            db.Delete(otp);
+            return otp;
+        }
+
+        /// <summary>The employee's other registered devices, which lose their registration when the user binds to this one.</summary>
+        static IEnumerable<Device> OtherActiveDevices(HrServer server, Device device, int employeeId) =>
+            server.Data.Devices().Where(d => d.Active && d.EmployeeId == employeeId && d.ConnectId != device.ConnectId);
 
         /// <summary>A new six-digit OTP with a reference code, replacing the device's pending one, by SMS.</summary>
         static UserOtp SendOtp(HrServer server, Device device, Employee employee, string purpose)
         {
-            var db = Db(server);
+            var db = server.Data.Db;
             db.Execute("DELETE FROM UserOtp WHERE ConnectId = ? AND Purpose = ?", device.ConnectId, purpose);
             var otp = new UserOtp
             {

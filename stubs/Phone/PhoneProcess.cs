@@ -191,26 +191,21 @@ namespace StandIn
         {
             switch (element)
             {
-                case Label l: return Quote(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
+                case Label l: return Quote(l.Text);
                 case Button b: return Quote(b.Text);
                 case Entry e: return Quote(e.Text) + (string.IsNullOrEmpty(e.Text) && !string.IsNullOrEmpty(e.Placeholder) ? " (" + e.Placeholder + ")" : "");
                 case Editor e: return Quote(e.Text);
-                case SearchBar s: return Quote(s.Text);
                 case Switch s: return s.IsToggled ? "on" : "off";
-                case CheckBox c: return c.IsChecked ? "checked" : "unchecked";
                 case RadioButton r: return Quote(r.Content?.ToString()) + (r.IsChecked ? " checked" : "");
                 case Picker p: return Quote(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "") + " of [" + string.Join(" | ", p.Items) + "]";
                 case DatePicker d: return d.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 case TimePicker t: return t.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture);
                 case Slider s: return s.Value.ToString(CultureInfo.InvariantCulture);
-                case Stepper s: return s.Value.ToString(CultureInfo.InvariantCulture);
-                case ProgressBar p: return p.Progress.ToString(CultureInfo.InvariantCulture);
                 case ActivityIndicator a: return a.IsRunning ? "running" : "idle";
                 case Image i: return i.Source is FileImageSource f ? Quote(f.File) : null;
                 case ImageButton i: return i.Source is FileImageSource fi ? Quote(fi.File) : null;
                 case WebView w: return w.Source is UrlWebViewSource u ? Quote(u.Url) : null;
                 case ListView l: return "(" + Rows(l).Count + " rows)";
-                case ItemsView i: return "(" + (i.ItemsSource?.Cast<object>().Count() ?? 0) + " items)";
                 default: return null;
             }
         }
@@ -225,8 +220,7 @@ namespace StandIn
             var cells = new List<Cell>();
             foreach (object item in Flatten(list, items))
             {
-                DataTemplate template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
-                Cell cell = template?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
+                Cell cell = list.ItemTemplate?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
                 cell.BindingContext = item;
                 cell.Parent = list;
                 cells.Add(cell);
@@ -283,7 +277,6 @@ namespace StandIn
                 case ImageButton i: ((IButtonController)i).SendClicked(); return;
                 case SwipeItem s: ((ISwipeItem)s).OnInvoked(); return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
-                case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case RadioButton r: r.IsChecked = true; return;
             }
             for (Element e = element; e != null; e = e.Parent)
@@ -310,7 +303,6 @@ namespace StandIn
             {
                 case Entry e: e.Text = text; ((IEntryController)e).SendCompleted(); return;
                 case Editor e: e.Text = text; return;
-                case SearchBar s: s.Text = text; return;
                 default: throw new InvalidOperationException(element.GetType().Name + " takes no text");
             }
         }
@@ -328,7 +320,6 @@ namespace StandIn
                     l.SelectedItem = cell.BindingContext;
                     l.NotifyRowTapped(0, int.Parse(value), cell);
                     return;
-                case SelectableItemsView c: c.SelectedItem = c.ItemsSource.Cast<object>().ElementAt(int.Parse(value)); return;
                 default: throw new InvalidOperationException(element.GetType().Name + " has nothing to pick");
             }
         }

@@ -42,8 +42,7 @@ namespace Xamarin.Essentials
 
     public class Location
     {
-        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
-        public Location(double latitude, double longitude, double altitude) : this(latitude, longitude) { Altitude = altitude; }
+        public Location(double latitude, double longitude, double altitude) { Latitude = latitude; Longitude = longitude; Altitude = altitude; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         public double? Altitude { get; set; }
@@ -99,10 +98,7 @@ namespace Xamarin.Essentials
         public static void Vibrate() => Vibrate(TimeSpan.FromMilliseconds(500));
         public static void Vibrate(TimeSpan duration) => Settings.Show("vibrate " + duration.TotalMilliseconds + " ms");
     }
-}
 
-namespace Xamarin.Essentials
-{
     public class FeatureNotSupportedException : NotSupportedException
     {
     }

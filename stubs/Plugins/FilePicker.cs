@@ -7,10 +7,10 @@ using StandIn;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>The phone's user names the file (the setting `file`), whatever the types asked.</summary>
     public class FilePickerFileType
     {
-        public FilePickerFileType(IDictionary<DevicePlatform, IEnumerable<string>> fileTypes) { FileTypes = fileTypes; }
-        public IDictionary<DevicePlatform, IEnumerable<string>> FileTypes { get; }
+        public FilePickerFileType(IDictionary<DevicePlatform, IEnumerable<string>> fileTypes) { }
     }
 
     public class PickOptions

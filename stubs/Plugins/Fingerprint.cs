@@ -9,8 +9,6 @@ using StandIn;
 
 namespace Plugin.Fingerprint.Abstractions
 {
-    public enum FingerprintAuthenticationResultStatus { Succeeded = 1, Failed = 3, Canceled = 4, NotAvailable = 7 }
-
     public class AuthenticationRequestConfiguration
     {
         public AuthenticationRequestConfiguration(string title, string reason)
@@ -25,8 +23,7 @@ namespace Plugin.Fingerprint.Abstractions
 
     public class FingerprintAuthenticationResult
     {
-        public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
-        public FingerprintAuthenticationResultStatus Status { get; set; }
+        public bool Authenticated { get; set; }
     }
 
     public interface IFingerprint
@@ -38,7 +35,7 @@ namespace Plugin.Fingerprint.Abstractions
 
 namespace Plugin.Fingerprint
 {
-    public static partial class CrossFingerprint
+    public static class CrossFingerprint
     {
         static Func<object> activityResolver;
 
@@ -57,14 +54,8 @@ namespace Plugin.Fingerprint
             {
                 if (activityResolver?.Invoke() == null) throw new InvalidOperationException("No current activity to show the fingerprint prompt on");
                 Settings.Show(config.Title + ": " + config.Reason);
-                var status = Finger switch
-                {
-                    "match" => FingerprintAuthenticationResultStatus.Succeeded,
-                    "nomatch" => FingerprintAuthenticationResultStatus.Failed,
-                    "cancel" => FingerprintAuthenticationResultStatus.Canceled,
-                    _ => FingerprintAuthenticationResultStatus.NotAvailable,
-                };
-                return Task.FromResult(new FingerprintAuthenticationResult { Status = status });
+                // Only an enrolled finger authenticates; "nomatch", "cancel" and none all fail.
+                return Task.FromResult(new FingerprintAuthenticationResult { Authenticated = Finger == "match" });
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Matcha.BackgroundService
 {
     public interface IPeriodicTask
     {
-        TimeSpan Interval { get; set; }
+        TimeSpan Interval { get; }
         Task<bool> StartJob();
     }
 

@@ -15,12 +15,11 @@ namespace Plugin.Media.Abstractions
         public PhotoSize PhotoSize { get; set; }
     }
 
-    public class MediaFile : IDisposable
+    public class MediaFile
     {
         public MediaFile(string path) { Path = path; }
         public string Path { get; }
         public Stream GetStream() => File.OpenRead(Path);
-        public void Dispose() { }
     }
 
     public class MediaPermissionException : Exception
