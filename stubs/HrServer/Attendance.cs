@@ -130,14 +130,17 @@ namespace StandIn
     {
         /// <summary>
         /// ADS: Parm[date] or Parm[from,to] (yyyy-MM-dd) → DT[DailyAttnState[yyyyMM[dd[...]],...]].
-        /// UADS: the same RQ with DT[DailyAttnState[...]] → the days' stamps are stored (DT[LeaveReqState[...]]: a leave request).
+        /// UADS: the same RQ with DT[DailyAttnState[...]] → the days' stamps are stored (DT[LeaveReqState[...]]: a leave request,
+        /// answered with the request as kept, with its number).
         /// </summary>
         [Mode("MX2,ADS")]
         static Reply DailyState(HrServer server, Request rq)
         {
             var e = server.Data.Employee(rq.Device.EmployeeId);
             if (rq.DT.StartsWith("LeaveReqState[", StringComparison.Ordinal))
-                return server.Data.StoreLeaveUpload(e, rq.DT) != null ? Reply.Ok() : Reply.Error("E402", "0001", "No leave request in the upload");
+                return server.Data.StoreLeaveUpload(e, rq.DT) is LeaveRequest r
+                    ? Reply.Ok("DT[" + server.Data.LeaveReqState(e, int.Parse(r.DateFrom.Substring(0, 4), CultureInfo.InvariantCulture), r.Id) + "]")
+                    : Reply.Error("E402", "0001", "No leave request in the upload");
             if (rq.DT.Length > 0)
                 return server.Data.StoreDailyAttnState(e, rq.DT) > 0 ? Reply.Ok() : Reply.Error("E401", "0001", "No day in the upload");
             if (!DateTime.TryParseExact(rq.P(0), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime from))

@@ -66,7 +66,7 @@ namespace StandIn
             Directory.CreateDirectory(Folder);
             Db = new SQLiteConnection(Path.Combine(Folder, "hrserver.db3"));
             Db.CreateTables(CreateFlags.None, typeof(Employee), typeof(RegistrationOtp), typeof(Device), typeof(Document),
-                typeof(UserOtp), typeof(MenuSetting), typeof(Mail), typeof(NotifySignUp), typeof(DocumentDelivery), typeof(ReceivedFile),
+                typeof(UserOtp), typeof(MenuSetting), typeof(Mail), typeof(DocumentDelivery), typeof(ReceivedFile),
                 typeof(WorkArea), typeof(Shift), typeof(ShiftPlan), typeof(AttendanceDay),
                 typeof(LeaveType), typeof(LeaveRight), typeof(LeaveApprover), typeof(LeaveRequest));
         }

@@ -137,18 +137,20 @@ namespace StandIn
         /// Each request is the app's record (L01[Info[code,TH[],EN[],from,to,feature,state,status,level,Reason[],
         /// AttachFile[],Approver[]]]],RecRefNo[id,seq]]]); each type code[TH[],EN[],StatRange[],RightInfo[days,
         /// carried,balance,end],RequestCond[daytype,features,min minutes,reason,attach,-,request,backward,advance]].
+        /// With only, the requests are that one alone.
         /// </summary>
-        public string LeaveReqState(Employee e, int year)
+        public string LeaveReqState(Employee e, int year, int only = 0)
         {
             var inv = CultureInfo.InvariantCulture;
             var types = Db.Table<LeaveType>().Where(t => t.CompanyCode == e.CompanyCode).ToList();
             var requests = LeaveRequests(e).Where(r => r.DateFrom.StartsWith(year.ToString(inv))).ToList();
+            var shown = requests.Where(r => only == 0 || r.Id == only);
             var plan = Db.Find<ShiftPlan>(e.Id);
             var approvers = Db.Table<LeaveApprover>().Where(a => a.EmployeeId == e.Id).OrderByDescending(a => a.Level).ToList();
             LeaveType TypeOf(string code) => types.FirstOrDefault(t => t.Code == code) ?? new LeaveType { Code = code, Thai = code, English = code };
             string chain = string.Join(",", approvers.Select(a => a.Level.ToString("00", inv) + "[Name[TH[" + a.Thai + "],EN[" + a.English + "]],Dept[" + a.Dept + "]]"));
             string first = approvers.Count == 0 ? "" : "TH[" + approvers.Last().Thai + "],EN[" + approvers.Last().English + "]";
-            string reqs = string.Join(",", requests.Select(r =>
+            string reqs = string.Join(",", shown.Select(r =>
                 "L01[Info[" + r.Code + ",TH[" + TypeOf(r.Code).Thai + "],EN[" + TypeOf(r.Code).English + "]," + r.DateFrom + "," + r.DateTo + "," + r.Feature + ","
                 + r.State + "," + r.Status + "," + r.Level + ",Reason[" + r.Reason + "],AttachFile[" + r.Files + "],Approver[Name[" + first + "]]]],RecRefNo[" + r.Id + "," + r.Seq + "]]]"));
             // The app cuts the list one character before ",StatInfo[": that character ends the last request.

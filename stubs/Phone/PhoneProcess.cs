@@ -66,6 +66,8 @@ namespace StandIn
             string error = null;
             try
             {
+                if (FormsPlatform.Dialogs.Any() && new[] { "tap", "type", "pick", "back", "menu" }.Contains(verb))
+                    throw new InvalidOperationException("an alert is open: answer it first");
                 switch (verb)
                 {
                     case "tap": UiThread.Invoke(() => Tap(Find(name, rest))); break;
@@ -248,17 +250,16 @@ namespace StandIn
         {
             Page page = FormsPlatform.Visible(FormsPlatform.Top);
             var names = Names(page);
-            Element found = names.FirstOrDefault(p => p.Value == name && Shown(p.Key)).Key ?? names.FirstOrDefault(p => p.Value == name).Key;
+            var named = names.Where(p => p.Value == name).Select(p => p.Key).ToList();
             // A view in a list's row: `tap NAME ROW` (the first row that has it when no row is given).
-            foreach (var list in found == null ? Descendants(page).OfType<ListView>().Where(Shown) : Enumerable.Empty<ListView>())
+            foreach (var list in named.Count == 0 ? Descendants(page).OfType<ListView>().Where(Shown) : Enumerable.Empty<ListView>())
             {
                 var rowViews = Children(list).ToList();
-                found = (row.Length > 0 ? rowViews.Skip(int.Parse(row)).Take(1) : rowViews)
-                    .Select(r => RowNames(r, new Dictionary<Element, string>()).FirstOrDefault(p => p.Value == name && Shown(p.Key)).Key).FirstOrDefault(e => e != null);
-                if (found != null) break;
+                named.AddRange((row.Length > 0 ? rowViews.Skip(int.Parse(row)).Take(1) : rowViews)
+                    .SelectMany(r => RowNames(r, new Dictionary<Element, string>()).Where(p => p.Value == name).Select(p => p.Key)));
             }
-            if (found == null) throw new ArgumentException("no view named " + name);
-            return found;
+            if (named.Count == 0) throw new ArgumentException("no view named " + name);
+            return named.FirstOrDefault(Shown) ?? throw new InvalidOperationException(name + " is not shown");
         }
 
         static bool Shown(Element element)

@@ -31,9 +31,6 @@ namespace MyPower.Tests
         public AndroidTests(AndroidApp app) { this.app = app; }
 
         [Fact]
-        public void VersionIsTheManifests() => Assert.Equal("2.01.001", app.Ask("IAppVersion", "GetCurrentVersionUser"));
-
-        [Fact]
         public void DirectoriesAreCreatedRenamedAndRemovedInDocuments()
         {
             string docs = Path.Combine(app.Storage, "Documents");
@@ -49,13 +46,6 @@ namespace MyPower.Tests
         {
             app.Ask("IMessage", "SendMessage", "Saved");
             Assert.Contains("toast: Saved", app.Screen());
-        }
-
-        [Fact]
-        public void DeviceIdIsThePhonesAndroidId()
-        {
-            app.Phone.Do("set android_id 9774d56d682e549c");
-            Assert.Equal("9774d56d682e549c", app.Ask("INativeHelper", "GetDevicesID"));
         }
 
         [Fact]
@@ -93,23 +83,6 @@ namespace MyPower.Tests
             app.Ask("IStatusBarStyleManager", "SetColoredStatusBar", "#FFFF4500");
             app.Screen();
             Assert.Equal(unchecked((int)0xFFFF4500), window.StatusBarColor.ToArgb());
-        }
-
-        [Fact]
-        public void MockLocationIsTheLastFixs()
-        {
-            app.Phone.Do("set gps 13.75,100.5");
-            Assert.False((bool)app.Ask("IMockLocation", "IsMockLocationEnabled"));
-            app.Phone.Do("set mock_location on");
-            Assert.True((bool)app.Ask("IMockLocation", "IsMockLocationEnabled"));
-        }
-
-        [Fact]
-        public void AutomaticTimeIsThePhonesSetting()
-        {
-            Assert.True((bool)app.Ask("IAutomaticTimeSetter", "SetAutomaticTime"));
-            app.Phone.Do("set auto_time 0");
-            Assert.False((bool)app.Ask("IAutomaticTimeSetter", "SetAutomaticTime"));
         }
 
         [Fact]

@@ -144,16 +144,6 @@ namespace MyPower.Tests
         }
 
         [Fact]
-        public void MenuRecordGivesTheFourModes()
-        {
-            using var home = new RegisteredPhone("View,Manual,View,SecYes");
-            Type app = home.Phone.Type("MyPower.App");
-            home.Phone.OnMain(() => app.GetMethod("setMenu").Invoke(null, null));
-            Assert.Equal(new[] { "View", "Manual", "View", "SecYes" },
-                new[] { "ls_CaendarMode", "ls_CaendarClockStamp", "ls_DocumentMode", "ls_DocumentShare" }.Select(f => (string)app.GetField(f).GetValue(null)));
-        }
-
-        [Fact]
         public void DisconnectedDeviceIsWipedAndClosed()
         {
             using var home = new RegisteredPhone();

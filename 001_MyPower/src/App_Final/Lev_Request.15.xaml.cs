@@ -17,7 +17,8 @@ namespace MyPower.App_Final
 
         /// <summary>
         /// Sends the request to the host as UADS LeaveReqState[year[LeaveReq[record]]] and returns
-        /// "record|*|code": the record to keep, and the reply's IndexOf("E") (0 = refused).
+        /// "record|*|code": the record to keep (with the number the host answered), and the
+        /// reply's IndexOf("E") (0 = refused).
         /// </summary>
         async Task<string> sendrequestLeaveForUADS(string ls_Year, string ls_Code, string ls_Thai, string ls_Eng, string ls_From, string ls_To,
             string ls_Feature, string ls_State, string ls_Status, string ls_Reason, string ls_File1, string ls_File2, string ls_File3, string ls_Approver)
@@ -30,6 +31,12 @@ namespace MyPower.App_Final
             if (resp != null && resp.Trim().Length > 0)
             {
                 li_Code = resp.IndexOf("E", 0, StringComparison.Ordinal);
+                // The host answers the request it keeps, with its number: the record keeps that number.
+                string ls_RefNo = Core_Function.getVerbLeave(Core_Function.getVerbLeave(resp, "RecRefNo"), "RecRefNo2");
+                if (ls_RefNo.Length > 0)
+                {
+                    ls_Record = ls_Record.Replace("RecRefNo[Mobile,0]", "RecRefNo[" + ls_RefNo + "]");
+                }
             }
             return ls_Record + "|*|" + li_Code.ToString(ls_Culture);
         }

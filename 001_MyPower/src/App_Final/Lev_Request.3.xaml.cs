@@ -78,6 +78,7 @@ namespace MyPower.App_Final
                     // ParseExact throws FormatException unless the stored text matches yyyy-MM-dd
                     // exactly.
                     startDatePicker.Date = System.DateTime.ParseExact(ls_startDate, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
+                    lbl_startDatePicker.Text = startDatePicker.Date.Day.ToString() + " " + GetMonthNameShort(startDatePicker.Date.Month - 1);
                     endDatePicker.Date = System.DateTime.ParseExact(ls_endDate, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
                     if (ls_AttachFile.Length > 0)
                     {

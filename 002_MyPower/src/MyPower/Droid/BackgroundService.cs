@@ -105,8 +105,6 @@ namespace MyPower.Droid
                         int VolCountWhileWhile1 = 0;
                         while (VolCountWhileWhile1 < cutData2.Length)
                         {
-                            // Only the first piece is ever checked, because the loop always breaks
-                            // after one pass.
                             int Lent1 = cutData2[VolCountWhileWhile1].IndexOf(Shift + "[");
                             if (Lent1 > -1) // เช็คว่าตรงกะ work time
                             {
@@ -151,7 +149,7 @@ namespace MyPower.Droid
 
                                 break;
                             }
-                            break;
+                            VolCountWhileWhile1++;
                         }
                     }
 
