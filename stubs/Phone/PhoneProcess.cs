@@ -1,6 +1,7 @@
 // Stand-in of the phone, inside one app process: it starts the launcher activity, and it is the
 // touch screen in text. After each command it prints the page on top (modal stack first): its
-// title, each named view with its type and its text or value, the open dialog and the toasts.
+// title, each named view with its type and its text or value (a web view: the page its native view
+// loaded), the open dialog and the toasts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using System.Runtime.Loader;
 using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Renderers = Xamarin.Forms.Platform.Android;
 
 namespace StandIn
 {
@@ -204,7 +206,7 @@ namespace StandIn
                 case ActivityIndicator a: return a.IsRunning ? "running" : "idle";
                 case Image i: return i.Source is FileImageSource f ? Quote(f.File) : null;
                 case ImageButton i: return i.Source is FileImageSource fi ? Quote(fi.File) : null;
-                case WebView w: return w.Source is UrlWebViewSource u ? Quote(u.Url) : null;
+                case WebView w: return (Renderers.Platform.GetRenderer(w) as Renderers.WebViewRenderer)?.Control?.Loaded ?? (w.Source is UrlWebViewSource u ? Quote(u.Url) : null);
                 case ListView l: return "(" + Rows(l).Count + " rows)";
                 default: return null;
             }

@@ -127,6 +127,7 @@ namespace MyPower.Tests
             });
             dynamic renderer = app.Phone.Type("Xamarin.Forms.Platform.Android.Platform").GetMethod("GetRenderer").Invoke(null, new[] { view });
             Assert.Equal("file:///android_asset/pdfjs/web/viewer.html?file=" + WebUtility.UrlEncode("/slips/2024-05.pdf"), renderer.Control.Url);
+            Assert.Equal("\"PDF.js viewer\" file=/slips/2024-05.pdf", renderer.Control.Loaded);
             app.Phone.Call(navigation, "PopModalAsync");
         }
 

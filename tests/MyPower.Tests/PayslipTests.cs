@@ -104,6 +104,7 @@ namespace MyPower.Tests
             Assert.True(Opens(Slip, "MB00000001*"));
 
             Assert.Contains("lbl_Heading: Label \"(Payslip March " + year + "...\"", phone.Do("tap img_PDF_On 0"));
+            Assert.Contains("DisplayPDF: CustomWebView \"PDF.js viewer\" file=" + Slip, phone.Screen);
             phone.Do("back");
             Assert.Contains("Do you want to create password for this document?", phone.Do("tap img_Share 0"));
             phone.Do("answer Yes");

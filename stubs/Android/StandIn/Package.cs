@@ -1,7 +1,8 @@
 // Stand-in of the installed app package as Android reads it: the manifest (package name, version,
 // permissions, content providers) that ships with the app, embedded in its assembly as
-// AndroidManifest.xml.
+// AndroidManifest.xml, and its assets, embedded as Assets/PATH.
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -38,5 +39,8 @@ namespace StandIn
 
         public static bool HasProvider(string authority) =>
             Manifest.Descendants("provider").Any(e => ((string)e.Attribute(android + "authorities") ?? "").Split(';').Contains(authority));
+
+        /// <summary>The app's asset at PATH (as under file:///android_asset/), or null when it has none.</summary>
+        public static Stream OpenAsset(string path) => App?.GetManifestResourceStream("Assets/" + path);
     }
 }

@@ -1,6 +1,11 @@
 // Stand-in of android.webkit: a WebView keeps its settings and the address it was told to load
-// (there is no page engine here); MimeTypeMap knows the common file types.
+// (there is no page engine here: no script runs); a file:///android_asset/PATH?QUERY page is read
+// from the app's assets (StandIn.Package), and it keeps the page's title and its `file` parameter,
+// or that the asset is missing. MimeTypeMap knows the common file types.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using Android.Content;
 
@@ -14,8 +19,26 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
+        public string Title { get; private set; }
 
-        public void LoadUrl(string url) => Url = url;
+        /// <summary>What loaded, as the phone's screen shows it: "TITLE" file=FILE, or (missing asset PATH); null for other addresses.</summary>
+        public string Loaded { get; private set; }
+
+        public void LoadUrl(string url)
+        {
+            Url = url;
+            Title = Loaded = null;
+            var asset = Regex.Match(url ?? "", @"^file:///android_asset/([^?#]*)\??([^#]*)");
+            if (!asset.Success) return;
+            using (var stream = StandIn.Package.OpenAsset(asset.Groups[1].Value))
+            {
+                if (stream == null) { Loaded = "(missing asset " + asset.Groups[1].Value + ")"; return; }
+                string html = new StreamReader(stream).ReadToEnd();
+                Title = WebUtility.HtmlDecode(Regex.Match(html, @"<title>(.*?)</title>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value.Trim());
+            }
+            string file = asset.Groups[2].Value.Split('&').Where(p => p.StartsWith("file=")).Select(p => WebUtility.UrlDecode(p.Substring(5))).FirstOrDefault();
+            Loaded = "\"" + Title + "\"" + (file != null ? " file=" + file : "");
+        }
     }
 
     public partial class WebSettings : Java.Lang.Object
