@@ -729,7 +729,7 @@ namespace MyPower
 
         /// <summary>
         /// Handles a server reply according to the current arrmode. It returns an error text when
-        /// the reply is empty or flagged as an error, and "" otherwise.
+        /// the reply is empty or flagged as an error, the reply itself for UADS, and "" otherwise.
         /// </summary>
         public static string ManageResponse(string str)
         {
@@ -935,7 +935,8 @@ namespace MyPower
             }
             else if (arrmode == "UADS")
             {
-
+                // The caller reads what the host kept (a leave request with its number).
+                return str;
             }
             else if (arrmode == "MNTF")
             {

@@ -117,6 +117,7 @@ namespace StandIn
                 if (!string.IsNullOrEmpty(page.Title)) text.Append(" \"").Append(page.Title).Append('"');
                 text.Append(" ==\n");
                 var names = Names(page);
+                if (NavigationPage.GetTitleView(page) is View title) Write(title, names, text, "");
                 Write(page, names, text, "");
                 foreach (var dialog in FormsPlatform.Dialogs)
                 {

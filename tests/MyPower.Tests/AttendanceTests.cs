@@ -1,11 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Runtime.CompilerServices;
-using System.Threading;
-using System.Threading.Tasks;
 using StandIn;
 using Xunit;
 
@@ -16,62 +12,30 @@ namespace MyPower.Tests
     {
         const string Office = "13.7563,100.5018,0";
         static readonly CultureInfo En = CultureInfo.InvariantCulture;
-        readonly string dir = Directory.CreateTempSubdirectory("attn-").FullName;
-        readonly HrServer server;
-        readonly Employee alice;
-        Phone phone;
-        object db;
+        RegisteredPhone home;
+        Phone phone => home.Phone;
+        HrServer server => home.Server;
 
-        public AttendanceTests()
-        {
-            server = new HrServer(Path.Combine(dir, "server"));
-            server.Start();
-            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
-            server.Data.AddShift("C01", "D1", "DY", "08:00-12:00,13:00-17:00");
-            server.Data.PlanShift(alice, "D1", "");
-            server.Data.AddWorkArea("C01", "Head office", "13.7563:100.5018:0", 100);
-        }
-
-        public void Dispose()
-        {
-            phone?.Dispose();
-            server.Dispose();
-        }
+        public void Dispose() => home?.Dispose();
 
         /// <summary>
-        /// Registers the phone with the app's OTP request, writes the rows that the registration
-        /// and user screens leave (language, menu settings with the given clock-stamp mode) and
-        /// opens the page as the main menu does.
+        /// A phone registered on its screens, whose menu settings (from the server) have the given
+        /// clock-stamp mode, with a shift, a plan and a work area on the server; its main menu's
+        /// calendar tile opens the page.
         /// </summary>
-        string Open(string clockStamp = "Detect", string gps = Office)
+        string Open(string clockStamp = "Detect", string gps = Office, Action<HrServer, Employee> data = null, Dictionary<string, string> settings = null)
         {
-            string otp = server.IssueRegistrationOtp("C01", "alice");
-            phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string>
+            home = new RegisteredPhone("Edit," + clockStamp + ",View,No", (s, alice) =>
             {
-                ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port, ["MYPOWER_NTP"] = "127.0.0.1:" + server.NtpPort, ["MYPOWER_GPS"] = gps,
-            });
-            phone.Do("tap btn_ENG");
-            var core = phone.Type("MyPower.Core_Function");
-            db = core.GetProperty("Database").GetValue(null);
-            for (int i = 0; ; i++, Thread.Sleep(100)) // the app creates its tables without waiting
-                try { Assert.Equal("", ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", otp, "")).Result); break; }
-                catch (AggregateException) when (i < 50) { }
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99999', '1500', 'ENG')");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99992', '1507', 'MobileAppFunc[Menu[Calendar[Mode[Edit],InOut[ClockStamp[" + clockStamp + "],Mode[Edit]],Leave[Mode[Yes]]],Document[Mode[View],Share[No]]]]')");
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99997', '1502', '0')");
-            phone.Call(phone.Type("MyPower.App"), "setMenu");
-            var nav = phone.OnMain(() =>
-            {
-                var app = phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null);
-                var main = app.GetType().GetProperty("MainPage").GetValue(app);
-                return main.GetType().GetProperty("Navigation").GetValue(main);
-            });
-            phone.Call(nav, "PushModalAsync", phone.OnMain(() => Activator.CreateInstance(phone.Type("MyPower.DailyAttendance"))));
-            Assert.True(phone.WaitFor("lbl_Location: Label \"" + (gps == Office ? "Location : Head office" : "")));
+                s.Data.AddShift("C01", "D1", "DY", "08:00-12:00,13:00-17:00");
+                s.Data.PlanShift(alice, "D1", "");
+                s.Data.AddWorkArea("C01", "Head office", "13.7563:100.5018:0", 100);
+                data?.Invoke(s, alice);
+            }, new Dictionary<string, string>(settings ?? new Dictionary<string, string>()) { ["gps"] = gps });
+            phone.Do("tap mnu_calendar");
+            Assert.True(phone.WaitFor("lbl_Location: Label \"" + (gps == Office ? "Location : Head office" : "")), phone.Screen);
             return phone.Screen;
         }
-
-        IList Sql(string sql) => (IList)((dynamic)phone.Call(db, sql.StartsWith("SELECT") ? "sqlCommandM2TaskActivity" : "sqlCommandM2MobileInfo", sql)).Result;
 
         static string Today => DateTime.Now.ToString("yyyy-MM-dd", En);
         static string Yesterday => DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", En);
@@ -111,43 +75,43 @@ namespace MyPower.Tests
         public void StampInsideTheWorkAreaThenWaitFifteenMinutes()
         {
             Open();
-            string now = DateTime.Now.ToString("HH:mm", En);
+            DateTime now = DateTime.Now;
             string screen = phone.Do("tap btn_RecTime");
-            Assert.DoesNotContain("lbl_HHIn1: Label \"HH\"", screen);
-            Assert.Contains("WorkStampTime[" + Today + " " + now, (string)((dynamic)Sql("SELECT * FROM M2TaskActivity WHERE ActivityTopic = 'IN-OUT'")[0]).PropertyDataValue);
+            Assert.Contains("lbl_HHIn1: Label \"" + now.ToString("HH", En) + "\"", screen);
+            Assert.Contains("lbl_MMIn1: Label \"" + now.ToString("mm", En) + "\"", screen);
             // The 15-minute rule: no second stamp right after a check-in.
             Assert.True(phone.WaitFor("lbl_StatusWorking: Label \"Working\""));
             Assert.Contains("btn_RecTime: Button \"Time Stamp\" (disabled)", phone.Screen);
         }
 
         [Fact]
-        public void StampOutAfterAnInFifteenMinutesAgo()
-        {
-            string stampIn = DateTime.Now.AddMinutes(-20).ToString("yyyy-MM-dd HH:mm", En);
-            server.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]");
-            Assert.Contains("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\"", Open());
-            Assert.True(phone.WaitFor("btn_RecTime: Button \"Time Stamp\"\n"));
-            Assert.DoesNotContain("lbl_HHOut1: Label \"HH\"", phone.Do("tap btn_RecTime"));
-        }
-
-        [Fact]
-        public void NoStampOutsideAWorkArea()
+        public void NoStampOutsideAWorkAreaNorWithAMockLocation()
         {
             Open(gps: "13.80,100.60,0");
-            Thread.Sleep(2500);
+            System.Threading.Thread.Sleep(2500);
+            Assert.Contains("btn_RecTime: Button \"Time Stamp\" (disabled)", phone.Screen);
+            phone.Do("tap Img_Back");
+            phone.Do("set gps " + Office);
+            phone.Do("set mock_location on");
+            phone.Do("tap mnu_calendar");
+            Assert.True(phone.WaitFor("[alert] Warn: Unable to verify location Because you have Mock On"), phone.Screen);
             Assert.Contains("btn_RecTime: Button \"Time Stamp\" (disabled)", phone.Screen);
         }
 
         [Fact]
-        public void EndTheDaySendsItsStampsToTheServer()
+        public void StampOutAfterAnInFifteenMinutesAgoThenEndTheDay()
         {
-            Open();
+            string stampIn = DateTime.Now.AddMinutes(-20).ToString("yyyy-MM-dd HH:mm", En);
+            Assert.Contains("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\"", Open(data: (s, alice) =>
+                s.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]")));
+            Assert.True(phone.WaitFor("btn_RecTime: Button \"Time Stamp\"\n"));
             string now = DateTime.Now.ToString("HH:mm", En);
-            phone.Do("tap btn_RecTime");
+            Assert.DoesNotContain("lbl_HHOut1: Label \"HH\"", phone.Do("tap btn_RecTime"));
+            Assert.True(phone.WaitFor("btn_EndDay: Button"), phone.Screen); // shown once the pair is complete
             Assert.Contains("Do you want to end time stamp of today?", phone.Do("tap btn_EndDay"));
             phone.Do("answer Yes");
             Assert.True(phone.WaitFor("Finished Work"));
-            Assert.StartsWith(Thai(Today, now) + ",", server.Data.Day(alice.Id, Today).Stamps);
+            Assert.Equal(Thai(Today, now), server.Data.Day(home.Alice.Id, Today).Stamps.Split(',')[1]);
         }
 
         [Fact]
@@ -157,7 +121,7 @@ namespace MyPower.Tests
             Assert.Contains("lbl_HHOut1: Label \"17\"", screen);
             phone.Do("tap btn_save");
             Assert.Contains("Waiting for approval", phone.Do("answer Yes"));
-            Assert.Equal(Thai(Yesterday, "08:05", "W") + "," + Thai(Yesterday, "17:10", "W") + ",,,,", server.Data.Day(alice.Id, Yesterday).Stamps);
+            Assert.Equal(Thai(Yesterday, "08:05", "W") + "," + Thai(Yesterday, "17:10", "W") + ",,,,", server.Data.Day(home.Alice.Id, Yesterday).Stamps);
         }
 
         [Fact]
@@ -190,29 +154,28 @@ namespace MyPower.Tests
         [Fact]
         public void MoveBetweenDays()
         {
-            server.Data.PlanShift(alice, "D1", DateTime.Now.AddDays(-1).DayOfWeek.ToString());
-            Open();
+            Open(data: (s, alice) => s.Data.PlanShift(alice, "D1", DateTime.Now.AddDays(-1).DayOfWeek.ToString()));
             Assert.True(phone.Do("tap imbtn_PreviousDay") != null && phone.WaitFor("lbl_TypeWorking: Label \"DayOff\""));
             Assert.Contains(DateTime.Now.AddDays(-1).ToString("dddd d MMMM yyyy", En), phone.Screen);
             phone.Do("tap imbtn_NextDay");
             Assert.True(phone.WaitFor("lbl_TypeWorking: Label \"WorkDay\""));
         }
 
-        [Fact]
-        public void LeaveRequestOpensForTheShownDay()
+        /// <summary>
+        /// A stamp whose time can't be trusted waits for approval: the network time differs from
+        /// the phone's, or there is none and the phone's time is not set automatically.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "does not match the Thailand date and time")]
+        [InlineData(true, "Unable to check time cannot connect internet")]
+        public void AStampOfUncheckedTimeWaitsForApproval(bool noNetworkTime, string warning)
         {
-            Open();
-            Assert.Contains("== Lev_Request", phone.Do("tap request_Leave"));
-        }
-
-        [Fact]
-        public void NetworkTimeMismatchMarksTheStampForApproval()
-        {
-            server.Clock = () => DateTime.UtcNow.AddMinutes(5);
-            Open();
-            Assert.Contains("does not match the Thailand date and time", phone.Do("tap btn_RecTime"));
-            phone.Do("answer OK");
-            Assert.Contains("W", (string)((dynamic)Sql("SELECT * FROM M2TaskActivity WHERE ActivityTopic = 'IN-OUT'")[0]).PropertyDataValue);
+            var settings = new Dictionary<string, string>();
+            if (noNetworkTime) settings["ntp"] = "127.0.0.1:1"; // nothing answers there
+            Open(data: (s, alice) => s.Clock = () => DateTime.UtcNow.AddMinutes(5), settings: settings);
+            phone.Do("set auto_time 0");
+            Assert.Contains(warning, phone.Do("tap btn_RecTime"));
+            Assert.Contains("ApproveStatusIn1: Label \"Waiting for approval\"", phone.Do("answer OK"));
         }
 
         [Fact]

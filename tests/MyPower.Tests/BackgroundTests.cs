@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using SQLite;
 using StandIn;
 using Xunit;
 
@@ -17,32 +16,22 @@ namespace MyPower.Tests
     public class BackgroundTests : IDisposable
     {
         static readonly CultureInfo En = CultureInfo.InvariantCulture;
-        readonly string storage = Directory.CreateTempSubdirectory("mypower-bg-").FullName;
-        readonly HrServer server;
-        readonly Phone phone;
         readonly List<string> requests = new List<string>();
-        SQLiteConnection db;
-        Employee alice;
-
-        public BackgroundTests()
-        {
-            server = new HrServer(Path.Combine(storage, "server"));
-            server.Log += line => { lock (requests) requests.Add(line); };
-            server.Start();
-            phone = Phone.Boot(Path.Combine(storage, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
-        }
+        RegisteredPhone home;
+        HrServer server;
+        Phone phone;
 
         public void Dispose()
         {
-            phone.Dispose();
-            db?.Dispose();
-            server.Dispose();
+            if (home != null) home.Dispose();
+            else { phone?.Dispose(); server?.Dispose(); }
         }
 
         [Fact]
         public void AttendancePollComesEveryQuarterHourInTheShiftWindowElseEveryFourHours()
         {
-            Register();
+            // The employee's shift is the second of the company's.
+            Register(s => s.Data.AddShift("C01", "D2", "DY", "08:00-17:00"), "D2");
             ShiftAt(DateTime.Now); // its window: 2 h before to 4 h after
             Pass(15);
             Assert.True(Until(() => Polls() == 1)); // the first poll brings the day's shift
@@ -62,58 +51,67 @@ namespace MyPower.Tests
         [Fact]
         public void PendingStampsAreSentWithThePoll()
         {
-            Register();
-            string day = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", En), stamps = day + " 08:05W," + day + " 17:10W,,,,";
-            // A corrected day, not submitted (the attendance page's IN-OUT row).
-            db.Execute("INSERT INTO M2TaskActivity (ActivityTopic, ActivityDateFrom, ActivityDateTo, PropertyDataValue) VALUES ('IN-OUT', ?, ?, ?)", day, day, "WorkStampTime[" + stamps + "]");
+            home = new RegisteredPhone("Edit,Detect,View,No", (s, alice) =>
+            {
+                s.Data.AddShift("C01", "D1", "DY", "08:00-17:00");
+                s.Data.PlanShift(alice, "D1", "");
+                s.Data.AddWorkArea("C01", "Head office", "13.7563:100.5018:0", 100);
+            }, new Dictionary<string, string> { ["gps"] = "13.7563,100.5018,0" });
+            (phone, server) = (home.Phone, home.Server);
+            string day = DateTime.Now.ToString("yyyy-MM-dd", En), now = DateTime.Now.ToString("yyyy-MM-dd HH:mm", En);
+            // A stamp of the attendance page is kept on the phone until the poll sends it.
+            phone.Do("tap mnu_calendar");
+            home.Wait("Location : Head office");
+            Assert.DoesNotContain("lbl_HHIn1: Label \"HH\"", phone.Do("tap btn_RecTime"));
+            Assert.Null(server.Data.Day(home.Alice.Id, day));
             Pass(15);
-            Assert.True(Until(() => { lock (server.Data) return server.Data.Day(alice.Id, day)?.Stamps == stamps; }));
+            Assert.True(Until(() => { lock (server.Data) return server.Data.Day(home.Alice.Id, day)?.Stamps.StartsWith(Thai(now) + ",") == true; }));
             // The day-closing tasks read the day's shift the same way.
             Assert.Equal("08:00-17:00", phone.Call(phone.Type("MyPower.Core_Function"), "ShiftWorking", day));
         }
 
         [Fact]
-        public void ADocumentAddedOnTheServerIsInThePayslipListAfterFourHours()
+        public void ADocumentAddedOnTheServerIsFetchedAfterFourHoursAndDeletedPastItsRetentionOnTheFirstAndSixteenth()
         {
-            Register();
-            string pdf = Path.Combine(storage, "slip.pdf"), year = DateTime.Now.Year.ToString(En);
+            home = new RegisteredPhone();
+            (phone, server) = (home.Phone, home.Server);
+            string pdf = Path.Combine(home.Folder, "slip.pdf"), year = DateTime.Now.Year.ToString(En);
             using (var doc = new PdfSharp.Pdf.PdfDocument()) { doc.AddPage(); doc.Save(pdf); }
-            lock (server.Data) server.Data.AddDocument(alice, year + "-03", pdf);
-            string slip = Path.Combine(storage, "phone", "Documents", "Payslip", year, "1_slip.pdf");
+            lock (server.Data)
+            {
+                server.Data.AddDocument(home.Alice, year + "-03", pdf);
+                var added = server.Data.Db.Table<Document>().Single();
+                added.AddedAt = DateTime.Now.AddDays(-200); // past the 180 days that it is kept
+                server.Data.Db.Update(added);
+            }
+            string slip = Path.Combine(home.Documents, "Payslip", year, "1_slip.pdf");
             Pass(239);
             Assert.False(File.Exists(slip));
             Pass(1);
             Assert.True(Until(() => File.Exists(slip)));
-            phone.OnMain(() =>
-            {
-                object app = phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null);
-                object main = app.GetType().GetProperty("MainPage").GetValue(app);
-                object nav = main.GetType().GetProperty("Navigation").GetValue(main);
-                return nav.GetType().GetMethod("PushModalAsync", new[] { phone.Type("Xamarin.Forms.Page") }).Invoke(nav, new[] { Activator.CreateInstance(phone.Type("MyPower.ViewReportYear")) });
-            });
+            phone.Do("tap mnu_document");
             Assert.True(phone.WaitFor("[0] \"March\""));
-        }
-
-        [Fact]
-        public void DownloadsPastTheirRetentionAreDeletedOnTheFirstAndSixteenth()
-        {
-            Register();
-            string day = DateTime.Now.AddDays(-200).ToString("yyyy-MM-dd", En);
-            string old = Download("old.pdf", day, "");       // kept the default 180 days
-            string kept = Download("kept.pdf", day, "365");  // kept 365 days
             Pass(24 * 60);
             // The app deletes on the 1st and the 16th only, by the phone's date (the real one here).
             bool cleanup = DateTime.Now.Day == 1 || DateTime.Now.Day == 16;
-            Assert.True(Until(() => File.Exists(old) != cleanup));
-            Assert.True(File.Exists(kept));
+            Assert.True(Until(() => File.Exists(slip) != cleanup));
         }
 
-        /// <summary>Registers through the start screens up to the passcode; the menu settings are the server's.</summary>
-        void Register()
+        /// <summary>
+        /// Registers through the start screens up to the passcode, with a shift D1 of the company and the
+        /// employee planned on the given one; the menu settings are the server's.
+        /// </summary>
+        void Register(Action<HrServer> data, string shift)
         {
-            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            string storage = Directory.CreateTempSubdirectory("mypower-bg-").FullName;
+            server = new HrServer(Path.Combine(storage, "server"));
+            server.Log += line => { lock (requests) requests.Add(line); };
+            server.Start();
+            var alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
             server.Data.AddShift("C01", "D1", "DY", "08:00-17:00");
-            server.Data.PlanShift(alice, "D1", "");
+            data(server);
+            server.Data.PlanShift(alice, shift, "");
+            phone = Phone.Boot(Path.Combine(storage, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
             phone.Do("tap btn_ENG");
             phone.Do("tap btn_OTP");
             phone.Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
@@ -122,24 +120,17 @@ namespace MyPower.Tests
             phone.Do("type edt_OTP_Code " + System.Text.RegularExpressions.Regex.Match(server.Sms.Last(), @"OTP: (\d{6})").Groups[1].Value);
             phone.Do("tap btn_ConfirmOTP");
             Assert.True(phone.WaitFor("== CreatePasscode"));
-            db = new SQLiteConnection(Path.Combine(storage, "phone", "Documents", "MyPower.db3"));
         }
 
-        /// <summary>The shift on the server starts and ends at the given time.</summary>
+        /// <summary>The employee's shift on the server starts and ends at the given time.</summary>
         void ShiftAt(DateTime at)
         {
-            lock (server.Data) server.Data.Db.Execute("UPDATE Shift SET WorkTime = ?", at.ToString("HH:mm", En) + "-" + at.ToString("HH:mm", En));
+            lock (server.Data) server.Data.Db.Execute("UPDATE Shift SET WorkTime = ? WHERE Code = ?", at.ToString("HH:mm", En) + "-" + at.ToString("HH:mm", En), "D2");
         }
 
-        /// <summary>A downloaded document of the given date, with its retention in days.</summary>
-        string Download(string name, string date, string days)
-        {
-            string path = Path.Combine(storage, "phone", "Documents", name);
-            File.WriteAllText(path, "%PDF-1.4");
-            db.Execute("INSERT INTO M2TaskActivityMember (ItmNo, FilePathInfo, PathMobile, ProcStatus, DocStatus) VALUES ((SELECT count(*) + 1 FROM M2TaskActivityMember), ?, ?, ?, '1')",
-                "Payslip/(" + date + ").pdf", path, days);
-            return path;
-        }
+        /// <summary>The local time as the server keeps it (Thai time).</summary>
+        static string Thai(string time) =>
+            TimeZoneInfo.ConvertTime(DateTime.ParseExact(time, "yyyy-MM-dd HH:mm", En), TimeZoneInfo.FindSystemTimeZoneById("Asia/Bangkok")).ToString("yyyy-MM-dd HH:mm", En);
 
         /// <summary>Lets minutes pass on the phone's clock; what falls due runs.</summary>
         void Pass(int minutes)

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
+using System.Text.RegularExpressions;
+using SQLite;
 using StandIn;
 using Xunit;
 
@@ -11,29 +12,34 @@ namespace MyPower.Tests
 {
     /// <summary>
     /// A phone registered for alice on its screens (English, passcode 135792), on the main menu,
-    /// against the HR server stand-in.
+    /// against the HR server stand-in (with the server's data that the test gives before it), and
+    /// the phone's settings (e.g. gps: the MYPOWER_GPS of its start).
     /// </summary>
     public sealed class RegisteredPhone : IDisposable
     {
         readonly string dir = Directory.CreateTempSubdirectory("mypower-home-").FullName;
         public HrServer Server { get; }
+        public Employee Alice { get; }
         public Phone Phone { get; }
+        public string Folder => dir;
         public string Documents => Path.Combine(dir, "phone", "Documents");
 
-        public RegisteredPhone(string menu = "Edit,Detect,View,SecYes")
+        public RegisteredPhone(string menu = "Edit,Detect,View,SecYes", Action<HrServer, Employee> data = null, IDictionary<string, string> settings = null)
         {
             Server = new HrServer(Path.Combine(dir, "server"));
             Server.Start();
-            Server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            Alice = Server.AddEmployee("C01", "alice", "secret", "Alice Example");
             Server.Data.HomeCommand("menu", "C01,alice," + menu);
-            Phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + Server.Port });
+            data?.Invoke(Server, Alice);
+            var environment = new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + Server.Port, ["MYPOWER_NTP"] = "127.0.0.1:" + Server.NtpPort };
+            foreach (var setting in settings ?? new Dictionary<string, string>()) environment["MYPOWER_" + setting.Key.ToUpperInvariant()] = setting.Value;
+            Phone = Phone.Boot(Path.Combine(dir, "phone"), environment);
             Phone.Do("tap btn_ENG");
             Phone.Do("tap btn_OTP");
             Phone.Do("type ety_OTP " + Server.IssueRegistrationOtp("C01", "alice"));
             Phone.Do("tap btn_Confirm");
             Assert.True(Phone.WaitFor("== HRPLoginOTP"));
-            string sms = Server.Sms.Last();
-            Phone.Do("type edt_OTP_Code " + sms.Substring(sms.IndexOf("OTP: ") + 5, 6));
+            Phone.Do("type edt_OTP_Code " + UserOtp);
             Phone.Do("tap btn_ConfirmOTP");
             Assert.True(Phone.WaitFor("== CreatePasscode"));
             Keys("135792");
@@ -42,19 +48,26 @@ namespace MyPower.Tests
             Assert.True(Phone.WaitFor("== MainMenu"));
         }
 
-        /// <summary>Runs the app's SQL in its process; the InfoDetails of the rows.</summary>
-        public List<string> Sql(string sql)
+        /// <summary>The user OTP of the server's last SMS.</summary>
+        public string UserOtp => Regex.Match(Server.Sms.Last(), @"OTP: (\d{6})").Groups[1].Value;
+
+        /// <summary>A query of the app's database file, with its values as parameters; the first column of the rows.</summary>
+        public List<string> Sql(string sql, params object[] values)
         {
-            object db = Phone.OnMain(() => Phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null));
-            var task = (Task)Phone.Call(db, "sqlCommandM2MobileInfo", sql);
-            task.Wait();
-            return ((System.Collections.IEnumerable)task.GetType().GetProperty("Result").GetValue(task)).Cast<object>()
-                .Select(r => (string)r.GetType().GetProperty("InfoDetails").GetValue(r)).ToList();
+            using var db = new SQLiteConnection(Path.Combine(Documents, "MyPower.db3"));
+            return db.QueryScalars<string>(sql, values);
         }
 
         public void Keys(string digits)
         {
             foreach (char d in digits) Phone.Do("tap bt_" + d);
+        }
+
+        /// <summary>Waits until the screen shows the text, and returns the screen.</summary>
+        public string Wait(string text)
+        {
+            Assert.True(Phone.WaitFor(text), Phone.Screen);
+            return Phone.Screen;
         }
 
         /// <summary>Taps the main menu's refresh and waits until its loading pop-up has gone.</summary>
@@ -63,6 +76,17 @@ namespace MyPower.Tests
             string screen = Phone.Do("tap imgbt_Refresh");
             for (int i = 0; i < 100 && screen.Contains("pop_activity"); i++, Thread.Sleep(100)) screen = Phone.Screen;
             return screen;
+        }
+
+        /// <summary>The flyout's Logout: the app closes, and its next start asks for the passcode.</summary>
+        public void Logout()
+        {
+            Phone.Do("menu");
+            Phone.Do("tap itm_logout");
+            Phone.Do("answer Yes");
+            Assert.NotNull(Phone.Ended);
+            Phone.Restart();
+            Wait("== Unlock_Passcode");
         }
 
         public void Dispose()
@@ -118,11 +142,7 @@ namespace MyPower.Tests
             home.Keys("246801");
             Assert.True(home.Phone.WaitFor("== AppSettings"));
             home.Phone.Do("tap Img_Back");
-            home.Phone.Do("menu");
-            home.Phone.Do("tap itm_logout");
-            home.Phone.Do("answer Yes");
-            home.Phone.Restart();
-            Assert.True(home.Phone.WaitFor("== Unlock_Passcode"));
+            home.Logout();
             home.Keys("135792");
             Assert.True(home.Phone.WaitFor("lbl_ShowError: Label"));
             home.Keys("246801");
@@ -137,7 +157,7 @@ namespace MyPower.Tests
             home.Phone.Do("menu");
             Assert.Contains("lbl_Version: Label \"Version 2.01.001\"", home.Phone.Do("tap itm_settings"));
             Assert.Contains("ChangeFinger: Switch on", home.Phone.Do("tap ChangeFinger"));
-            Assert.Equal("BioFlag[1]", home.Sql("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '200'").Single());
+            Assert.Equal("BioFlag[1]", home.Sql("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = ?", "200").Single());
             Assert.Contains("[alert] : Do you want to change the language ? [Yes | No]", home.Phone.Do("tap lbl_THA"));
             Assert.Contains("lbl_Heading: Label \"ตั้งค่า\"", home.Phone.Do("answer Yes"));
             Assert.Contains("lbl_Attendance: Label \"ลงเวลาทำงาน\"", home.Phone.Do("tap Img_Back"));

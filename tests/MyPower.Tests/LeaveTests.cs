@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading.Tasks;
+using System.Text.RegularExpressions;
 using MyPower;
 using StandIn;
 using Xunit;
@@ -19,64 +18,40 @@ namespace MyPower.Tests
         // The approved leave on the server lies in another quarter than today.
         static readonly string Approved = Year + (Quarter == "Q1" ? "-07-06" : "-01-06"), ApprovedQuarter = Quarter == "Q1" ? "Q3" : "Q1";
         readonly string pdf;
+        readonly RegisteredPhone home;
         readonly HrServer server;
         readonly Employee alice;
         readonly Phone phone;
 
-        /// <summary>A server with leave types, rights, an approver and an approved two-day leave; a phone registered through the app's request code.</summary>
+        /// <summary>A server with leave types, rights, an approver and an approved two-day leave; a phone registered on its screens, on the main menu.</summary>
         public LeaveTests()
         {
-            string dir = Directory.CreateTempSubdirectory("leave-").FullName;
-            server = new HrServer(Path.Combine(dir, "server"));
-            server.Start();
-            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
-            foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leavetype C01,S01,ลาป่วย,Sick", "leaveright C01,alice,V01,10,2",
-                "leavetype C01,B01,ลากิจ,Business", "leaveright C01,alice,S01,1", "leaveright C01,alice,B01,0", "approver C01,alice,1,สมชาย/Somchai", "leave C01,alice,V01," + Approved + "," + Approved[..^1] + "7" })
-                server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
-            File.WriteAllText(pdf = Path.Combine(dir, "note.pdf"), "%PDF-1.4 note");
-            phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
-            phone.Do("tap btn_ENG");
-            var core = phone.Type("MyPower.Core_Function");
-            string otp = server.IssueRegistrationOtp("C01", "alice"), reg = null;
-            for (int i = 0; reg == null; i++) // the app creates its tables without waiting
-                try { reg = ((Task<string>)phone.Call(core, "SetupRequest", "RGD1_OTP", otp, "")).Result; }
-                catch (AggregateException) when (i < 50) { System.Threading.Thread.Sleep(100); }
-            Assert.Equal("", reg);
-            // The rows the registration and user screens leave: language, menu settings.
-            foreach (string row in new[] { "'99999', '1500', 'ENG'", "'99992', '1507', 'MobileAppFunc[Menu[Calendar[Mode[Edit],InOut[ClockStamp[Manual],Mode[Edit]],Leave[Mode[Yes]]]]]'", "'99997', '1502', '0'" })
-                phone.Call(core.GetProperty("Database").GetValue(null), "sqlCommandInsertM2MobileInfo", "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES (" + row + ")");
+            home = new RegisteredPhone("Edit,Manual,View,No", (s, e) =>
+            {
+                foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leavetype C01,S01,ลาป่วย,Sick", "leaveright C01,alice,V01,10,2",
+                    "leavetype C01,B01,ลากิจ,Business", "leaveright C01,alice,S01,1", "leaveright C01,alice,B01,0", "approver C01,alice,1,สมชาย/Somchai", "leave C01,alice,V01," + Approved + "," + Approved[..^1] + "7" })
+                    s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
+            });
+            (server, alice, phone) = (home.Server, home.Alice, home.Phone);
+            File.WriteAllText(pdf = Path.Combine(home.Folder, "note.pdf"), "%PDF-1.4 note");
         }
 
-        public void Dispose() { phone.Dispose(); server.Dispose(); }
+        public void Dispose() => home.Dispose();
 
-        /// <summary>Opens daily attendance as the main menu does, then its leave button: the leave form of today.</summary>
+        /// <summary>The main menu's calendar tile, then the daily attendance page's leave button: the leave form of today.</summary>
         void OpenForm()
         {
-            phone.Call(phone.Type("MyPower.App"), "setMenu");
-            phone.OnMain(() =>
-            {
-                dynamic nav = ((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
-                return nav.PushModalAsync((dynamic)Activator.CreateInstance(phone.Type("MyPower.DailyAttendance")));
-            });
-            Assert.True(phone.WaitFor("request_Leave"));
+            phone.Do("tap mnu_calendar");
+            Assert.True(phone.WaitFor("request_Leave"), phone.Screen);
             Assert.Contains("== Lev_Request ==", phone.Do("tap request_Leave"));
         }
 
-        /// <summary>Taps the named view in a row of a list (the phone's commands reach only the page's own fields).</summary>
-        void TapInRow(string list, int row, string name)
+        /// <summary>From the form: back to daily attendance, and its leave button again.</summary>
+        void NewForm()
         {
-            Assert.Null(phone.Ended);
-            object button = phone.OnMain(() =>
-            {
-                dynamic nav = ((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
-                object page = ((IEnumerable<object>)nav.ModalStack).Last();
-                dynamic lv = page.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-                dynamic cell = lv.ItemTemplate.CreateContent();
-                cell.BindingContext = ((System.Collections.IEnumerable)lv.ItemsSource).Cast<System.Collections.IEnumerable>().SelectMany(g => g.Cast<object>()).ElementAt(row);
-                object scope = phone.Type("Xamarin.Forms.Internals.NameScope").GetMethod("GetNameScope").Invoke(null, new object[] { cell });
-                return scope.GetType().GetInterfaces().First(i => i.Name == "INameScope").GetMethod("FindByName").Invoke(scope, new object[] { name });
-            });
-            phone.Call(button, "SendClicked");
+            phone.Do("tap imbtn_Back");
+            Assert.True(phone.WaitFor("request_Leave"), phone.Screen);
+            Assert.Contains("== Lev_Request ==", phone.Do("tap request_Leave"));
         }
 
         string Do(params string[] commands)
@@ -100,7 +75,11 @@ namespace MyPower.Tests
             var file = server.Data.ReceivedFiles().Single();
             Assert.StartsWith(file.Name + ",", sent.Files);
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(file.Path));
-            Assert.Contains("myList_" + Quarter + ": ListView (1 rows)", Do("tap Lev_List", "tap imgbtn_" + Quarter));
+            // The phone keeps the request under the number that the server gave it.
+            string screen = Do("tap Lev_List", "tap imgbtn_" + Quarter);
+            Assert.Contains("myList_" + Quarter + ": ListView (1 rows)", screen);
+            Assert.Contains("lbl_InsertNo: Label \"No.    " + Year + sent.Id.ToString("00000") + "\"", screen);
+            Assert.Contains("lbl_startDatePicker: Label \"" + DateTime.Now.Day + " " + DateTime.Now.ToString("MMM", System.Globalization.CultureInfo.InvariantCulture) + "\"", Do("tap imb_View 0"));
         }
 
         [Fact]
@@ -110,10 +89,10 @@ namespace MyPower.Tests
             Do("tap Radio_Vacation", "type edt_reason later", "tap btn_Drafe", "answer ok");
             Assert.Empty(Requests().Where(r => r.DateFrom == Today));
             phone.Restart();
+            home.Wait("== MainMenu");
             OpenForm();
             Assert.Contains("myList_draft: ListView (1 rows)", Do("tap Lev_List"));
-            TapInRow("myList_draft", 0, "imb_View");
-            Do("tap bt_Request", "answer YES", "answer OK");
+            Do("tap imb_View 0", "tap bt_Request", "answer YES", "answer OK");
             Assert.Equal("later", Requests().Single(r => r.DateFrom == Today).Reason);
             Assert.DoesNotContain("myList_draft", Do("tap Lev_List"));
         }
@@ -122,18 +101,18 @@ namespace MyPower.Tests
         public void RequestsAreEditedCancelledAndDeleted()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List");
-            TapInRow("myList_draft", 0, "imb_De");
+            Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_De 0");
             Assert.DoesNotContain("myList_draft", Do("answer Yes"));
-            Do("back", "tap Radio_Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List");
-            TapInRow("myList_draft", 0, "imb_View");
-            Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter);
-            TapInRow("myList_" + Quarter, 0, "imb_View");
+            Do("tap imbtn_Back", "tap Radio_Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
+            Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_View 0");
             Assert.Contains("edt_reason: Editor \"edited\"", phone.Screen);
+            // Kept on the phone only, it is cancelled there; a sent one, waiting for approval, on the server.
+            Do("tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes");
+            Assert.Empty(Requests().Where(r => r.DateFrom == Today));
+            Do("tap imbtn_Back", "tap Lev_Add", "tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes");
+            Assert.Equal(("Cancelled", "Cancelled"), Requests().Where(r => r.DateFrom == Today).Select(r => (r.State, r.Status)).Single());
             // Cancelling the approved leave asks the approvers.
-            Do("tap Lev_List", "tap imgbtn_" + ApprovedQuarter);
-            TapInRow("myList_" + ApprovedQuarter, 0, "imb_De");
-            Do("answer Yes");
+            Do("tap imgbtn_" + ApprovedQuarter, "tap imb_De 0", "answer Yes");
             Assert.Equal(("Cancelled", "Approving"), Requests().Where(r => r.DateFrom == Approved).Select(r => (r.State, r.Status)).Single());
         }
 
@@ -168,11 +147,10 @@ namespace MyPower.Tests
         {
             OpenForm();
             Do("set file " + pdf, "tap img_Doc2");
-            Assert.Contains("== App_ViewRequestPDF ==", Do("tap img_View2"));
-            object page = phone.OnMain(() => ((IEnumerable<object>)((dynamic)phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation.ModalStack).Last());
-            dynamic view = page.GetType().GetField("DisplayPDF", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-            Assert.EndsWith(".pdf", (string)view.Uri);
-            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes((string)view.Uri));
+            string screen = Do("tap img_View2");
+            Assert.Contains("== App_ViewRequestPDF ==", screen);
+            string shown = Regex.Match(screen, "DisplayPDF: CustomWebView \"PDF.js viewer\" file=(.*\\.pdf)\n").Groups[1].Value;
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(shown));
         }
 
         [Fact]
@@ -190,7 +168,7 @@ namespace MyPower.Tests
         {
             OpenForm();
             Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK");
-            OpenForm();
+            NewForm();
             Assert.Contains("[alert] : Can't draft", Do("tap Radio_Business", "type edt_reason flu", "tap btn_Drafe"));
             Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap bt_Request", "answer YES"));
             Assert.Single(Requests().Where(r => r.DateFrom == Today));
@@ -201,11 +179,10 @@ namespace MyPower.Tests
         {
             OpenForm();
             Do("tap Radio_Vacation", "type edt_reason a", "tap btn_Drafe", "answer ok");
-            OpenForm();
+            NewForm();
             Assert.Contains("[alert] : draft complete", Do("tap Radio_Vacation", "type edt_reason b", "tap btn_Drafe"));
             Assert.Contains("myList_draft: ListView (1 rows)", Do("answer ok", "tap Lev_List"));
-            TapInRow("myList_draft", 0, "imb_View");
-            Assert.Contains("edt_reason: Editor \"b\"", phone.Screen);
+            Assert.Contains("edt_reason: Editor \"b\"", Do("tap imb_View 0"));
         }
 
         [Fact]

@@ -13,57 +13,31 @@ namespace MyPower.Tests
     /// <summary>Payslips (jobs 22–23) on the phone, against the HR server stand-in.</summary>
     public class PayslipTests : IDisposable
     {
-        readonly string folder = Directory.CreateTempSubdirectory("mypower-pay-").FullName;
+        readonly RegisteredPhone home;
         readonly HrServer server;
         readonly Phone phone;
-        readonly Employee alice;
         readonly int year = DateTime.Now.Year;
+        string folder => home.Folder;
 
         public PayslipTests()
         {
-            server = new HrServer(Path.Combine(folder, "server"));
-            server.Start();
-            alice = server.AddEmployee("C01", "alice", "secret", "Alice Example");
-            string otp = server.IssueRegistrationOtp("C01", "alice");
-            phone = Phone.Boot(Path.Combine(folder, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
-            // Registered through the app's own request code, once the app has made its tables.
-            Type core = phone.Type("MyPower.Core_Function");
-            string reply = null;
-            for (int i = 0; reply == null && i < 100; i++)
-            {
-                try { reply = ((Task<string>)core.GetMethod("SetupRequest").Invoke(null, new object[] { "RGD1_OTP", otp, "" })).Result; }
-                catch (AggregateException) { System.Threading.Thread.Sleep(100); } // no table yet
-            }
-            Assert.Equal("", reply);
-            // The language that the registration screens keep (row 1500).
-            object db = core.GetProperty("Database").GetValue(null);
-            ((Task)db.GetType().GetMethod("sqlCommandInsertM2MobileInfo").Invoke(db, new object[] { "INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('99999', '1500', 'ENG')" })).Wait();
+            home = new RegisteredPhone("Edit,Detect,View,Yes"); // sharing asks for a password
+            (server, phone) = (home.Server, home.Phone);
         }
 
-        public void Dispose()
-        {
-            phone.Dispose();
-            server.Dispose();
-            try { Directory.Delete(folder, true); } catch (IOException) { }
-        }
+        public void Dispose() => home.Dispose();
 
         void AddPayslip(string period)
         {
             string file = Path.Combine(folder, "slip_" + period + ".pdf");
             using (var pdf = new PdfDocument()) { pdf.AddPage(); pdf.Save(file); }
-            lock (server.Data) server.Data.AddDocument(alice, period, file);
+            lock (server.Data) server.Data.AddDocument(home.Alice, period, file);
         }
 
-        /// <summary>The year page, opened as the main menu's My Document tile opens it, after a refresh.</summary>
+        /// <summary>The year page, opened by the main menu's My Document tile, after a refresh.</summary>
         string Year(string expect)
         {
-            phone.OnMain(() =>
-            {
-                object app = phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null);
-                object main = app.GetType().GetProperty("MainPage").GetValue(app);
-                object nav = main.GetType().GetProperty("Navigation").GetValue(main);
-                return nav.GetType().GetMethod("PushModalAsync", new[] { phone.Type("Xamarin.Forms.Page") }).Invoke(nav, new[] { Activator.CreateInstance(phone.Type("MyPower.ViewReportYear")) });
-            });
+            phone.Do("tap mnu_document");
             Assert.Contains("abl_NoDoc1: Label \"No Document\"", phone.Screen);
             // The page reloads before the documents may have come; a second tap reloads it again.
             for (int i = 0; i < 10 && !phone.Screen.Contains(expect); i++)
@@ -130,6 +104,7 @@ namespace MyPower.Tests
         {
             AddPayslip(year + "-03");
             Year("(1 rows)");
+            for (int i = 0; i < 100 && !File.Exists(Slip); i++) System.Threading.Thread.Sleep(100);
             // Another device's copy: it doesn't open with this device's password.
             using (var pdf = new PdfDocument()) { pdf.AddPage(); pdf.SecuritySettings.UserPassword = "MB00000002*"; pdf.Save(Slip); }
             string screen = phone.Do("pick ListViewYear 0");

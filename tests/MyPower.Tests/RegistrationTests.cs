@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using StandIn;
 using Xunit;
@@ -13,6 +14,7 @@ namespace MyPower.Tests
     {
         readonly HrServer server;
         readonly Phone phone;
+        readonly string database;
 
         public RegistrationTests()
         {
@@ -20,6 +22,7 @@ namespace MyPower.Tests
             server = new HrServer(Path.Combine(dir, "server"));
             server.Start();
             server.AddEmployee("C01", "alice", "secret", "Alice Example");
+            database = Path.Combine(dir, "phone", "Documents", "MyPower.db3");
             phone = Phone.Boot(Path.Combine(dir, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
         }
 
@@ -69,24 +72,37 @@ namespace MyPower.Tests
             Keys(pin);
         }
 
-        /// <summary>Runs SQL on the app's own database, in the app's process.</summary>
-        void Sql(string sql)
-        {
-            object db = phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null);
-            ((System.Threading.Tasks.Task)phone.Call(db, "sqlCommandM2MobileInfo", sql)).Wait();
-        }
-
-        /// <summary>What the flyout's Logout does (status 0, the app closes): the next start asks for the passcode.</summary>
+        /// <summary>What the flyout's Logout does (the app closes): the next start asks for the passcode.</summary>
         void Logout()
         {
-            Sql("UPDATE M2MobileInfo SET InfoDetails = replace(InfoDetails, ',1]', ',0]') WHERE InfoTypeID = '100'");
+            Do("menu");
+            Do("tap itm_logout");
+            Do("answer Yes");
             phone.Restart();
             Wait("== Unlock_Passcode");
+        }
+
+        /// <summary>
+        /// Opens a page that no shown control leads to as its caller does: the handler of the
+        /// named view of the page on top, or a push of the new page.
+        /// </summary>
+        void OpenAsItsHandlerDoes(string view, string page = null)
+        {
+            phone.OnMain(() =>
+            {
+                var platform = phone.Type("StandIn.FormsPlatform");
+                dynamic top = platform.GetMethod("Visible").Invoke(null, new[] { platform.GetProperty("Top").GetValue(null) });
+                if (page != null) return top.Navigation.PushModalAsync((dynamic)Activator.CreateInstance(phone.Type(page)));
+                dynamic label = ((object)top).GetType().GetField(view, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(top);
+                label.GestureRecognizers[0].Command.Execute(null);
+                return null;
+            });
         }
 
         [Fact]
         public void RegistrationByOtpWithWrongCodesRefused()
         {
+            Do("set android_id 9774d56d682e549c");
             Do("tap btn_ENG");
             Do("tap btn_OTP");
             Do("type ety_OTP 0000-0000");
@@ -94,10 +110,11 @@ namespace MyPower.Tests
             Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
             Do("tap btn_Confirm");
             string screen = Wait("== HRPLoginOTP");
-            // The connect ID that the server gave this device is in the app's database.
-            object db = phone.Type("MyPower.Core_Function").GetProperty("Database").GetValue(null);
-            dynamic connect = ((dynamic)phone.Call(db, "sqlCommandM2MobileInfo", "SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = '1'")).Result;
-            Assert.StartsWith("Connect[" + server.Data.Devices().Single().ConnectId + ",", (string)connect[0].InfoDetails);
+            // The server knows the phone by its Android ID; the connect ID it gave is in the app's database.
+            var device = server.Data.Devices().Single();
+            Assert.Equal(HrData.Sha256Hex("9774d56d682e549c"), device.DeviceHash);
+            using (var db = new SQLite.SQLiteConnection(database))
+                Assert.StartsWith("Connect[" + device.ConnectId + ",", db.ExecuteScalar<string>("SELECT InfoDetails FROM M2MobileInfo WHERE InfoTypeID = ?", "1"));
             Assert.Contains("RefCode: Label \"" + Regex.Match(server.Sms.Last(), @"code (\w+)").Groups[1].Value + "\"", screen);
             for (int i = 1; i <= 3; i++)
             {
@@ -175,7 +192,7 @@ namespace MyPower.Tests
             Wait("== MainMenu");
             Logout();
             Do("set fingerprint match");
-            Do("tap lbl_ForgetPassword"); // hidden in the XAML; the phone reaches views by name
+            OpenAsItsHandlerDoes("lbl_ForgetPassword"); // the link is hidden in the first commit's Unl_Passcode.xaml
             Wait("== App_ForgetPasscodeCreate");
             Keys("246801");
             Wait("== App_ForgetPasscodeConfirm");
@@ -193,10 +210,10 @@ namespace MyPower.Tests
             Register();
             Passcode("135790");
             Wait("== MainMenu");
-            // What the profile's "Remove account from device" and Confirm open.
-            object page = phone.OnMain(() => Activator.CreateInstance(phone.Type("MyPower.Unlock_PasscodeForgetUser")));
-            object top = phone.Type("StandIn.FormsPlatform").GetProperty("Top").GetValue(null);
-            phone.Call(top.GetType().GetProperty("Navigation").GetValue(top), "PushModalAsync", page);
+            Do("menu");
+            Do("tap itm_employee_profile");
+            Do("tap lbl_DelAcc");
+            Do("tap btn_Confirm");
             Wait("== Unlock_PasscodeForgetUser");
             Keys("135790");
             Wait("== ForgetUserOTP");
@@ -218,16 +235,26 @@ namespace MyPower.Tests
             Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
             Do("tap btn_Confirm");
             Wait("== HRPLoginOTP");
-            // The account row that HRPLogin keeps (104): the router then continues with HRP login.
-            Sql("INSERT INTO M2MobileInfo (ItmNo, InfoTypeID, InfoDetails) VALUES ('10', '104', 'AccDetail[C01,alice]')");
-            phone.Restart();
-            Wait("== RegistrationContinue");
-            Do("tap btu_Continue");
-            Assert.Contains("ent_code: Entry \"C01\" (disabled)", Wait("== HRPLogin"));
+            // No start screen leads to HRP login (Mba_Regis_SelectmodeRegis.xaml has no control
+            // for it): it is opened as DeviceRegistration's Check_NextPage opens it.
+            OpenAsItsHandlerDoes(null, "MyPower.HRPLogin");
+            Wait("== HRPLogin");
+            Do("type ent_code C01");
+            Do("type ent_username alice");
             Do("type ent_password wrong");
             Do("tap btn_Login");
             Wait("[alert] : Invalid user reference info. for request(E305)");
             Do("answer OK");
+            Do("type ent_code C01");
+            Do("type ent_username alice");
+            Do("type ent_password secret");
+            Do("tap btn_Login");
+            Wait("== HRPLoginOTP");
+            // The login it began (row 104): after a restart the router continues with HRP login.
+            phone.Restart();
+            Wait("== RegistrationContinue");
+            Do("tap btu_Continue");
+            Assert.Contains("ent_code: Entry \"C01\" (disabled)", Wait("== HRPLogin"));
             Do("type ent_password secret");
             Do("tap btn_Login");
             Wait("== HRPLoginOTP");
