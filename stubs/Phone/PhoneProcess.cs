@@ -1,7 +1,8 @@
 // Stand-in of the phone, inside one app process: it starts the launcher activity, and it is the
 // touch screen in text. After each command it prints the page on top (modal stack first): its
 // title, each named view with its type and its text or value (a web view: the page its native view
-// loaded), the open dialog and the toasts.
+// loaded), the open dialog and the toasts. It acts only on what the screen shows: not on a view that
+// is not shown, and on nothing but the dialog while one is open.
 using System;
 using System.Collections;
 using System.Collections.Generic;
