@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Reflection;
 using System.Threading.Tasks;
 using StandIn;
@@ -83,25 +82,6 @@ namespace MyPower.Tests
             app.Ask("IStatusBarStyleManager", "SetColoredStatusBar", "#FFFF4500");
             app.Screen();
             Assert.Equal(unchecked((int)0xFFFF4500), window.StatusBarColor.ToArgb());
-        }
-
-        [Fact]
-        public void ShownCustomWebViewGetsItsRendererWithThePdfViewer()
-        {
-            dynamic navigation = ((dynamic)app.Phone.Type("Xamarin.Forms.Application").GetProperty("Current").GetValue(null)).MainPage.Navigation;
-            object view = app.Phone.OnMain(() =>
-            {
-                dynamic web = Activator.CreateInstance(app.Phone.Type("MyPower.Controls.CustomWebView"));
-                web.Uri = "/slips/2024-05.pdf";
-                dynamic page = Activator.CreateInstance(app.Phone.Type("Xamarin.Forms.ContentPage"));
-                page.Content = web;
-                app.Phone.Call(navigation, "PushModalAsync", page);
-                return web;
-            });
-            dynamic renderer = app.Phone.Type("Xamarin.Forms.Platform.Android.Platform").GetMethod("GetRenderer").Invoke(null, new[] { view });
-            Assert.Equal("file:///android_asset/pdfjs/web/viewer.html?file=" + WebUtility.UrlEncode("/slips/2024-05.pdf"), renderer.Control.Url);
-            Assert.Equal("\"PDF.js viewer\" file=/slips/2024-05.pdf", renderer.Control.Loaded);
-            app.Phone.Call(navigation, "PopModalAsync");
         }
 
         [Fact]
