@@ -13,7 +13,11 @@ namespace MyPower.Tests
         public string Storage { get; } = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         public Phone Phone { get; }
 
-        public AndroidApp() { Phone = Phone.Boot(Storage); }
+        public AndroidApp()
+        {
+            Phone = Phone.Boot(Storage);
+            Assert.True(Phone.WaitFor("== Welcome"));
+        }
 
         public object Ask(string service, string method, params object[] args) =>
             Phone.Call(Phone.Service("MyPower.DependencyServices." + service), method, args);

@@ -112,6 +112,7 @@ namespace MyPower.Tests
             data(server);
             server.Data.PlanShift(alice, shift, "");
             phone = Phone.Boot(Path.Combine(storage, "phone"), new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + server.Port });
+            Assert.True(phone.WaitFor("== Welcome"));
             phone.Do("tap btn_ENG");
             phone.Do("tap btn_OTP");
             phone.Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));

@@ -34,18 +34,19 @@ namespace MyPower.Tests
             var environment = new Dictionary<string, string> { ["MYPOWER_SERVER"] = "127.0.0.1:" + Server.Port, ["MYPOWER_NTP"] = "127.0.0.1:" + Server.NtpPort };
             foreach (var setting in settings ?? new Dictionary<string, string>()) environment["MYPOWER_" + setting.Key.ToUpperInvariant()] = setting.Value;
             Phone = Phone.Boot(Path.Combine(dir, "phone"), environment);
+            Wait("== Welcome"); // the start page routes once the app's database is read
             Phone.Do("tap btn_ENG");
             Phone.Do("tap btn_OTP");
             Phone.Do("type ety_OTP " + Server.IssueRegistrationOtp("C01", "alice"));
             Phone.Do("tap btn_Confirm");
-            Assert.True(Phone.WaitFor("== HRPLoginOTP"));
+            Wait("== HRPLoginOTP");
             Phone.Do("type edt_OTP_Code " + UserOtp);
             Phone.Do("tap btn_ConfirmOTP");
-            Assert.True(Phone.WaitFor("== CreatePasscode"));
+            Wait("== CreatePasscode");
             Keys("135792");
-            Assert.True(Phone.WaitFor("== ConfirmPasscode"));
+            Wait("== ConfirmPasscode");
             Keys("135792");
-            Assert.True(Phone.WaitFor("== MainMenu"));
+            Wait("== MainMenu");
         }
 
         /// <summary>The user OTP of the server's last SMS.</summary>

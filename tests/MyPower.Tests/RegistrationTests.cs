@@ -55,6 +55,7 @@ namespace MyPower.Tests
         /// <summary>Registration by OTP up to the passcode (jobs 2, 3, 5).</summary>
         void Register()
         {
+            Wait("== Welcome");
             Do("tap btn_ENG");
             Do("tap btn_OTP");
             Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));
@@ -103,6 +104,7 @@ namespace MyPower.Tests
         public void RegistrationByOtpWithWrongCodesRefused()
         {
             Do("set android_id 9774d56d682e549c");
+            Wait("== Welcome");
             Do("tap btn_ENG");
             Do("tap btn_OTP");
             Do("type ety_OTP 0000-0000");
@@ -230,6 +232,7 @@ namespace MyPower.Tests
         [Fact]
         public void RegistrationContinuesWithHrpLoginAfterARestart()
         {
+            Wait("== Welcome");
             Do("tap btn_ENG");
             Do("tap btn_OTP");
             Do("type ety_OTP " + server.IssueRegistrationOtp("C01", "alice"));

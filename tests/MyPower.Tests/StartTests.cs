@@ -11,7 +11,7 @@ namespace MyPower.Tests
         public void FreshDeviceShowsWelcomeAndTheChosenLanguageLeadsOn()
         {
             using var phone = Phone.Boot(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-            Assert.Contains("== Welcome ==", phone.Screen);
+            Assert.True(phone.WaitFor("== Welcome =="), phone.Screen);
             string screen = phone.Do("tap btn_ENG");
             Assert.Contains("== Mba_Regis_SelectmodeRegis ==", screen);
             Assert.Contains("lbl_head: Label \"Please registration\"", screen);
