@@ -799,12 +799,13 @@ namespace MyPower
                 // The InfoTypeID values are the keys later lookups use: 1 holds Connect[...], 2
                 // holds Token[...], 20 holds the registration time and 205 holds EmailAdmin[...].
                 // The ItmNo values differ per row.
+                // The next request reads rows 1 and 2: they are written before the reply is done.
                 Database.sqlCommandM2MobileInfo("INSERT INTO M2MobileInfo (ItmNo, ConnectID, InfoTypeID, InfoRefID, InfoDetails, InfoDatetime) VALUES ('1', '"
-                                                + EscapeSqlLiteral(st_connectID) + "', '1', '', 'Connect[" + EscapeSqlLiteral(st_connectID) + "," + EscapeSqlLiteral(strDeviceName) + ",REG]', '" + startDT + "');");
+                                                + EscapeSqlLiteral(st_connectID) + "', '1', '', 'Connect[" + EscapeSqlLiteral(st_connectID) + "," + EscapeSqlLiteral(strDeviceName) + ",REG]', '" + startDT + "');").Wait();
                 // The Token record is stored as Token[random,token,appId]. GetParmConnect reads
                 // index 2 of this record as a date-time, and a failed parse falls back to now.
                 Database.sqlCommandM2MobileInfo("INSERT INTO M2MobileInfo (ItmNo, ConnectID, InfoTypeID, InfoRefID, InfoDetails, InfoDatetime) VALUES ('2', '"
-                                                + EscapeSqlLiteral(st_connectID) + "', '2', '', 'Token[" + EscapeSqlLiteral(ls_randomString) + "," + EscapeSqlLiteral(ls_token) + "," + EscapeSqlLiteral(ls_app_id) + "]', '" + startDT + "');");
+                                                + EscapeSqlLiteral(st_connectID) + "', '2', '', 'Token[" + EscapeSqlLiteral(ls_randomString) + "," + EscapeSqlLiteral(ls_token) + "," + EscapeSqlLiteral(ls_app_id) + "]', '" + startDT + "');").Wait();
                 Database.sqlCommandM2MobileInfo("INSERT INTO M2MobileInfo (ItmNo, ConnectID, InfoTypeID, InfoRefID, InfoDetails, InfoDatetime) VALUES ('4', '"
                                                 + EscapeSqlLiteral(st_connectID) + "', '20', '', '" + startDT + "', '" + startDT + "');");
                 Database.sqlCommandM2MobileInfo("INSERT INTO M2MobileInfo (ItmNo, ConnectID, InfoTypeID, InfoRefID, InfoDetails, InfoDatetime) VALUES ('15', '"

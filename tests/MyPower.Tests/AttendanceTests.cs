@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using StandIn;
 using Xunit;
 
@@ -44,6 +45,14 @@ namespace MyPower.Tests
         static string Thai(string date, string time, string marker = "") =>
             TimeZoneInfo.ConvertTime(DateTime.ParseExact(date + " " + time, "yyyy-MM-dd HH:mm", En), TimeZoneInfo.FindSystemTimeZoneById("Asia/Bangkok")).ToString("yyyy-MM-dd HH:mm", En) + marker;
 
+        /// <summary>The time that the screen shows in the slot (HH:mm).</summary>
+        static string Shown(string screen, string slot)
+        {
+            var time = Regex.Match(screen, "lbl_HH" + slot + ": Label \"(\\d\\d)\"\n.*\nlbl_MM" + slot + ": Label \"(\\d\\d)\"");
+            Assert.True(time.Success, screen);
+            return time.Groups[1].Value + ":" + time.Groups[2].Value;
+        }
+
         string Correct(string slot, string hh, string mm)
         {
             phone.Do("tap imbtn_Edit" + slot);
@@ -75,10 +84,8 @@ namespace MyPower.Tests
         public void StampInsideTheWorkAreaThenWaitFifteenMinutes()
         {
             Open();
-            DateTime now = DateTime.Now;
-            string screen = phone.Do("tap btn_RecTime");
-            Assert.Contains("lbl_HHIn1: Label \"" + now.ToString("HH", En) + "\"", screen);
-            Assert.Contains("lbl_MMIn1: Label \"" + now.ToString("mm", En) + "\"", screen);
+            string before = DateTime.Now.ToString("HH:mm", En), shown = Shown(phone.Do("tap btn_RecTime"), "In1");
+            Assert.Contains(shown, new[] { before, DateTime.Now.ToString("HH:mm", En) });
             // The 15-minute rule: no second stamp right after a check-in.
             Assert.True(phone.WaitFor("lbl_StatusWorking: Label \"Working\""));
             Assert.Contains("btn_RecTime: Button \"Time Stamp\" (disabled)", phone.Screen);
@@ -105,13 +112,12 @@ namespace MyPower.Tests
             Assert.Contains("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\"", Open(data: (s, alice) =>
                 s.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]")));
             Assert.True(phone.WaitFor("btn_RecTime: Button \"Time Stamp\"\n"));
-            string now = DateTime.Now.ToString("HH:mm", En);
-            Assert.DoesNotContain("lbl_HHOut1: Label \"HH\"", phone.Do("tap btn_RecTime"));
+            string stampOut = Shown(phone.Do("tap btn_RecTime"), "Out1");
             Assert.True(phone.WaitFor("btn_EndDay: Button"), phone.Screen); // shown once the pair is complete
             Assert.Contains("Do you want to end time stamp of today?", phone.Do("tap btn_EndDay"));
             phone.Do("answer Yes");
             Assert.True(phone.WaitFor("Finished Work"));
-            Assert.Equal(Thai(Today, now), server.Data.Day(home.Alice.Id, Today).Stamps.Split(',')[1]);
+            Assert.Equal(Thai(Today, stampOut), server.Data.Day(home.Alice.Id, Today).Stamps.Split(',')[1]);
         }
 
         [Fact]

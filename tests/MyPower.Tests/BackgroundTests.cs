@@ -58,14 +58,17 @@ namespace MyPower.Tests
                 s.Data.AddWorkArea("C01", "Head office", "13.7563:100.5018:0", 100);
             }, new Dictionary<string, string> { ["gps"] = "13.7563,100.5018,0" });
             (phone, server) = (home.Phone, home.Server);
-            string day = DateTime.Now.ToString("yyyy-MM-dd", En), now = DateTime.Now.ToString("yyyy-MM-dd HH:mm", En);
+            string day = DateTime.Now.ToString("yyyy-MM-dd", En);
             // A stamp of the attendance page is kept on the phone until the poll sends it.
             phone.Do("tap mnu_calendar");
             home.Wait("Location : Head office");
-            Assert.DoesNotContain("lbl_HHIn1: Label \"HH\"", phone.Do("tap btn_RecTime"));
+            var stamp = System.Text.RegularExpressions.Regex.Match(phone.Do("tap btn_RecTime"), "lbl_HHIn1: Label \"(\\d\\d)\"\n.*\nlbl_MMIn1: Label \"(\\d\\d)\"");
+            Assert.True(stamp.Success, phone.Screen);
             Assert.Null(server.Data.Day(home.Alice.Id, day));
             Pass(15);
-            Assert.True(Until(() => { lock (server.Data) return server.Data.Day(home.Alice.Id, day)?.Stamps.StartsWith(Thai(now) + ",") == true; }));
+            string expected = Thai(day + " " + stamp.Groups[1].Value + ":" + stamp.Groups[2].Value) + ",";
+            Assert.True(Until(() => { lock (server.Data) return server.Data.Day(home.Alice.Id, day)?.Stamps.StartsWith(expected) == true; }),
+                expected + " / " + server.Data.Day(home.Alice.Id, day)?.Stamps);
             // The day-closing tasks read the day's shift the same way.
             Assert.Equal("08:00-17:00", phone.Call(phone.Type("MyPower.Core_Function"), "ShiftWorking", day));
         }
