@@ -42,11 +42,11 @@ namespace MyPower.Tests
         static string Yesterday => DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", En);
 
         /// <summary>The local day and time as the server keeps it (Thai time), with the approval marker.</summary>
-        static string Thai(string date, string time, string marker = "") =>
+        internal static string Thai(string date, string time, string marker = "") =>
             TimeZoneInfo.ConvertTime(DateTime.ParseExact(date + " " + time, "yyyy-MM-dd HH:mm", En), TimeZoneInfo.FindSystemTimeZoneById("Asia/Bangkok")).ToString("yyyy-MM-dd HH:mm", En) + marker;
 
         /// <summary>The time that the screen shows in the slot (HH:mm).</summary>
-        static string Shown(string screen, string slot)
+        internal static string Shown(string screen, string slot)
         {
             var time = Regex.Match(screen, "lbl_HH" + slot + ": Label \"(\\d\\d)\"\n.*\nlbl_MM" + slot + ": Label \"(\\d\\d)\"");
             Assert.True(time.Success, screen);

@@ -62,11 +62,10 @@ namespace MyPower.Tests
             // A stamp of the attendance page is kept on the phone until the poll sends it.
             phone.Do("tap mnu_calendar");
             home.Wait("Location : Head office");
-            var stamp = System.Text.RegularExpressions.Regex.Match(phone.Do("tap btn_RecTime"), "lbl_HHIn1: Label \"(\\d\\d)\"\n.*\nlbl_MMIn1: Label \"(\\d\\d)\"");
-            Assert.True(stamp.Success, phone.Screen);
+            string stamp = AttendanceTests.Shown(phone.Do("tap btn_RecTime"), "In1");
             Assert.Null(server.Data.Day(home.Alice.Id, day));
             Pass(15);
-            string expected = Thai(day + " " + stamp.Groups[1].Value + ":" + stamp.Groups[2].Value) + ",";
+            string expected = AttendanceTests.Thai(day, stamp) + ",";
             Assert.True(Until(() => { lock (server.Data) return server.Data.Day(home.Alice.Id, day)?.Stamps.StartsWith(expected) == true; }),
                 expected + " / " + server.Data.Day(home.Alice.Id, day)?.Stamps);
             // The day-closing tasks read the day's shift the same way.
@@ -131,10 +130,6 @@ namespace MyPower.Tests
         {
             lock (server.Data) server.Data.Db.Execute("UPDATE Shift SET WorkTime = ? WHERE Code = ?", at.ToString("HH:mm", En) + "-" + at.ToString("HH:mm", En), "D2");
         }
-
-        /// <summary>The local time as the server keeps it (Thai time).</summary>
-        static string Thai(string time) =>
-            TimeZoneInfo.ConvertTime(DateTime.ParseExact(time, "yyyy-MM-dd HH:mm", En), TimeZoneInfo.FindSystemTimeZoneById("Asia/Bangkok")).ToString("yyyy-MM-dd HH:mm", En);
 
         /// <summary>Lets minutes pass on the phone's clock; what falls due runs.</summary>
         void Pass(int minutes)

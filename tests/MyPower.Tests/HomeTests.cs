@@ -80,14 +80,14 @@ namespace MyPower.Tests
         }
 
         /// <summary>The flyout's Logout: the app closes, and its next start asks for the passcode.</summary>
-        public void Logout()
+        public static void Logout(Phone phone)
         {
-            Phone.Do("menu");
-            Phone.Do("tap itm_logout");
-            Phone.Do("answer Yes");
-            Assert.NotNull(Phone.Ended);
-            Phone.Restart();
-            Wait("== Unlock_Passcode");
+            phone.Do("menu");
+            phone.Do("tap itm_logout");
+            phone.Do("answer Yes");
+            Assert.NotNull(phone.Ended);
+            phone.Restart();
+            Assert.True(phone.WaitFor("== Unlock_Passcode"), phone.Screen);
         }
 
         public void Dispose()
@@ -143,7 +143,7 @@ namespace MyPower.Tests
             home.Keys("246801");
             Assert.True(home.Phone.WaitFor("== AppSettings"));
             home.Phone.Do("tap Img_Back");
-            home.Logout();
+            RegisteredPhone.Logout(home.Phone);
             home.Keys("135792");
             Assert.True(home.Phone.WaitFor("lbl_ShowError: Label"));
             home.Keys("246801");

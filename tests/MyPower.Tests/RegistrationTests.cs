@@ -73,16 +73,6 @@ namespace MyPower.Tests
             Keys(pin);
         }
 
-        /// <summary>What the flyout's Logout does (the app closes): the next start asks for the passcode.</summary>
-        void Logout()
-        {
-            Do("menu");
-            Do("tap itm_logout");
-            Do("answer Yes");
-            phone.Restart();
-            Wait("== Unlock_Passcode");
-        }
-
         /// <summary>
         /// Opens a page that no shown control leads to as its caller does: the handler of the
         /// named view of the page on top, or a push of the new page.
@@ -155,7 +145,7 @@ namespace MyPower.Tests
             Wait("== PermissionTouchID");
             Do("tap btn_confirmtouch");
             Wait("== MainMenu");
-            Logout();
+            RegisteredPhone.Logout(phone);
             Assert.DoesNotContain("MainMenu", Do("tap fingerprint"));
             Do("set fingerprint match");
             Do("tap fingerprint");
@@ -168,7 +158,7 @@ namespace MyPower.Tests
             Register();
             Passcode("135790");
             Wait("== MainMenu");
-            Logout();
+            RegisteredPhone.Logout(phone);
             for (int i = 0; i < 5; i++)
             {
                 Assert.Contains("lbl_ShowError:", Keys("000000"));
@@ -192,7 +182,7 @@ namespace MyPower.Tests
             Wait("== PermissionTouchID");
             Do("tap btn_notnow");
             Wait("== MainMenu");
-            Logout();
+            RegisteredPhone.Logout(phone);
             Do("set fingerprint match");
             OpenAsItsHandlerDoes("lbl_ForgetPassword"); // the link is hidden in the first commit's Unl_Passcode.xaml
             Wait("== App_ForgetPasscodeCreate");
@@ -200,7 +190,7 @@ namespace MyPower.Tests
             Wait("== App_ForgetPasscodeConfirm");
             Keys("246801");
             Wait("== MainMenu");
-            Logout();
+            RegisteredPhone.Logout(phone);
             Assert.Contains("lbl_ShowError:", Keys("135790"));
             Keys("246801");
             Wait("== MainMenu");

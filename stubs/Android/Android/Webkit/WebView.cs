@@ -19,7 +19,6 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
-        public string Title { get; private set; }
 
         /// <summary>What loaded, as the phone's screen shows it: "TITLE" file=FILE, or (missing asset PATH); null for other addresses.</summary>
         public string Loaded { get; private set; }
@@ -27,17 +26,18 @@ namespace Android.Webkit
         public void LoadUrl(string url)
         {
             Url = url;
-            Title = Loaded = null;
+            Loaded = null;
             var asset = Regex.Match(url ?? "", @"^file:///android_asset/([^?#]*)\??([^#]*)");
             if (!asset.Success) return;
+            string title;
             using (var stream = StandIn.Package.OpenAsset(asset.Groups[1].Value))
             {
                 if (stream == null) { Loaded = "(missing asset " + asset.Groups[1].Value + ")"; return; }
                 string html = new StreamReader(stream).ReadToEnd();
-                Title = WebUtility.HtmlDecode(Regex.Match(html, @"<title>(.*?)</title>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value.Trim());
+                title = WebUtility.HtmlDecode(Regex.Match(html, @"<title>(.*?)</title>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value.Trim());
             }
             string file = asset.Groups[2].Value.Split('&').Where(p => p.StartsWith("file=")).Select(p => WebUtility.UrlDecode(p.Substring(5))).FirstOrDefault();
-            Loaded = "\"" + Title + "\"" + (file != null ? " file=" + file : "");
+            Loaded = "\"" + title + "\"" + (file != null ? " file=" + file : "");
         }
     }
 
