@@ -28,10 +28,10 @@ namespace MyPower.App_Final
             {
 
                 // Create views with bindings for displaying each property.
-                Label titleLabel = new Label { FontAttributes = FontAttributes.Bold, TextColor = Color.White, VerticalOptions = LayoutOptions.CenterAndExpand, Margin = new Thickness(10, 0, 0, 0) };
+                Label titleLabel = new Label { FontAttributes = FontAttributes.Bold, TextColor = Color.Black, VerticalOptions = LayoutOptions.CenterAndExpand, Margin = new Thickness(10, 0, 0, 0) };
                 // Reads Name from each row's item, which is the cell's binding context.
                 titleLabel.SetBinding(Label.TextProperty, "Name");
-                titleLabel.SetValue(Label.FontSizeProperty, 1d);
+                titleLabel.SetValue(Label.FontSizeProperty, Device.GetNamedSize(NamedSize.Default, typeof(Label)));
 
                 // Return an assembled ViewCell.
                 return new ViewCell
