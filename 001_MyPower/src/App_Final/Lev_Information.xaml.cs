@@ -239,7 +239,7 @@ namespace MyPower.App_Final
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }
-                            else
+                            else if (j != 0)
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }                            
@@ -274,7 +274,7 @@ namespace MyPower.App_Final
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }
-                            else
+                            else if (j != 0)
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }                            
@@ -305,7 +305,7 @@ namespace MyPower.App_Final
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }
-                            else
+                            else if (j != 0)
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }                           
@@ -332,7 +332,7 @@ namespace MyPower.App_Final
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }
-                            else
+                            else if (j != 0)
                             {
                                 ls_Descrip = "\t-\t" + ls_ThaiText + "\n\t-\t" + lbl_Name.Text;
                             }                          
