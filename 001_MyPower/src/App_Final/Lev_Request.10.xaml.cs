@@ -36,6 +36,7 @@ namespace MyPower.App_Final
             // example, 10 + 2.5 gives 12.5 days.
             ld_Total = ld_MaxExceeds + ld_Carried;
             string ls_bahr = "";
+            double ld_Days = 0;
             ls_bahr = ld_Total.ToString();
             // The day count is the part before '.', so 12.5 becomes 12. A value such as ".5"
             // leaves an empty first part, which is read as 0 days.
@@ -44,13 +45,13 @@ namespace MyPower.App_Final
                 string[] ls_bahr2 = ls_bahr.Split('.');
                 if (ls_bahr2[0] == "")
                 {
-                    ld_Total = Convert.ToDouble("0");
+                    ld_Days = Convert.ToDouble("0");
                 }
                 else
                 {
-                    ld_Total = Convert.ToDouble(ls_bahr2[0]);
+                    ld_Days = Convert.ToDouble(ls_bahr2[0]);
                 }
-                li_Hr = Convert.ToInt32(ld_Total);
+                li_Hr = Convert.ToInt32(ld_Days);
             }
             else
             {
@@ -708,7 +709,7 @@ namespace MyPower.App_Final
                 // changed even when the method returns early.
                 lbl_Hideleavecode.Text = lbl_HideVacation.Text;
 
-                if (CheckDayOff(lbl_HideBusines.Text) == 1)
+                if (CheckDayOff(lbl_HideVacation.Text) == 1)
                 {
                     if (ls_Language == "ENG")
                     {
@@ -753,7 +754,7 @@ namespace MyPower.App_Final
                 lbl_Result.Text = radio.Content.ToString();
                 lbl_Hideleavecode.Text = lbl_HideSick.Text;
 
-                if (CheckDayOff(lbl_HideBusines.Text) == 1)
+                if (CheckDayOff(lbl_HideSick.Text) == 1)
                 {
                     if (ls_Language == "ENG")
                     {
