@@ -624,8 +624,8 @@ namespace MyPower.App_Final
             ls_Minute = edt_Minute.Text;
             // The fields are joined with ',' in a fixed order that getReturnSession reads back by
             // index: 0 start, 1 end, 2 days, 3 result, 4 feature, 5-6 times, 7 hour, 8 minute,
-            // 9-11 files, 12 reason. A comma inside the reason or a file name shifts every later
-            // index.
+            // 9-11 files, 12 reason. The reason is last and is read back whole, commas included;
+            // a comma inside a file name shifts every later index.
             ls_InfoLeave = ls_Start + "," + ls_End + "," + ls_Day + "," + ls_Result + "," + ls_Feature + "," + ls_Start2 + ","
                 + ls_End2 + "," + ls_Hour + "," + ls_Minute + "," + ls_File1 + "," + ls_File2 + "," + ls_File3 + "," + ls_Reason;
             return ls_InfoLeave;
@@ -638,7 +638,7 @@ namespace MyPower.App_Final
             string[] ls_ReInfo = { "", "" };
             if (ls_ReturnInfo != null)
             {
-                ls_ReInfo = ls_ReturnInfo.Split(',');
+                ls_ReInfo = ls_ReturnInfo.Split(new[] { ',' }, 13);
             }
             DateTime ldt_start = DateTime.ParseExact(ls_ReInfo[0], "yyyy-MM-dd", ls_Culture.DateTimeFormat);
             DateTime ldt_End = DateTime.ParseExact(ls_ReInfo[1], "yyyy-MM-dd", ls_Culture.DateTimeFormat);
