@@ -420,9 +420,10 @@ namespace MyPower.App_Final
                         string imglist = "";
                         byte[] file_bytes = new byte[clientSocket.ReceiveBufferSize];
                         // Waits 3 seconds so the file data has time to arrive before the single
-                        // Read. This blocks the calling thread.
-                        System.Threading.Thread.Sleep(3000);
-                        serverStream.Read(file_bytes, 0, clientSocket.ReceiveBufferSize);
+                        // Read, without blocking the calling thread.
+                        await System.Threading.Tasks.Task.Delay(3000).ConfigureAwait(true);
+                        int li_Read = serverStream.Read(file_bytes, 0, clientSocket.ReceiveBufferSize);
+                        Array.Resize(ref file_bytes, li_Read);
                         imglist = Encoding.UTF8.GetString(file_bytes, 0, file_bytes.Length);
                         if (imglist.Length > 0)
                         {
@@ -507,8 +508,7 @@ namespace MyPower.App_Final
                         {
                             if (lb_InDocuments)
                             {
-                                // Saves the whole receive buffer, including any unused trailing
-                                // bytes.
+                                // Saves only the bytes returned by the Read.
                                 await DependencyService.Get<ISaveFile>(DependencyFetchTarget.GlobalInstance).SaveFiles((ls_targetPath_PathServer), file_bytes).ConfigureAwait(true);
                             }
 
@@ -658,8 +658,8 @@ namespace MyPower.App_Final
                 }
                 catch (ArgumentNullException) { Core_Function.Exception_ex(); }
                 catch (ArgumentOutOfRangeException) { Core_Function.Exception_ex(); }
-                catch (IOException) { Core_Function.Exception_ex(); }
-                catch (ObjectDisposedException) { Core_Function.Exception_ex(); }
+                catch (IOException) { Core_Function.Exception_ex(); ls_STATUS = "Error"; }
+                catch (ObjectDisposedException) { Core_Function.Exception_ex(); ls_STATUS = "Error"; }
 
             }
 
