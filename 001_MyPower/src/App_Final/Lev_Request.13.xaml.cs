@@ -140,9 +140,11 @@ namespace MyPower.App_Final
                             if (X5.Length > 0)
                             {
                                 // Up to three attachment names are read in order; any extra names
-                                // are ignored, and slots not in the list keep their earlier
-                                // values.
+                                // are ignored, and slots not in the list are left empty.
                                 Xplite = X5.Split(new char[] { ',' });
+                                tmpFile2 = "";
+                                tmpFile3 = "";
+                                lbl_HideCountInsert.Text = "0";
                                 if (Xplite.Length == 1)
                                 {
                                     tmpFile1 = Xplite[0];
@@ -197,6 +199,12 @@ namespace MyPower.App_Final
                                         lbl_CountDoc.Text = "Attachment" + "\t" + li_Numcountdoc.ToString() + "\t" + "file";
                                     }
                                 }
+                                else
+                                {
+                                    img_Doc2.IsVisible = true;
+                                    img_View2.IsVisible = false;
+                                    img_Deletet2.IsVisible = false;
+                                }
                                 if (tmpFile3.Length > 0)
                                 {
                                     img_Doc3.IsVisible = false;
@@ -212,6 +220,12 @@ namespace MyPower.App_Final
                                     {
                                         lbl_CountDoc.Text = "Attachment" + "\t" + li_Numcountdoc.ToString() + "\t" + "file";
                                     }
+                                }
+                                else
+                                {
+                                    img_Doc3.IsVisible = true;
+                                    img_View3.IsVisible = false;
+                                    img_Deletet3.IsVisible = false;
                                 }
                             }
                             edt_reason.Text = X8;
@@ -236,6 +250,7 @@ namespace MyPower.App_Final
                                 layout_ClickDetail.IsVisible = true;
                                 Radio_Business.IsChecked = false;
                                 Radio_Vacation.IsChecked = false;
+                                Radio_Sick.IsChecked = false;
                                 lbl_Hideleavecode.Text = X4;
                                 CheckRight();
 
@@ -695,9 +710,9 @@ namespace MyPower.App_Final
                             + SqlText(ls_ActivityDateFrom) + "','" + SqlText(ls_ActivityDateTo) + "','" + SqlText(ls_RecordGrp) + "','" + SqlText(ls_RecordType) + "','" + SqlText(ls_ApprStatus2) + "','" + SqlText(ls_ProcStatus) + "','" + SqlText(ls_MobileEdit) + "','1');";
 
 
-                // The insert is not awaited, so the alert and the draft lookup below can run
-                // before the row is written.
-                Database.sqlCommandM2TaskActivity(X23);
+                // The insert is awaited, so the alert and the draft lookup below run after the
+                // row is written.
+                await Database.sqlCommandM2TaskActivity(X23).ConfigureAwait(true);
                 if (ls_Language == "ENG")
                 {
                     DisplayAlert("", "Draft already", "ok");
