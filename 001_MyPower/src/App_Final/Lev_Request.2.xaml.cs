@@ -129,6 +129,7 @@ namespace MyPower.App_Final
                             {
                                 // The "Info" value is the leave type. It is used as ActivityTopic
                                 // on every per-request row.
+                                ls_Edflag = "1";
                                 actiType = getVerbLeave(ls_tmp[0], "Info");
 
                                 //สำหรับหาข้อมูลเก่าใน แอพ by RecRefNo
@@ -219,9 +220,8 @@ namespace MyPower.App_Final
                                                 {
                                                     ls_data2 = dataM2sMobile[0].PropertyDataValue;
                                                     ls_data2 = ls_data2.Replace("RecRefNo[Mobile,0]", ls_RecRefNo);
-                                                    // ls_Edflag is declared outside the loop. From here
-                                                    // on it stays "4" for every later request in this
-                                                    // call, including inserts.
+                                                    // ls_Edflag is declared outside the loop and is
+                                                    // set back to "1" at the start of each request.
                                                     ls_Edflag = "4";
                                                     ls_RecordDataType = "9";
                                                 }
@@ -294,10 +294,9 @@ namespace MyPower.App_Final
                                         dataM2sOld[n].DataValue6 = ls_processStatus2;
                                     }
 
-                                    // Sorts by the record number as text, not as a number. For
-                                    // example, "9" sorts above "10", so with numbers of different
-                                    // lengths the row chosen first may not be the highest number.
-                                    var rowList = dataM2sOld.OrderByDescending(o => o.DataValue4).ToList();
+                                    // Sorts by the record number's length and then its text, so
+                                    // "10" sorts above "9" and the highest number comes first.
+                                    var rowList = dataM2sOld.OrderByDescending(o => o.DataValue4.Length).ThenByDescending(o => o.DataValue4).ToList();
                                     ll_row = rowList.Count;
                                     if (ll_row > 0)
                                     {
@@ -555,16 +554,15 @@ namespace MyPower.App_Final
         /// <summary>
         /// Sums leave already used in the selected period for the two leave topics, compares it
         /// with ls_AbsHourPerDay, and opens a new request only if the check passes. If no rows fall
-        /// inside the period, nothing opens.
+        /// inside the period, nothing is used and the request opens.
         /// </summary>
         public void CheckCanRequest()
         {
             string ls_start = ls_startDate;
             string ls_end = ls_endDate;
 
-            // Only ProcStatus is requested in neither column. The query selects PropertyDataValue
-            // alone, so ProcStatus is read from whatever the mapper leaves unset.
-            List<M2TaskActivity> dataM2sOld = Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue FROM M2TaskActivity WHERE " +
+            // The query selects PropertyDataValue and ProcStatus; ProcStatus is summed below.
+            List<M2TaskActivity> dataM2sOld = Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue,ProcStatus FROM M2TaskActivity WHERE " +
         " (ActivityTopic = '" + SqlEscape(ls_TypeTopic) + "' OR ActivityTopic ='" + SqlEscape(ls_TypeTopic2) + "') AND (ActivityDateFrom >= '" + SqlEscape(ls_start) + "' AND ActivityDateTo <= '" + SqlEscape(ls_end) + "')").Result;
 
             if (dataM2sOld.Count > 0)
@@ -576,9 +574,8 @@ namespace MyPower.App_Final
                 for (int a = 0; a < dataM2sOld.Count; a++)
                 {
                     ls_ProcStatus = dataM2sOld[a].ProcStatus;
-                    // Any non-blank status is replaced with "0" before conversion. Only a blank
-                    // value reaches Convert, and Convert of blank text throws FormatException.
-                    if (ls_ProcStatus.Trim().Length > 0)
+                    // A blank status is taken as "0" before conversion.
+                    if (string.IsNullOrWhiteSpace(ls_ProcStatus))
                     {
                         ls_ProcStatus = "0";
                     }
@@ -595,10 +592,10 @@ namespace MyPower.App_Final
 
                 }
 
-                // Example: an allowance of 8 with 5 used gives 3 remaining, and 5 > 3 blocks the
-                // request. The check compares used with remaining, not with the allowance.
+                // Example: an allowance of 8 with 5 used gives 3 remaining, so the request is
+                // allowed. The request is blocked only when nothing remains.
                 ls_LeaveRemain = Convert.ToDouble(ls_LeaveAmountDoc, ls_Culture) - ls_LeaveUsed;
-                if (ls_LeaveUsed > ls_LeaveRemain)
+                if (ls_LeaveRemain <= 0)
                 {
                     if (ls_Language == "ENG")
                     {
@@ -609,10 +606,11 @@ namespace MyPower.App_Final
                     return;
                 }
 
-                // The constructor is given today's date with "0"/"No" arguments, as for a new
-                // empty request.
-                Navigation.PushModalAsync(new Lev_Request("0", DateTime.Now.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat), "No", "0", "No"), true);
             }
+
+            // The constructor is given today's date with "0"/"No" arguments, as for a new
+            // empty request.
+            Navigation.PushModalAsync(new Lev_Request("0", DateTime.Now.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat), "No", "0", "No"), true);
         }
 
         /// <summary>
