@@ -248,10 +248,9 @@ namespace MyPower.App_Final
                         Lev_EditView.IsVisible = true;
 
                     }
-                    // The order of these checks matters. Any request that is Cancelled, or that
-                    // has approver status Requested, hides every action in the branches above.
-                    // This means the later Waiting/Requested and plain Requested branches can
-                    // never be reached.
+                    // The order of these checks matters. Any request that is Cancelled hides every
+                    // action before the later Waiting/Requested and plain Requested branches are
+                    // checked.
                     if (ls_ApprovingStatus == "Rejected" && ls_ApproverStatus == "Completed")
                     {
 
@@ -268,7 +267,7 @@ namespace MyPower.App_Final
                         layout_Button2.IsVisible = false;
 
                     }
-                    else if (ls_ApprovingStatus == "Cancelled" || ls_ApproverStatus == "Requested")
+                    else if (ls_ApprovingStatus == "Cancelled")
                     {
                         img_CancleView.IsVisible = false;
                         lbl_CancleView.IsVisible = false;
