@@ -120,8 +120,8 @@ namespace MyPower.App_Final
                         Img_Status2_3.BorderColor = Color.FromHex("#006400");
                         lbl_Status2_3.TextColor = Color.FromHex("#006400");
                         bx_linestatus_2_3.Source = "linestatusY.png";
-                        Img_Status3_3.BorderColor = Xamarin.Forms.Color.LightGray;
-                        lbl_Status3_3.TextColor = Xamarin.Forms.Color.LightGray;
+                        Img_Status3_3.BorderColor = Color.FromHex("#FFC90E");
+                        lbl_Status3_3.TextColor = Color.FromHex("#FFC90E");
                     }
                 }
             }
