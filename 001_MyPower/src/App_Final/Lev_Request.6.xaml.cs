@@ -78,8 +78,10 @@ namespace MyPower.App_Final
                         // the counter at 2 and the label reading 2 files.
                         lbl_HideCountInsert.Text = "0";
                         // Only one to three entries are handled. With more than three entries no
-                        // slot is assigned, and tmpFile1 to tmpFile3 keep whatever they held
-                        // before.
+                        // slot is assigned, and tmpFile1 to tmpFile3 stay empty.
+                        tmpFile1 = "";
+                        tmpFile2 = "";
+                        tmpFile3 = "";
                         ls_ImageFiles = ls_AttachFile.Split(',');
                         if (ls_ImageFiles.Length == 1)
                         {
@@ -177,6 +179,7 @@ namespace MyPower.App_Final
                         layout_ClickDetail.IsVisible = true;
                         Radio_Business.IsChecked = false;
                         Radio_Vacation.IsChecked = false;
+                        Radio_Sick.IsChecked = false;
                         lbl_Hideleavecode.Text = ls_InfoLeavecode;     
                         CheckRight();
                     }
