@@ -124,6 +124,7 @@ namespace MyPower.App_Final
                         {
                             // Only the last row's ActivityTopic survives the loop and is passed on
                             // as ls_Time.
+                            ls_PropertyData = Drafttmp[i].PropertyDataValue;
                             ls_Time = Drafttmp[i].ActivityTopic;
                             string[] packagestatus = ls_PropertyData.Split(',');
                             ls_RecordStatus = packagestatus[6];
@@ -245,9 +246,8 @@ namespace MyPower.App_Final
                         // spliced into the SQL as they stand.
                         string Insert2 = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag,RecordDataType)" +
                         " VALUES ('" + ls_PropertyDataValue1.Replace("'", "''") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + ls_Leavecode + "','" + ls_UserYear + "','" + ls_ActivityDateFrom + "','" + ls_ActivityDateTo + "','" + ls_RecorGroup + "','" + ls_Recordtype + "','" + ls_ApprStatus + "','" + ls_ProcStatus + "','" + ls_MobileEdit + "','1');";
-                        // The returned task is not awaited, so the alert can show before the
-                        // insert has finished.
-                        var InsertData = Core_Function.Database.sqlCommandM2TaskActivity(Insert2);
+                        // The insert is awaited, so the alert shows after the row is written.
+                        var InsertData = await Core_Function.Database.sqlCommandM2TaskActivity(Insert2).ConfigureAwait(true);
 
                         if (ls_Language == "ENG")
                         {
@@ -313,7 +313,7 @@ namespace MyPower.App_Final
                         string ls_PropertyDataValue1 = ("L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_ActivityDateFrom + "," + ls_ActivityDateTo + "," + ls_Feature + "," + ls_ParaName + ",,1,Reason[" + ls_reasonall + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + "],Approver[Name[" + ls_ApproverStat + "]]]],RecRefNo[Mobile,0]]]");
                         string Insert = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag,RecordDataType)" +
                         " VALUES ('" + ls_PropertyDataValue1.Replace("'", "''") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + ls_Leavecode + "','" + ls_UserYear + "','" + ls_ActivityDateFrom + "','" + ls_ActivityDateTo + "','" + ls_RecorGroup + "','" + ls_Recordtype + "','" + ls_ApprStatus + "','" + ls_ProcStatus + "','" + ls_MobileEdit + "','1');";
-                        var abc = Core_Function.Database.sqlCommandM2TaskActivity(Insert);
+                        var abc = await Core_Function.Database.sqlCommandM2TaskActivity(Insert).ConfigureAwait(true);
                         if (ls_Language == "ENG")
                         {
                             await DisplayAlert("", "Draft already", "ok").ConfigureAwait(true);
@@ -442,7 +442,7 @@ namespace MyPower.App_Final
                         string ls_PropertyDataValue1 = ("L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_ActivityDateFrom + "," + ls_ActivityDateTo + "," + ls_Feature + "," + ls_ParaName + ",,1,Reason[" + ls_reasonall + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + "],Approver[Name[" + ls_ApproverStat + "]]]],RecRefNo[Mobile,0]]]");
                         string Insert = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag,RecordDataType)" +
                         " VALUES ('" + ls_PropertyDataValue1.Replace("'", "''") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + ls_Leavecode + "','" + ls_UserYear + "','" + ls_ActivityDateFrom + "','" + ls_ActivityDateTo + "','" + ls_RecorGroup + "','" + ls_Recordtype + "','" + ls_ApprStatus + "','" + ls_ProcStatus + "','" + ls_MobileEdit + "','1');";
-                        var abc = Core_Function.Database.sqlCommandM2TaskActivity(Insert);
+                        var abc = await Core_Function.Database.sqlCommandM2TaskActivity(Insert).ConfigureAwait(true);
 
                         if (ls_Language == "ENG")
                         {
