@@ -81,8 +81,8 @@ namespace MyPower.App_Final
                         lst_Right[j].DataValue13 = ls_ValueInArray[4];//AttachFlag
                         lst_Right[j].DataValue14 = ls_ValueInArray[1];//DayType
                         lst_Right[j].DataValue17 = ls_ValueInArray[6];//RequestFalg
-                        lst_Right[j].DataValue18 = ls_ValueInArray[7];//Backward
-                        lst_Right[j].DataValue19 = ls_ValueInArray[8];//Advance
+                        if (ls_ValueInArray.Length > 7) lst_Right[j].DataValue18 = ls_ValueInArray[7];//Backward
+                        if (ls_ValueInArray.Length > 8) lst_Right[j].DataValue19 = ls_ValueInArray[8];//Advance
                     }
                     lst_Right[j].DataValue15 = ls_Thai;
                     lst_Right[j].DataValue16 = ls_Eng;
