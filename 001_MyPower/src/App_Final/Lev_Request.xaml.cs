@@ -290,8 +290,8 @@ namespace MyPower.App_Final
                 }
 
                 string ls_Data1 = ls_Array[0];
-                string ls_Data2 = ls_Array[1];
-                string ls_Data3 = ls_Array[2];
+                string ls_Data2 = ls_Array.Length > 1 ? ls_Array[1] : "";
+                string ls_Data3 = ls_Array.Length > 2 ? ls_Array[2] : "";
                 ls_flag = Flag;
                 myDate = ls_Data1;
                 Recalculate();
