@@ -54,8 +54,10 @@ namespace MyPower.App_Final
 			}
 			catch (Exception ex)
 			{
-				// Failures are only written to debug output, so the page shows no error for them.
+				// Failures are written to debug output and an error message is shown.
 				System.Diagnostics.Debug.WriteLine("error getting requests: " + ex.Message);
+				activityIndicator.IsVisible = false;
+				ThemeHelper.DisplayErrMsg("Unable to load requests.");
 			}
 		}
 
