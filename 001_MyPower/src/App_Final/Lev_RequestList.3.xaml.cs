@@ -87,12 +87,9 @@ namespace MyPower.App_Final
                 }
                 else if (ls_ApprStatus == "Completed" && ls_LeaveStatus == "Cancelled")
                 {
-                    // The document info gets its suffix only when both values match. The icon,
-                    // letter and flag below are set either way.
-                    if (ls_Wating == "-1" && ls_MobileEdit == "6")
-                    {
-                        ls_AbsDocInfo = ls_AbsInfo + "*E";
-                    }
+                    // The document info gets its suffix whatever the waiting flag and edit code
+                    // are, as do the icon, letter and flag below.
+                    ls_AbsDocInfo = ls_AbsInfo + "*E";
                     ls_Icon = "img_SBin.png";
                     ls_ShowIcon = "E";
                     ls_Disable = "False";
