@@ -18,9 +18,9 @@ namespace MyPower.App_Final
                 {
                     FontAttributes = FontAttributes.Bold,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
-                    TextColor = Color.White,
+                    TextColor = Color.Black,
                     Margin = new Thickness(10, 0, 0, 0),
-                    FontSize = 1
+                    FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label))
                 };
                 // The "Name" path is resolved at runtime against each row's item; an item without
                 // that property leaves the label empty rather than throwing.
