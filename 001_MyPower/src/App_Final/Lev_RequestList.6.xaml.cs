@@ -17,9 +17,9 @@ namespace MyPower.App_Final
                 {
                     FontAttributes = FontAttributes.Bold,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
-                    TextColor = Color.White,
+                    TextColor = Color.Black,
                     Margin = new Thickness(10, 0, 0, 0),
-                    FontSize = 1
+                    FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label))
                 };
                 // Resolved against each row's item; an item without a Name property leaves the
                 // text empty.
