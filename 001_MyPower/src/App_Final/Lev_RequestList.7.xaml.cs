@@ -73,20 +73,18 @@ namespace MyPower.App_Final
             // ----- Set Default Data ------
             if (data_Fistdate == null)
             {
-                // DateTime.ToString() follows the device culture. The split below expects a
-                // day/month/year date before the first space. Any other culture layout, or a date
-                // with fewer than three '/' parts, makes the indexing below throw.
-                data_Fistdate = DateTime.Now.ToString();
+                // The default is written as day/month/year with '/' separators, which is the
+                // layout the split below expects.
+                data_Fistdate = DateTime.Now.ToString("d'/'M'/'yyyy");
             }
             if (data_Enddate == null)
             {
                 // The default range ends six months after today.
-                data_Enddate = DateTime.Now.AddMonths(6).ToString();
+                data_Enddate = DateTime.Now.AddMonths(6).ToString("d'/'M'/'yyyy");
             }
             if (data_ClientCode == null)
             {
-                // "-1" marks that no client is chosen. This local copy is not passed on; the view
-                // model gets the ClientCode field.
+                // "-1" marks that no client is chosen. This value is passed on to the view model.
                 data_ClientCode = "-1";
             }
 
@@ -171,10 +169,9 @@ namespace MyPower.App_Final
 
             opcl = data_StateOPCL;
 
-            // The view model gets the FistDate, EndDate, types, Slip, ShipmentId, InvoiceId and
-            // ClientCode fields, which this constructor never sets. Only new_pricetype and opcl
-            // come from the arguments. "-1" is passed as the target.
-            this.BindingContext = new ViewModels.Logistic_viewmodel(FistDate, EndDate, types, Slip, ShipmentId, InvoiceId, ClientCode, new_pricetype,"-1", opcl);
+            // The view model gets the parsed dates, type and price type, and the slip, shipment,
+            // invoice and client arguments. "-1" is passed as the target.
+            this.BindingContext = new ViewModels.Logistic_viewmodel(new_Fistdate, new_Enddate, new_types, data_Slip, data_shipmentId, data_InvoiceId, data_ClientCode, new_pricetype,"-1", opcl);
             // ln_Driver5 is not declared here, so it comes from the partial class. Setting it
             // after BindingContext replaces any ItemsSource binding.
             this.lv_Q5.ItemsSource = ln_Driver5;
@@ -208,11 +205,11 @@ namespace MyPower.App_Final
             // ----- Set Default Data ------
             if (data_Fistdate == null)
             {
-                data_Fistdate = DateTime.Now.ToString();
+                data_Fistdate = DateTime.Now.ToString("d'/'M'/'yyyy");
             }
             if (data_Enddate == null)
             {
-                data_Enddate = DateTime.Now.AddMonths(6).ToString();
+                data_Enddate = DateTime.Now.AddMonths(6).ToString("d'/'M'/'yyyy");
             }
             if (data_ClientCode == null)
             {
@@ -290,7 +287,7 @@ namespace MyPower.App_Final
 
             opcl = data_StateOPCL;
 
-            this.BindingContext = new ViewModels.Logistic_viewmodel(FistDate, EndDate, types, Slip, ShipmentId, InvoiceId, ClientCode, new_pricetype,Target, opcl);
+            this.BindingContext = new ViewModels.Logistic_viewmodel(new_Fistdate, new_Enddate, new_types, data_Slip, data_shipmentId, data_InvoiceId, data_ClientCode, new_pricetype,Target, opcl);
             this.lv_Q5.ItemsSource = ln_Driver5;
         }
         #endregion
