@@ -16,7 +16,7 @@ namespace MyPower.App_Final
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     TextColor = Color.White,
                     Margin = new Thickness(10.0, 0.0, 0.0, 0.0),
-                    FontSize = 1
+                    FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label))
                 };
                 // Resolved against each row's binding context; an item with no Name property
                 // leaves the label empty.
@@ -24,7 +24,7 @@ namespace MyPower.App_Final
 
                 var stackLayout = new StackLayout
                 {
-                    BackgroundColor = Color.White
+                    BackgroundColor = Color.Black
                 };
                 stackLayout.Children.Add(label);
 
