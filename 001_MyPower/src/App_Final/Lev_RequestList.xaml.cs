@@ -100,10 +100,11 @@ namespace MyPower.App_Final
                     li_cnt = li_count;
 
                     // DataValue2 (PropertyDataValue) holds the comma-separated record that every
-                    // display field is taken from. When it is null or empty, the block below is
-                    // skipped. ls_from, ls_ToDate, the status fields, ls_xobject and ls_RefNo1
-                    // then keep the previous row's values.
+                    // display field is taken from. When it is null or empty, the row is skipped
+                    // and gets no display fields, so it matches none of the lists below.
                     ls_xdatavalue3 = lsqlitem4[i].DataValue2;
+                    if (string.IsNullOrEmpty(ls_xdatavalue3))
+                        continue;
 
                     if (ls_xdatavalue3 != null && ls_xdatavalue3.Length > 0)
                     {

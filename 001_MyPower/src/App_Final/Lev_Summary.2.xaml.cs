@@ -75,6 +75,8 @@ namespace MyPower.App_Final
                         for (int i = 0; i < iii; i++)
                         {
                             ls_dat = getAct[i].DataValue2;
+                            if (string.IsNullOrEmpty(ls_dat))
+                                continue;
                             // DataValue2 must hold at least 8 comma-separated fields, or the index
                             // 7 read throws. Field 3 is the start date, 4 the end date, 5 the
                             // remark, 6 is stored in DataValue17 and compared with ls_LevStatus,
@@ -347,6 +349,8 @@ namespace MyPower.App_Final
                         for (int i = 0; i < iii; i++)
                         {
                             ls_dat = getAct[i].DataValue2;
+                            if (string.IsNullOrEmpty(ls_dat))
+                                continue;
                             String[] arrayDat = ls_dat.Split(',');
                             ls_verb = arrayDat[3];
                             ls_info = arrayDat[4];
