@@ -1129,9 +1129,9 @@ namespace MyPower.App_Final
                                 DateTime ethaiDateAct1 = DateTime.ParseExact(list4[i].DataValue3, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
                                 DateTime ethaiDateAct3 = DateTime.ParseExact(list4[i].DataValue4, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
 
-                                // The last argument here is DataValue9, not the end month
-                                // (DataValue19) that the other quarters pass.
-                                GroupItem2("3", i, Count, ethaiDateAct1, ethaiDateAct3, list4[i].DataValue11, ls_type, ls_DescDay, list4[i].DataValue6, list4[i].DataValue13, list4[i].DataValue7, ls_DescStatus, list4[i].DataValue9, ls_gbDate5, ls_gbDate4, list4[i].DataValue9);
+                                // The last argument is the end month (DataValue19), as in
+                                // the other quarters.
+                                GroupItem2("3", i, Count, ethaiDateAct1, ethaiDateAct3, list4[i].DataValue11, ls_type, ls_DescDay, list4[i].DataValue6, list4[i].DataValue13, list4[i].DataValue7, ls_DescStatus, list4[i].DataValue9, ls_gbDate5, ls_gbDate4, list4[i].DataValue19);
 
                             }
                         }
@@ -1402,8 +1402,8 @@ namespace MyPower.App_Final
                                 string ls_type = GetType(list5[i].DataValue12, list5[i].DataValue14, list5[i].DataValue15);
                                 DateTime ethaiDates = DateTime.ParseExact(list5[i].DataValue3, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
                                 DateTime ethaiDate2 = DateTime.ParseExact(list5[i].DataValue4, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
-                                // The last argument here is DataValue9, not DataValue19.
-                                GroupItem3("4", i, Count, ethaiDates, ethaiDate2, list5[i].DataValue11, ls_type, ls_DescDay, list5[i].DataValue6, list5[i].DataValue13, list5[i].DataValue7, ls_DescStatus, list5[i].DataValue9, ls_gbDate6, ls_gbDate5, list5[i].DataValue9);
+                                // The last argument is the end month (DataValue19).
+                                GroupItem3("4", i, Count, ethaiDates, ethaiDate2, list5[i].DataValue11, ls_type, ls_DescDay, list5[i].DataValue6, list5[i].DataValue13, list5[i].DataValue7, ls_DescStatus, list5[i].DataValue9, ls_gbDate6, ls_gbDate5, list5[i].DataValue19);
                             }
                         }
 
