@@ -348,7 +348,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("AbsRequestType", 0);
                         numCount = ls_AbsInfo.IndexOf("AbsenceInfo[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -365,7 +365,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("AbsenceInfo[", 0);
                         numCount = ls_AbsInfo.IndexOf("],AbsUser[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -378,7 +378,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("AbsDetail(", 0);
                         numCount = ls_AbsInfo.IndexOf(")],AbsUser");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -407,7 +407,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("AbsUser[", 0);
                         numCount = ls_AbsInfo.IndexOf("],AbsHourPerDay[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -420,7 +420,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Abscode(", 0);
                         numCount = ls_AbsInfo.IndexOf("AbsDes(");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -433,7 +433,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("AbsDes(", 0);
                         numCount = ls_AbsInfo.IndexOf(",AbsDetail");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -446,7 +446,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("PerYear[", 0);
                         numCount = ls_AbsInfo.IndexOf("TranFer[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -459,7 +459,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("TranFer[", 0);
                         numCount = ls_AbsInfo.IndexOf("CanUse[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -472,7 +472,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("CanUse[", 0);
                         numCount = ls_AbsInfo.IndexOf("Used[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -493,7 +493,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Type[", 0);
                         numCount = ls_AbsInfo.IndexOf("Feature[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -506,7 +506,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Feature[", 0);
                         numCount = ls_AbsInfo.IndexOf("Period[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -519,7 +519,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Period[", 0);
                         numCount = ls_AbsInfo.IndexOf("TmpFile[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -532,7 +532,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("TmpFile[", 0);
                         numCount = ls_AbsInfo.IndexOf("Reason[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -545,7 +545,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Reason[", 0);
                         numCount = ls_AbsInfo.IndexOf("ApprStatus[");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -558,7 +558,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Day(", 0);
                         numCount = ls_AbsInfo.IndexOf("Time(");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -571,7 +571,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("Time(", 0);
                         numCount = ls_AbsInfo.IndexOf("NumHour(");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
@@ -584,7 +584,7 @@ namespace MyPower.App_Final
                         numCount = 0;
                         enCount = ls_AbsInfo.IndexOf("NumHour(", 0);
                         numCount = ls_AbsInfo.IndexOf("]");
-                        if (numCount == 0)
+                        if (numCount <= 0)
                         {
                             numCount = ls_AbsInfo.Length;
                         }
