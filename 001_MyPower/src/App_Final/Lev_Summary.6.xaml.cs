@@ -162,6 +162,11 @@ namespace MyPower.App_Final
                         {
                             ls_Show = ii_sum_day.ToString() + "  " + ls_DescDay2 + "  " + ii_sum_Hour.ToString() + "  " + ls_descHour + "  " + ii_sum_Min.ToString() + "  " + ls_descMin;
                         }
+                        else
+                        {
+                            ls_Show = ((ii_sum_day != 0) ? ii_sum_day.ToString() + "  " + ls_DescDay2 + "  " : "") + ((ii_sum_Hour != 0) ? ii_sum_Hour.ToString() + "  " + ls_descHour + "  " : "") + ((ii_sum_Min != 0) ? ii_sum_Min.ToString() + "  " + ls_descMin : "");
+                            ls_Show = ls_Show.Trim();
+                        }
 
                     }
 
@@ -341,6 +346,12 @@ namespace MyPower.App_Final
                                 else if ((ii_sum_day.ToString().Trim() != "0" && ii_sum_Hour.ToString().Trim() != "0" && ii_sum_Min.ToString().Trim() != "0"))
                                 {
                                     ls_Show = ls_leavedesc + ":    " + ii_sum_day.ToString().Trim() + "  " + ls_DescDay2 + "  " + ii_sum_Hour.ToString() + "  " + ls_descHour + "  " + ii_sum_Min.ToString() + "  " + ls_descMin;
+                                    lbl_show = setlabelshow(lbl_show, ls_Show, i);
+                                }
+                                else
+                                {
+                                    ls_Show = ((ii_sum_day != 0) ? ii_sum_day.ToString() + "  " + ls_DescDay2 + "  " : "") + ((ii_sum_Hour != 0) ? ii_sum_Hour.ToString() + "  " + ls_descHour + "  " : "") + ((ii_sum_Min != 0) ? ii_sum_Min.ToString() + "  " + ls_descMin : "");
+                                    ls_Show = ls_leavedesc + ":    " + ls_Show.Trim();
                                     lbl_show = setlabelshow(lbl_show, ls_Show, i);
                                 }
 
@@ -962,8 +973,8 @@ namespace MyPower.App_Final
             selectType = picker.Items[picker.SelectedIndex];
 
             // Setting this index raises Picker_TypeHide_SelectedIndexChanged, which writes the
-            // matching code into lbl_Hideleavecode. The else branch below depends on that to read
-            // the new code.
+            // matching code into lbl_Hideleavecode. The else branch below also writes the code
+            // itself, since the index may not change.
             Picker_TypeHide.SelectedIndex = Picker_Type.SelectedIndex;
 
             // The last entry is "All", added after the real types in SetProperty.
@@ -975,6 +986,7 @@ namespace MyPower.App_Final
             }
             else
             {
+                lbl_Hideleavecode.Text = Picker_TypeHide.Items[picker.SelectedIndex];
                 selectType = lbl_Hideleavecode.Text;
 
             }
