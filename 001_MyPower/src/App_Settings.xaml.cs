@@ -33,40 +33,8 @@ namespace MyPower
         Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this.On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
       }
 
-      // On iOS the service call is synchronous, so ls_st_PermsFinger is already set when it is
-      // read below.
+      // CheckFinger applies the biometric row once ls_st_PermsFinger has been set.
       CheckFinger();
-
-      if (Core_Function.ls_st_PermsFinger == 0)
-      {
-        FrameFinger.IsVisible = false;
-      }
-      else
-      {
-        FrameFinger.IsVisible = true;
-
-        int iLoop = 0;
-        List<M2MobileInfo> data = new List<M2MobileInfo>();
-        data = Core_Function.Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM [M2MobileInfo] WHERE InfoTypeID in ('200')").Result;
-        if (data.Count > 0)
-        {
-          string BioFlag = data[0].InfoDetails.ToString();
-          // Row 200 holds the text written by ChangeFinger_Toggled, 'BioFlag[1]' or 'BioFlag[0]'.
-          // With no row, iLoop stays 0 and the switch shows off.
-          iLoop = Convert.ToInt32(Core_Function.getVerb("BioFlag", BioFlag, 0));
-        }
-
-        if (iLoop == 0)
-        {
-          // Setting IsToggled raises Toggled whenever the value changes. The XAML default is true,
-          // so switching it off here rewrites row 200 with 'BioFlag[0]'.
-          ChangeFinger.IsToggled = false;
-        }
-        else
-        {
-          ChangeFinger.IsToggled = true;
-        }
-      }
 
       FrameChangePasscode.GestureRecognizers.Add(new TapGestureRecognizer()
       {
@@ -168,6 +136,42 @@ namespace MyPower
         else
         {
           Core_Function.ls_st_PermsFinger = 0;
+        }
+      }
+
+      ShowFinger();
+    }
+
+    private void ShowFinger()
+    {
+      if (Core_Function.ls_st_PermsFinger == 0)
+      {
+        FrameFinger.IsVisible = false;
+      }
+      else
+      {
+        FrameFinger.IsVisible = true;
+
+        int iLoop = 0;
+        List<M2MobileInfo> data = new List<M2MobileInfo>();
+        data = Core_Function.Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM [M2MobileInfo] WHERE InfoTypeID in ('200')").Result;
+        if (data.Count > 0)
+        {
+          string BioFlag = data[0].InfoDetails.ToString();
+          // Row 200 holds the text written by ChangeFinger_Toggled, 'BioFlag[1]' or 'BioFlag[0]'.
+          // With no row, iLoop stays 0 and the switch shows off.
+          iLoop = Convert.ToInt32(Core_Function.getVerb("BioFlag", BioFlag, 0));
+        }
+
+        if (iLoop == 0)
+        {
+          // Setting IsToggled raises Toggled whenever the value changes. The XAML default is true,
+          // so switching it off here rewrites row 200 with 'BioFlag[0]'.
+          ChangeFinger.IsToggled = false;
+        }
+        else
+        {
+          ChangeFinger.IsToggled = true;
         }
       }
     }
