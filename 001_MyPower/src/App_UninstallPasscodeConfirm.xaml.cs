@@ -162,6 +162,8 @@ namespace MyPower
                         // Pulls the message for the alert out of the "E" field of the reply.
                         var Result = Core_Function.getVerb("E", result, 0);
                         await DisplayAlert("", Result, "OK");
+                        resultTextforCount.Text = "";
+                        ShowPasscode();
                     }
                     else
                     {
