@@ -78,8 +78,13 @@ namespace MyPower {
                 t2a = "00:00";
             }
             DateTime datetimeachieves = DateTime.Now;
-            if (t1a.Length > 0) {
-                datetimeachieves = DateTime.ParseExact(t1a, "HH:mm", ls_Culture.DateTimeFormat);
+            try {
+                if (t1a.Length > 0) {
+                    datetimeachieves = DateTime.ParseExact(t1a, "HH:mm", ls_Culture.DateTimeFormat);
+                }
+            }
+            catch (FormatException) {
+                datetimeachieves = DateTime.Now;
             }
             string shiftcutmode = ShiftInfoType();
             // Only shift types "NM" and "NX" take the overnight path. Every other value, including
@@ -161,9 +166,9 @@ namespace MyPower {
                 DateTime parseDateTimetimenowcondf = DateTime.ParseExact(timenowcondf, "HH:mm", ls_Culture.DateTimeFormat);
                 var compare_3 = TimeSpan.Compare(parseDateTimetimenowcondf.TimeOfDay, datetimeachieves.TimeOfDay);
 
-                // shownext is the day before the page date, and showback adds the day back. So
-                // showback always equals the page date, written in ls_Culture form.
-                DateTime nextdateshowminus = DateTime.Parse(lbl_DateOfPage.Text, ls_Culture.DateTimeFormat);
+                // shownext is the day before the shown date, and showback adds the day back. So
+                // showback always equals the shown date, written in ls_Culture form.
+                DateTime nextdateshowminus = DateTime.Parse(lbl_DateOfDisplay1.Text, ls_Culture.DateTimeFormat);
                 nextdateshowminus = nextdateshowminus.AddDays(-1);
                 string shownext = nextdateshowminus.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat);
 

@@ -168,9 +168,16 @@ namespace MyPower
 
             DateTime gs_ShiftStartTime_Start = DateTime.Now;
 
-            if (bs_ShiftTime_Start.Length > 0)
+            try
             {
-                gs_ShiftStartTime_Start = DateTime.ParseExact(bs_ShiftTime_Start, "HH:mm", ls_Culture.DateTimeFormat);
+                if (bs_ShiftTime_Start.Length > 0)
+                {
+                    gs_ShiftStartTime_Start = DateTime.ParseExact(bs_ShiftTime_Start, "HH:mm", ls_Culture.DateTimeFormat);
+                }
+            }
+            catch (FormatException)
+            {
+                gs_ShiftStartTime_Start = DateTime.Now;
             }
 
             string bg_ShiftType = ShiftInfoType();

@@ -208,11 +208,16 @@ namespace MyPower
             try
             {
                 // The first five characters of each side of the shift text give "HH:mm". A side
-                // that is too short falls back to 00:00 and the current time.
+                // that is too short or not a time falls back to 00:00 and the current time.
                 ls_Time1 = ls_Time[0].Substring(0, 5);
                 Start_Shift_Time = System.DateTime.ParseExact(ls_Time1, "HH:mm", ls_Culture.DateTimeFormat);
             }
             catch(ArgumentOutOfRangeException)
+            {
+                ls_Time1 = "00:00";
+                Start_Shift_Time = System.DateTime.Now;
+            }
+            catch (FormatException)
             {
                 ls_Time1 = "00:00";
                 Start_Shift_Time = System.DateTime.Now;
@@ -224,6 +229,11 @@ namespace MyPower
                 End_Shift_Time = System.DateTime.ParseExact(ls_Time2, "HH:mm", ls_Culture.DateTimeFormat);
             }
             catch (ArgumentOutOfRangeException)
+            {
+                ls_Time2 = "00:00";
+                End_Shift_Time = System.DateTime.Now;
+            }
+            catch (FormatException)
             {
                 ls_Time2 = "00:00";
                 End_Shift_Time = System.DateTime.Now;
