@@ -91,7 +91,7 @@ namespace MyPower
                         }
                         catch (IndexOutOfRangeException) { ShiftTime_Start = ""; }
                         catch (ArgumentOutOfRangeException) { ShiftTime_Start = ""; }
-                        DateTime bg_DataShiftSTARTTmp = DateTime.ParseExact(bg_DayDisplay + " " + bg_item, "yyyy-MM-dd HH:mm", ls_Culture.DateTimeFormat);
+                        DateTime.TryParseExact(bg_DayDisplay + " " + bg_item, "yyyy-MM-dd HH:mm", ls_Culture.DateTimeFormat, DateTimeStyles.None, out DateTime bg_DataShiftSTARTTmp);
                         // Marks the overnight state before the display helpers below run, since
                         // they follow it.
                         ii_OverShift = 1;
