@@ -280,6 +280,8 @@ namespace MyPower
 										// empty one keeps the DateTime.Now taken above, so a
 										// missing shift start or end makes the comparison depend
 										// on the clock rather than the shift.
+										try
+										{
 										if (ls_timenowonlyday.Length > 0)
 										{
 											timenow = DateTime.Parse(ls_timenowonlyday, ls_Culture.DateTimeFormat);
@@ -291,6 +293,11 @@ namespace MyPower
 										if (ls_workendshiftonlyday.Length > 0)
 										{
 											timeendworkonlyday = DateTime.Parse(ls_workendshiftonlyday, ls_Culture.DateTimeFormat);
+										}
+										}
+										catch (System.FormatException)
+										{
+											timeendworkonlyday = System.DateTime.Now;
 										}
 										// The label time is placed against the shift. At or before
 										// the start (and before the end) it reads as absent,
