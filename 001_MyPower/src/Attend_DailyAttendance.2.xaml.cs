@@ -498,7 +498,7 @@ namespace MyPower
 
                             double Latitude = Convert.ToDouble(locationLatitude);
                             double Longitude = Convert.ToDouble(locationlongitude);
-                            verticalAccuracy = Convert.ToDouble(locationvertical);
+                            verticalAccuracy = location.Altitude.HasValue ? Convert.ToDouble(locationvertical) : 0;
                             locationEnd = new Location(Latitude, Longitude, verticalAccuracy);
 
                             // InfoDetails '1' for type 1502 means a location warning is
@@ -590,7 +590,15 @@ namespace MyPower
             // The online time is fetched once and then advanced by one second on each pass. The
             // delays between passes add up over time, so the shown date can slowly move away from
             // real time. The clock text itself comes from DateTime.Now.
-            var ld_DateTimeOnline = GetNistTime();
+            DateTime ld_DateTimeOnline;
+            try
+            {
+                ld_DateTimeOnline = await Task.Run(() => GetNistTime());
+            }
+            catch (Exception)
+            {
+                ld_DateTimeOnline = DateTime.Now;
+            }
 
             while (lb_Taskloops == true)
             {
