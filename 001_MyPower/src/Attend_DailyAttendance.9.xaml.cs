@@ -149,7 +149,7 @@ namespace MyPower
                 try { ls_In3Address = lsWorkTimeInfoArr[4]; ls_In3Address = ls_In3Address + "]"; } catch (System.IndexOutOfRangeException e) { ls_In3Address = ""; }
                 try { ls_Out1Address = lsWorkTimeInfoArr[1]; ls_Out1Address = ls_Out1Address + "]"; } catch (System.IndexOutOfRangeException e) { ls_Out1Address = ""; }
                 try { ls_Out2Address = lsWorkTimeInfoArr[3]; ls_Out2Address = ls_Out2Address + "]"; } catch (System.IndexOutOfRangeException e) { ls_Out2Address = ""; }
-                try { ls_Out3Address = lsWorkTimeInfoArr[6]; ls_Out3Address = ls_Out3Address + "]"; } catch (System.IndexOutOfRangeException e) { ls_Out3Address = ""; }
+                try { ls_Out3Address = lsWorkTimeInfoArr[5]; ls_Out3Address = ls_Out3Address + "]"; } catch (System.IndexOutOfRangeException e) { ls_Out3Address = ""; }
 
                 // Only the slot named by ls_Type is blanked, along with its address and code
                 // label. Any other value clears nothing, but the record is still rewritten or
