@@ -740,7 +740,7 @@ namespace MyPower
                 // When the cache holds no Daily State row for the date, a local placeholder
                 // response is stored first and the row is read again. A second miss leaves the
                 // shift labels unchanged.
-                await Core_Function.ManageResponse2("RC[I000,0000,Normal] DT[DailyAttnState[" + ls_Year + ls_Month + "e,Task[],TaskInfo[],CheckInToken[Any],ChkAreaInfo[],Shift[],ShiftInfo[],WorkAssign[]]]]]");
+                await Core_Function.ManageResponse2("RC[I000,0000,Normal] DT[DailyAttnState[" + ls_Year + ls_Month + "[" + ls_Day + "[Info[WorkDay,WorkDay,Yes,3,None,LeaveInfo[]],WorkStampTime[,,,,,],Task[],TaskInfo[],CheckInToken[Any],ChkAreaInfo[],Shift[],ShiftInfo[],WorkAssign[]]]]]");
 
                 ldl_DailyState = Core_Function.Database.sqlCommandM2TaskActivity("SELECT * FROM M2TaskActivity WHERE ActivityDateFrom = '" + Date + "' AND ActivityDateTo = '" + Date + "' AND ActivityTopic = 'Daily State'").Result;
                 if(ldl_DailyState.Count > 0)
