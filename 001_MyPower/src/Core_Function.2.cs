@@ -69,10 +69,10 @@ namespace MyPower
 
                         if (li_start >= 0 && li_end >= 0)
                         {
-                            // Stepping back one character drops the character just before the end
-                            // marker, normally the closing ']' or a separator. For
-                            // "LeaveReqState[AB],LeaveReq[" the start is 0, nPos is 14 and the end
-                            // is 17-1=16, so the length is 2 and the result is "AB".
+                            // Stepping back one character drops the '[' that opens the year's
+                            // group just before the end marker. For
+                            // "LeaveReqState[2024[LeaveReq[" the start is 0, nPos is 14 and the end
+                            // is 19-1=18, so the length is 4 and the result is "2024".
                             li_end = li_end - 1;
                             ls_str = ls_str.Substring((li_start + (nPos)), ((li_end) - (li_start + (nPos))));
                         }
