@@ -314,10 +314,11 @@ namespace MyPower
                                             lTS[j].DataValue6 = ls_ProcStatusD;
                                         }
 
-                                        // Sorts by the second reference part as text, not as a
-                                        // number, so "9" sorts above "10". lTS5[0] is treated as
-                                        // the head row and every other row as superseded.
-                                        lTS5 = lTS.OrderByDescending(o => o.DataValue4).ToList();
+                                        // Sorts by the second reference part by digit count and
+                                        // then as text, so "10" sorts above "9". lTS5[0] is
+                                        // treated as the head row and every other row as
+                                        // superseded.
+                                        lTS5 = lTS.OrderByDescending(o => o.DataValue4.Length).ThenByDescending(o => o.DataValue4, StringComparer.Ordinal).ToList();
 
                                         ls_counts = lTS5.Count;
 
@@ -624,7 +625,7 @@ namespace MyPower
                     // belong to the same entry. The end search then starts from that marker.
                     if (Pos1 >= 0 && Pos1 - li_prevBoxIndex <= 100)
                     {
-                        Pos11 = ls_holict.Substring(Pos1).IndexOf("]]]", StringComparison.Ordinal);
+                        Pos11 = Pos1 - li_prevBoxIndex + ls_holict.Substring(Pos1).IndexOf("]]]", StringComparison.Ordinal);
 
                         try
                         {
