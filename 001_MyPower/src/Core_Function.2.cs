@@ -702,9 +702,9 @@ namespace MyPower
                         if (a_value != null)
                         {
                             // The row is rewritten only when the stored token record splits into
-                            // at least 3 parts. It is then rebuilt as Token[part1,newToken],
+                            // at least 2 parts. It is then rebuilt as Token[part1,newToken],
                             // dropping any parts beyond the second.
-                            if (a_value.Length >= 3)
+                            if (a_value.Length >= 2)
                             {
                                 Database.sqlCommandM2MobileInfo("Update M2MobileInfo set InfoDetails = '" + "Token[" + EscapeSqlLiteral(a_value[1]) + "," + EscapeSqlLiteral(ls_token) + "]" + "', InfoDateTime = '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "' where InfoTypeID = '2';");
                             }

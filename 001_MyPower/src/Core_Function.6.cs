@@ -347,10 +347,10 @@ namespace MyPower
                     if (lr_Result.Count > 0)
                     {
                         ls_PreToken = GetVerb4("Token", lr_Result[0].InfoDetails.ToString());
-                        // The update only happens when the stored record parses to at least three
+                        // The update only happens when the stored record parses to at least two
                         // arguments; with fewer, the new token is dropped and the stored one
                         // stays.
-                        if (ls_PreToken != null && ls_PreToken.Length >= 3)
+                        if (ls_PreToken != null && ls_PreToken.Length >= 2)
                         {
                             // Quotes are doubled before being placed into the SQL literal; the
                             // time uses en-US formatting so it does not depend on the device
