@@ -23,7 +23,7 @@ namespace MyPower
 								lt_idx1 = ls_str1.IndexOf ("DT[", 0, StringComparison.Ordinal);
 								lt_idx1 = lt_idx1 + 3;
 								lt_idx2 = ls_str1.Length;
-								if (lt_idx1 >= 0 & lt_idx2 >= 0) {
+								if (lt_idx1 >= 3 & lt_idx2 >= 0) {
 									lt_idx2 = lt_idx2 - 1;
 									// This takes everything after "DT[" and drops only the last
 									// character of the whole message. For example, "DT[abc]" has
@@ -268,7 +268,7 @@ namespace MyPower
 								// message are left out.
 								lt_idx1 = lt_idx1 + 2;
 								lt_idx2 = ls_str1.Length;
-								if (lt_idx1 >= 0 & lt_idx2 >= 0) {
+								if (lt_idx1 >= 2 & lt_idx2 >= 0) {
 									lt_idx2 = lt_idx2 - 4;
 									new_verb = ls_str1.Substring (lt_idx1, lt_idx2 - lt_idx1 + 2);
 								}
@@ -666,9 +666,9 @@ namespace MyPower
 					int verb_len = (verb + "[").Length;
 					lt_idx1 = ls_str1.IndexOf(verb + "[", 0, StringComparison.Ordinal);
 					lt_idx2 = ls_str1.IndexOf("],", lt_idx1, StringComparison.Ordinal);
-					// IndexOf returns -1, not 0, when "]," is missing, so this substitution only
-					// applies when the match itself is at position 0.
-					if (lt_idx2 == 0)
+					// IndexOf returns -1 when "]," is missing, and the field then runs to the
+					// end of the message.
+					if (lt_idx2 < 0)
 					{
 						lt_idx2 = ls_str1.Length;
 					}
