@@ -284,13 +284,17 @@ namespace MyPower
                 }
                 catch (ArgumentException)
                 {
-                    m = 0;
+                    n = -1;
                 }
 
             }
 
+            if (m < 0)
+            {
+                return (new string[] { "" });
+            }
 
-            if (n == 0)
+            if (n < 0)
             {
                 n = ls_str1.Length;
             }
@@ -306,7 +310,7 @@ namespace MyPower
             }
             string[] ls_strarr = { "" };
 
-            if (splitchar.Length > 0)
+            if (splitchar.Length == 0)
             {
                 string[] split = { "|||||*x*|||||" };
                 ls_strarr = st.Split(split, StringSplitOptions.RemoveEmptyEntries);
@@ -362,7 +366,7 @@ namespace MyPower
                     st_G = getVerb("Port", st_G, 0);
                 }
 
-                port = Convert.ToInt32(st_G, ls_Culture);
+                port = int.TryParse(st_G, System.Globalization.NumberStyles.Integer, ls_Culture, out int parsedPort) ? parsedPort : 0;
 
             }
             else
@@ -396,6 +400,11 @@ namespace MyPower
                     filename = ls_FileNameSendToSocket;
                 }
                 catch (InvalidOperationException)
+                {
+                    stream.Close();
+                    TCPclientCon.Close();
+                }
+                catch (System.IO.IOException)
                 {
                     stream.Close();
                     TCPclientCon.Close();
@@ -481,10 +490,9 @@ namespace MyPower
                 if (ls_RC.Equals("I001"))
                 {
                     //---------send file--------
-                    byte[] ReadDocFileByte = System.IO.File.ReadAllBytes(ls_FilePathSend);
-
                     try
                     {
+                        byte[] ReadDocFileByte = System.IO.File.ReadAllBytes(ls_FilePathSend);
                         if (stream.CanWrite)
                         {
                             stream.Write(ReadDocFileByte, 0, ReadDocFileByte.Length);
@@ -497,6 +505,11 @@ namespace MyPower
                         }
                     }
                     catch (System.ArgumentException)
+                    {
+                        stream.Close();
+                        TCPclientCon.Close();
+                    }
+                    catch (System.IO.IOException)
                     {
                         stream.Close();
                         TCPclientCon.Close();
@@ -521,6 +534,11 @@ namespace MyPower
                         }
                     }
                     catch (System.ArgumentException)
+                    {
+                        stream.Close();
+                        TCPclientCon.Close();
+                    }
+                    catch (System.IO.IOException)
                     {
                         stream.Close();
                         TCPclientCon.Close();
@@ -584,7 +602,7 @@ namespace MyPower
                     st_G = getVerb("Port", st_G, 0);
                 }
 
-                port = Convert.ToInt32(st_G, ls_Culture);
+                port = int.TryParse(st_G, System.Globalization.NumberStyles.Integer, ls_Culture, out int parsedPort) ? parsedPort : 0;
 
             }
             else
@@ -722,7 +740,18 @@ namespace MyPower
                         {
                             Thread.Sleep(2000);
                             Byte[] readbuffer = new byte[TCPclientCon.ReceiveBufferSize];
-                            stream.Read(readbuffer, 0, TCPclientCon.ReceiveBufferSize);
+                            MemoryStream received = new MemoryStream();
+                            int bytesRead = stream.Read(readbuffer, 0, TCPclientCon.ReceiveBufferSize);
+                            while (bytesRead > 0)
+                            {
+                                received.Write(readbuffer, 0, bytesRead);
+                                if (!stream.DataAvailable)
+                                {
+                                    break;
+                                }
+                                bytesRead = stream.Read(readbuffer, 0, TCPclientCon.ReceiveBufferSize);
+                            }
+                            readbuffer = received.ToArray();
                             Snorf86Encode = System.Text.Encoding.UTF8.GetString(readbuffer, 0, readbuffer.Length);
 
                             if (Snorf86Encode.Length > 0)

@@ -689,7 +689,7 @@ namespace MyPower
                     ls_results = Core_Function.getVerb("Port", ls_results, 0);
                 }
 
-                port = Convert.ToInt32(ls_results);
+                port = int.TryParse(ls_results, out int parsedPort) ? parsedPort : 0;
             }
             else
             {
