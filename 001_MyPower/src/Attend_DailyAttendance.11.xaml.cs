@@ -64,7 +64,8 @@ namespace MyPower
                     // so it is put back on the first. Then the "ShiftInfo" label and the one
                     // character after it are cut off.
                     ar_GetDataTomorrow[0] = ar_GetDataTomorrow[0] + "]";
-                    ar_GetDataTomorrow[0] = ar_GetDataTomorrow[0].Substring("ShiftInfo".Length + 1);
+                    try { ar_GetDataTomorrow[0] = ar_GetDataTomorrow[0].Substring("ShiftInfo".Length + 1); }
+                    catch (ArgumentOutOfRangeException) { ar_GetDataTomorrow[0] = ""; }
 
                     string bg_detailData = "";
                     try

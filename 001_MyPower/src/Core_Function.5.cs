@@ -305,7 +305,8 @@ namespace MyPower
                 // character is cut off.
                 string[] information = getListAc.Split(new string[] { "]," }, StringSplitOptions.None);
                 information[0] = information[0] + "]";
-                information[0] = information[0].Substring(ls_ShiftInfo.Length + 1);
+                try { information[0] = information[0].Substring(ls_ShiftInfo.Length + 1); }
+                catch (ArgumentOutOfRangeException) { information[0] = ""; }
                 for (int chr = 0; chr < information.Length; chr++)
                 {
                     // If several entries contain "<Class>[", the last one wins; if none does,
@@ -562,7 +563,8 @@ namespace MyPower
                 string getListAc = getVerb("DailyAttnStateShiftInfo", ls_WTI, 0);
                 string[] information = getListAc.Split(new string[] { "]," }, StringSplitOptions.None);
                 information[0] = information[0] + "]";
-                information[0] = information[0].Substring(ls_ShiftInfo.Length + 1);
+                try { information[0] = information[0].Substring(ls_ShiftInfo.Length + 1); }
+                catch (ArgumentOutOfRangeException) { information[0] = ""; }
                 for (int main = 0; main < information.Length; main++)
                 {
                     if (information[main].IndexOf(ls_Class + "[", StringComparison.Ordinal) > -1)

@@ -130,6 +130,10 @@ namespace MyPower
                     {
                         splitShift[0] = "";
                     }
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        splitShift[0] = "";
+                    }
 
                     for (int i = 0; i < splitShift.Length; i++)
                     {
@@ -325,6 +329,10 @@ namespace MyPower
                             splitShift[0] = splitShift[0].Substring(ls_Verb_SI.Length + 1);
                         }
                         catch (IndexOutOfRangeException)
+                        {
+                            splitShift[0] = "";
+                        }
+                        catch (ArgumentOutOfRangeException)
                         {
                             splitShift[0] = "";
                         }
