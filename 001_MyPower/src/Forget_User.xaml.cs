@@ -14,6 +14,7 @@ namespace MyPower
     public partial class ForgetUserOTP : ContentPage
     {
         #region Property
+        string lastCheckedOTP;
         public ForgetUserOTP()
         {
             InitializeComponent();
@@ -23,14 +24,28 @@ namespace MyPower
         }
         async void Ref_code()
         {
-            string data = await ElneviaSCBAsync.GetAccountEmail();
-            if(data != null)
+            try
             {
-                if (Data_Model.Config_OTP != null)
+                string data = await ElneviaSCBAsync.GetAccountEmail();
+                if(data != null)
                 {
-                    RefCode.Text = DataModelController.Random_Ref_Code();
-                    Data_Model.Config_OTP.Random = RefCode.Text.Replace(" ", "");
-                    await Write_tlr_app_otp.InsertAsyncRef(Data_Model.Config_OTP);
+                    if (Data_Model.Config_OTP != null)
+                    {
+                        RefCode.Text = DataModelController.Random_Ref_Code();
+                        Data_Model.Config_OTP.Random = RefCode.Text.Replace(" ", "");
+                        await Write_tlr_app_otp.InsertAsyncRef(Data_Model.Config_OTP);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                if (Data_Model.Detail_Error_To_Line == 4)
+                {
+                    Analytics.TrackEvent(GetType().Name + " : Ref_code : " + Lib.AnalyticsDic(ex));
+                }
+                else
+                {
+                    await Lib.DisplayAlertError(ex.Message, ex.StackTrace, "ForgetUserOTP", "Ref_code", Lib.GetLineNumber(ex));
                 }
             }
         }
@@ -215,6 +230,7 @@ namespace MyPower
             {
                 if (edt_OTP_Code.Text.Length == 6)
                 {
+                    lastCheckedOTP = edt_OTP_Code.Text;
                     lbl_Alert.IsVisible = false;
                     JobRole_INPUT_General job_INPUT_General = new JobRole_INPUT_General();
                     DateTime now = DateTime.ParseExact(DateTime.Now.ToString(Data_Model.Format_DT_TS), Data_Model.Format_DT_TS, CultureInfo.InvariantCulture);
@@ -236,7 +252,7 @@ namespace MyPower
                                     else
                                     {
                                         lbl_Alert.IsVisible = true;
-                                        int.TryParse(lbl_CountOTPIncorrect.Text, out int count);
+                                        int.TryParse(TLR_App_OTP_DB.OTP_Wrong_Count, out int count);
                                         int counting = count + 1;
                                         lbl_CountOTPIncorrect.Text = $"{counting}";
                                         TLR_App_OTP_DB.OTP_Wrong_Count = counting.ToString();
@@ -263,7 +279,7 @@ namespace MyPower
                             else
                             {
                                 lbl_Alert.IsVisible = true;
-                                int.TryParse(lbl_CountOTPIncorrect.Text, out int count);
+                                int.TryParse(TLR_App_OTP_DB.OTP_Wrong_Count, out int count);
                                 int countnew = count + 1;
                                 lbl_CountOTPIncorrect.Text = $"{countnew}";
                                 TLR_App_OTP_DB.OTP_Wrong_Count = countnew.ToString();
@@ -302,6 +318,7 @@ namespace MyPower
             }
             catch (Exception ex)
             {
+                lastCheckedOTP = null;
                 if (Data_Model.Detail_Error_To_Line == 4)
                 {
                     Analytics.TrackEvent(GetType().Name + " : " + nameof(edt_OTP_Code_TextChanged) + " : " + Lib.AnalyticsDic(ex));
@@ -324,6 +341,7 @@ namespace MyPower
             Lib.Debug_StartTime();
 #endif
             if (edt_OTP_Code.Text == null) { return; }
+            if (edt_OTP_Code.Text == lastCheckedOTP) { return; }
             try
             {
                 if (edt_OTP_Code.Text.Length <= 0 || edt_OTP_Code.Text.Length != 6)
@@ -357,7 +375,7 @@ namespace MyPower
                                     {
                                         using (new Busy(this)) { await Task.Delay(Data_Model.BusyTime); }
                                         lbl_Alert.IsVisible = true;
-                                        int.TryParse(lbl_CountOTPIncorrect.Text, out int count);
+                                        int.TryParse(TLR_App_OTP_DB.OTP_Wrong_Count, out int count);
                                         int countnew = count + 1;
                                         lbl_CountOTPIncorrect.Text = $"{countnew}";
                                         TLR_App_OTP_DB.OTP_Wrong_Count = countnew.ToString();
@@ -381,7 +399,7 @@ namespace MyPower
                             else
                             {
                                 lbl_Alert.IsVisible = true;
-                                int.TryParse(lbl_CountOTPIncorrect.Text, out int count);
+                                int.TryParse(TLR_App_OTP_DB.OTP_Wrong_Count, out int count);
                                 int countnew = count + 1;
                                 lbl_CountOTPIncorrect.Text = $"{countnew}";
                                 TLR_App_OTP_DB.OTP_Wrong_Count = countnew.ToString();
