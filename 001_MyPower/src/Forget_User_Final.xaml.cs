@@ -192,6 +192,7 @@ namespace MyPower
                     await this.DisplayAlert("", MessageAlert, "OK").ConfigureAwait(true);
 
                     edt_OTP_Code.Text = "";
+                    li_CountOTPFail++;
                 }
                 else
                 {
