@@ -196,10 +196,10 @@ namespace MyPower
 
         }
 
-        void Confirm_Onclicked(object sender, EventArgs e)
+        async void Confirm_Onclicked(object sender, EventArgs e)
         {
-            // Request is started without awaiting its result.
-            _ = Core_Function.SetupRequest("RGD2", "", "");
+            // The request is awaited before the database is removed and the app closes.
+            await Core_Function.SetupRequest("RGD2", "", "").ConfigureAwait(true);
 
 
             var path = Path.Combine(
