@@ -66,9 +66,9 @@ namespace MyPower
             bool lb_Confirm = false;
 
             // Row 10000 holds the stored registration state; its text decides the branch. An empty
-            // result skips both branches and goes straight to a full reset with DelData.
+            // result, or a state matching neither branch, goes straight to a full reset with DelData.
             List<M2MobileInfo> Lastversion = Core_Function.Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM M2MobileInfo WHERE ItmNo = 10000").Result;
-            if (Lastversion.Count > 0)
+            if (Lastversion.Count > 0 && (Lastversion[0].InfoDetails.Contains("M01,REG") || Lastversion[0].InfoDetails.Contains("M10,REGS1")))
             {
                 string lastversion = Lastversion[0].InfoDetails;
                 // "M01,REG" state: a download step is needed before the upload. If the typed OTP
@@ -171,8 +171,8 @@ namespace MyPower
             }
             else
             {
-                // With no stored state row, the local tables are cleared before a fresh download
-                // and upload with the OTP.
+                // With no stored state row, or one matching neither state, the local tables are
+                // cleared before a fresh download and upload with the OTP.
                 DelData();
                 string ls_str = await Core_Function.SetupRequest("RGD1_OTP", ls_otp, "").ConfigureAwait(true);
                 if (Core_Function.CheckErrorE(ls_str, false))
