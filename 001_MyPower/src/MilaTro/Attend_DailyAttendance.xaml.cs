@@ -443,7 +443,7 @@ namespace MyPower
                             string WorkStampTime = List_activity[0].PropertyDataValue;
                             string ActiveFlag = List_activity[0].ActiveFlag;
                             // Only a date whose first stamp (In1) is not blank is ended. The flow
-                            // runs once for every date that matches in the window.
+                            // runs only for the first date that matches in the window.
                             if (Core_Function.getVerb("WorkStampTime", WorkStampTime, 0).Trim().Length > 0)
                             {
                                 string Shift = lbl_Shift.Text;
@@ -484,6 +484,7 @@ namespace MyPower
                                 // reloaded page shows the closed day.
                                 lb_Taskloops = false;
                                 await Navigation.PushModalAsync(new DailyAttendance(), false).ConfigureAwait(true);
+                                break;
                             }
                         }
                     }
