@@ -176,6 +176,7 @@ namespace MyPower
                     {
                         strCC = "";
                         strRQ = "";
+                        ls_RQEncrypt = "";
                     }
                 }
                 else if (arrmode == "RGU1_OTP") //mode = REGS1(nextStep = OTP)
@@ -220,6 +221,7 @@ namespace MyPower
                         {
                             strCC = "";
                             strRQ = "";
+                            ls_RQEncrypt = "";
                         }
                     }
                     else
@@ -259,8 +261,8 @@ namespace MyPower
                 else if (arrmode == "EndPort") //mode EndPort
                 {
                     string InfoDetails = "";
-                    // The end port comes from the Port verb of the InfoTypeID 201 row. When the
-                    // row has no port, the call returns empty and sends nothing.
+                    // The end port comes from the Port verb of the InfoTypeID 201 row. Without that
+                    // row, or when it has no port, the call returns empty and sends nothing.
                     List<M2MobileInfo> mobileInfo = Database.sqlCommandM2MobileInfo("SELECT InfoDetails FROM [M2MobileInfo] WHERE InfoTypeID in ('201')").Result;
                     if (mobileInfo.Count > 0)
                     {
@@ -274,6 +276,10 @@ namespace MyPower
                         {
                             return string.Empty;
                         }
+                    }
+                    else
+                    {
+                        return string.Empty;
                     }
                 }else if(arrmode == "MNTF") //Mobile Notify
                 {
