@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.IsolatedStorage;
+using System.Runtime.Serialization;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -65,12 +67,23 @@ namespace MyPower.Model
             return storage[EXERCISES_KEY_v1] as ObservableCollection<Exercise>;
         }
 
+        private static ObservableCollection<Exercise> CopyExercises(ObservableCollection<Exercise> exercises)
+        {
+            var serializer = new DataContractSerializer(typeof(ObservableCollection<Exercise>));
+            using (var stream = new MemoryStream())
+            {
+                serializer.WriteObject(stream, exercises);
+                stream.Position = 0;
+                return (ObservableCollection<Exercise>)serializer.ReadObject(stream);
+            }
+        }
+
         private static ObservableCollection<Exercise> UpdateTo1()
         {
             ObservableCollection<Exercise> exercises = storage[EXERCISES_KEY] as ObservableCollection<Exercise>;
 
             // Keeps the unmigrated list under a separate key before it is altered.
-            SaveBackUpExercises(exercises);
+            SaveBackUpExercises(CopyExercises(exercises));
 
 
             // Older data has four exercises; a fifth, with ID 4, is added switched off so the list
