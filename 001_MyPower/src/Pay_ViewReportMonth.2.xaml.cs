@@ -35,6 +35,10 @@ namespace MyPower
                     ls_SendString = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[" + PathReqFile + "]]";
                 }
             }
+            else
+            {
+                ls_SendString = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[" + PathReqFile + "]]";
+            }
             CheckLog += ls_SendString;
 
             ls_SendString = Core_Function.getCypherText(ls_SendString);
@@ -115,7 +119,9 @@ namespace MyPower
                     string ls_CompleteComment = "", ls_CompleteConnectedID = "";
                     string ls_MobileEditFlag = "0", TaskScheduleID = MyPower.Tasks.PeriodicWebCall.getIDCtrl(str_result, 1), ls_ActivityItmNo = MyPower.Tasks.PeriodicWebCall.getIDCtrl(str_result, 2), ls_FileLocations = MyPower.Tasks.PeriodicWebCall.getIDCtrl(str_result, 3);
                     string PathReqFileTemp = FileName;
-                    int ls_index = PathReqFileTemp.IndexOf(".pdf");
+                    int ls_index = PathReqFileTemp.IndexOf(".pdf", StringComparison.OrdinalIgnoreCase);
+                    if (ls_index < 0)
+                        ls_index = PathReqFileTemp.Length;
                     string PathDest = PathReqFileTemp.Substring(0, ls_index) + DocName + ".pdf";
 
                     string ls_DocStatus2 = "1";
@@ -198,7 +204,18 @@ namespace MyPower
                     {
                         Byte[] inStream = new Byte[clientSocket.ReceiveBufferSize];
                         System.Threading.Thread.Sleep(3000);
-                        serverStream.Read(inStream, 0, (int)clientSocket.ReceiveBufferSize);
+                        using (MemoryStream ms_File = new MemoryStream())
+                        {
+                            int li_Read = serverStream.Read(inStream, 0, inStream.Length);
+                            while (li_Read > 0)
+                            {
+                                ms_File.Write(inStream, 0, li_Read);
+                                if (!serverStream.DataAvailable)
+                                    break;
+                                li_Read = serverStream.Read(inStream, 0, inStream.Length);
+                            }
+                            inStream = ms_File.ToArray();
+                        }
                         string ls_FileName = "";
                         ls_FileName = ls_PathMobile;
                         try

@@ -33,8 +33,8 @@ namespace MyPower
             NetworkStream stm = tcpclnt.GetStream();
             String requestfile = String.Empty;
             String parameter = String.Empty;
-            // Quotes in PathReqInfo are doubled by EscapeSqlText. When no row matches, requestfile
-            // stays empty, and the empty string is still encrypted and sent.
+            // Quotes in PathReqInfo are doubled by EscapeSqlText. When no row matches, PathReqFile
+            // is sent.
             List<TmpSelect> Shareid = Core_Function.Database.sqlCommandTmpSelect("SELECT FileLocation as DataValue1 FROM [M2TaskActivityMember] WHERE FilePathInfo = '" + EscapeSqlText(PathReqInfo) + "'").Result;
 
             if (Shareid.Count > 0)
@@ -50,6 +50,10 @@ namespace MyPower
                 {
                     requestfile = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[" + PathReqFile + "]]";
                 }
+            }
+            else
+            {
+                requestfile = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[" + PathReqFile + "]]";
             }
             CheckLog += requestfile;
             requestfile = Core_Function.getCypherText(requestfile);
@@ -142,10 +146,11 @@ namespace MyPower
                     String FileLocaltion1 = fileName;
                     
                     int ReqPDFTail;
-                    // fileName must contain ".pdf". Otherwise IndexOf returns -1 and Substring
-                    // throws. docName is inserted before the extension, so "rep/a.pdf" with
-                    // docName "X" becomes "rep/aX.pdf".
-                    ReqPDFTail = FileLocaltion1.IndexOf(".pdf");
+                    // Without ".pdf" the whole name is kept. docName is inserted before the
+                    // extension, so "rep/a.pdf" with docName "X" becomes "rep/aX.pdf".
+                    ReqPDFTail = FileLocaltion1.IndexOf(".pdf", StringComparison.OrdinalIgnoreCase);
+                    if (ReqPDFTail < 0)
+                        ReqPDFTail = FileLocaltion1.Length;
                     String FileLocaltion2 = FileLocaltion1.Substring(0, ReqPDFTail) + docName + ".pdf";
                     String DocUpdateInfoFlag = "1";
                     // Both paths are redirected to the new file name, so the later updates keyed
