@@ -575,14 +575,14 @@ namespace MyPower
 
         void ent_password_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Only on iOS. The first change after focus is prefixed with the text saved on focus,
-            // and then the flag is cleared.
+            // Only on iOS. The first change after focus is prefixed with the text saved on focus;
+            // the flag is cleared first, so only that first change is prefixed.
             if (App.IOScode)
             {
                 if (lb_Pass)
                 {
-                    ent_password.Text = ls_Pass + e.NewTextValue;
                     lb_Pass = false;
+                    ent_password.Text = ls_Pass + e.NewTextValue;
                 }
             }
         }

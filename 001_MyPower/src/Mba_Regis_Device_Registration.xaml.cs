@@ -194,8 +194,8 @@ namespace MyPower
             {
                 if (App.IOScode)
                 {
-                    edt_device_registration.Text = ls_Entry + e.NewTextValue;
                     lb_flagEntry = false;
+                    edt_device_registration.Text = ls_Entry + e.NewTextValue;
                 }
             }
         }

@@ -144,6 +144,7 @@ namespace MyPower
             // Send Data Continue
             while (ls_RQ1.Equals("X51"))
             {
+                bool lb_nextRead = false;
                 // ตอบกลับ...
                 message = "CC[Socket," + CONNECTID + ",0]" +
                         "RC[I001,000,OK]";
@@ -185,11 +186,12 @@ namespace MyPower
                         {
                             try
                             {
-                            // The received bytes are written to disk exactly as read, undecrypted
-                            // and including any zero padding up to ReceiveBufferSize.
+                            // The received bytes are written to disk undecrypted; the buffer is
+                            // trimmed to the number of bytes actually read.
                             byte[] byteData = new byte[client.ReceiveBufferSize];
 
-                             ns.Read(byteData, 0, client.ReceiveBufferSize);
+                             int li_read = ns.Read(byteData, 0, client.ReceiveBufferSize);
+                             Array.Resize(ref byteData, li_read);
 
                              string responseData1 = Encoding.UTF8.GetString(byteData, 0, byteData.Length);
 
@@ -220,10 +222,10 @@ namespace MyPower
                                 documentsFolder,
                                 ls_strFilename);
 
-                            // Takes the text between index 1 and the first '(' of the full path.
-                            // If the path has no '(' the length becomes -2 and Substring throws
+                            // Takes the text before the first '(' of the full path.
+                            // If the path has no '(' the length becomes -1 and Substring throws
                             // ArgumentOutOfRangeException, which the outer handler catches.
-                            string stringfirst = path.Substring(1, path.IndexOf('(') - 1);
+                            string stringfirst = path.Substring(0, path.IndexOf('('));
 
                             // Both the full path and its part before '(' must resolve inside the
                             // documents folder; otherwise ArgumentException is thrown, caught
@@ -241,7 +243,7 @@ namespace MyPower
                                 DependencyService.Get<DependencyServices.IDirectory>().CreateDirectory(stringfirst);
                             }
 
-                            if (File.Exists(stringfirst+ "test.pdf"))
+                            if (File.Exists(path))
                             {
                                 File.Delete(path);
                             }
@@ -250,7 +252,7 @@ namespace MyPower
                             try
                             {
                                 
-                                    File.WriteAllBytes(stringfirst+"test.pdf" , byteData);
+                                    File.WriteAllBytes(path, byteData);
                                 
                             }
                             catch (ArgumentNullException)
@@ -269,7 +271,7 @@ namespace MyPower
                             // The next acknowledgment is sent only when the write produced the
                             // file; if it did not, no reply is sent and the loop reads the same RQ
                             // value again.
-                            if (File.Exists(stringfirst + "test.pdf") == true)
+                            if (File.Exists(path) == true)
                             {
 
                             // ตอบกลับ...
@@ -356,6 +358,7 @@ namespace MyPower
                                 // again: X51 means another chunk follows and X55 ends the
                                 // transfer.
                                 ls_RQ1 = Core_Function.getVerb("RQ", ll_decryptMessage, 1);
+                                lb_nextRead = true;
                                 ls_strFilename = Core_Function.getVerb("Parm", ll_decryptMessage, 2);
 
                             String sd = ls_RQ1 + ls_strFilename;
@@ -393,12 +396,15 @@ namespace MyPower
                     Core_Function.Exception_ex();
                 }
 
-                // The stream and client are closed at the end of every loop pass, so a second X51
-                // pass works on a closed stream and its writes and reads fail into the
-                // ObjectDisposedException handlers.
-                ns.Close();
+                // The stream and client are closed here only when this pass read no next reply;
+                // otherwise a further X51 chunk or the X55 closing exchange follows on this
+                // connection.
+                if (!lb_nextRead)
+                {
+                    ns.Close();
 
-                client.Close();
+                    client.Close();
+                }
             }
             // Closing exchange: the reply and the X19 request are sent together in one message,
             // and the final RQ value read back is not used afterwards.
@@ -1061,8 +1067,8 @@ namespace MyPower
                 {
                     // This keeps existing text that the iOS secure entry clears when typing
                     // resumes. The flag is cleared so only that first change is prefixed.
-                    inp_Passw.Text = ls_Entry + e.NewTextValue;
                     lb_flagEntry = false;
+                    inp_Passw.Text = ls_Entry + e.NewTextValue;
                 }
             }
         }
