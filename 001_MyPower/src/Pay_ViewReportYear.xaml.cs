@@ -87,11 +87,11 @@ namespace MyPower
                     {
                         _date[i] = res[i].DataValue1;
                         int tmp1 = 0;
-                        // TryParse leaves tmp1 at 0 on a bad value, and GetMonthName(0) throws
-                        // because DateTime needs a month from 1 to 12.
+                        // TryParse leaves tmp1 at 0 on a bad value; a month outside 1 to 12 gets
+                        // no name, and the row is left out below.
                         int.TryParse(getPeriod(_date[i], 1), out tmp1);
                         res[i].DataValue17 = getPeriod(_date[i], 1);
-                        res[i].DataValue3 = GetMonthName(tmp1);
+                        res[i].DataValue3 = tmp1 >= 1 && tmp1 <= 12 ? GetMonthName(tmp1) : null;
                         res[i].DataValue4 = getPeriod(_date[i], 0);
                     }
                     else
@@ -100,11 +100,12 @@ namespace MyPower
                         int tmp1 = 0;
                         int.TryParse(getPeriod2(_date[i], 2), out tmp1);
                         res[i].DataValue17 = getPeriod2(_date[i], 2);
-                        res[i].DataValue3 = GetMonthName(tmp1);
+                        res[i].DataValue3 = tmp1 >= 1 && tmp1 <= 12 ? GetMonthName(tmp1) : null;
                         res[i].DataValue4 = getPeriod2(_date[i], 1);
 
                     }
                 }
+                res.RemoveAll(r => r.DataValue3 == null);
                 // Sorts by month ascending, then by year descending; LINQ's OrderBy is stable, so
                 // within each year months stay ascending. The grouping loop below relies on this
                 // order: rows of one year must be contiguous and equal months adjacent so
@@ -314,8 +315,7 @@ namespace MyPower
         }
         /// <summary>
         /// Turns "[" and "]" into "," and splits. Example: "A[2024,3]" gives "A", "2024", "3", "",
-        /// so index 1 is the year and index 2 the month. An index past the end throws; there is no
-        /// catch here.
+        /// so index 1 is the year and index 2 the month. An index past the end gives "".
         /// </summary>
         public static string getPeriod2(string ls_str1, int index)
         {
@@ -324,7 +324,7 @@ namespace MyPower
             if (ls_str1 != null)
             {
                 var result1 = ls_str1.Replace("[", ",").Replace("]", ",").Split(Convert.ToChar(","));
-                subString1 = result1[index];
+                subString1 = result1.Length > index ? result1[index] : "";
             }
             return subString1;
         }
