@@ -385,7 +385,7 @@ namespace MyPower.Tasks
                             #endregion
                             // A document is processed only when the reply yields a doc name, a
                             // period and a file name. Otherwise the stream and socket are
-                            // disposed, and the next stream call throws into the X19 handling.
+                            // disposed and the status becomes X19, which ends the loop.
                             if ((docname.Length > 0) && (ProcProblemNote.Length > 0) && (PathInfo.Length > 0))
                             {
 
@@ -611,7 +611,7 @@ namespace MyPower.Tasks
                                         switch (i1)
                                         {
                                             case 1:
-                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(PathInfo) + @"';";
+                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(FileName) + @"';";
                                                 await Core_Function.Database.sqlCommandM2TaskActivityMember(cmdm2TaskActivityMember).ConfigureAwait(true);
                                                 System.IO.File.Delete(tmpFile);
                                                 // continue re-enters the X51 loop with the same
@@ -619,12 +619,12 @@ namespace MyPower.Tasks
                                                 // ls_strFilename were refreshed above.
                                                 continue;
                                             case 2:
-                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(PathInfo) + @"';";
+                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(FileName) + @"';";
                                                 await Core_Function.Database.sqlCommandM2TaskActivityMember(cmdm2TaskActivityMember).ConfigureAwait(true);
                                                 System.IO.File.Delete(tmpFile);
                                                 continue;
                                             case 3:
-                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(PathInfo) + @"';";
+                                                cmdm2TaskActivityMember = @"Update M2TaskActivityMember set DocStatus = '0'" + @" where FilePathInfo = '" + SqlText(FileName) + @"';";
                                                 await Core_Function.Database.sqlCommandM2TaskActivityMember(cmdm2TaskActivityMember).ConfigureAwait(true);
                                                 System.IO.File.Delete(tmpFile);
                                                 continue;
@@ -690,7 +690,14 @@ namespace MyPower.Tasks
                                 {
                                     serverStream.Dispose();
                                     clientSocket.Dispose();
+                                    ls_STATUS = "X19";
                                 }
+                            }
+                            else
+                            {
+                                serverStream.Dispose();
+                                clientSocket.Dispose();
+                                ls_STATUS = "X19";
                             }
                         }
                         // X55 means the document exchange is done. The client acknowledges and
