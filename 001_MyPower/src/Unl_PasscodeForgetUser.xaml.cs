@@ -230,6 +230,8 @@ namespace MyPower
                     {
                         await Navigation.PushModalAsync(new ForgetUserOTP(), true).ConfigureAwait(true);
                     }
+                    resultTextforCount.Text = "";
+                    ShowPasscode();
                 }
                 else
                 {
