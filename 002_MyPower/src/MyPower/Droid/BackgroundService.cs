@@ -146,6 +146,14 @@ namespace MyPower.Droid
                                 {
                                     EndTime = "";
                                 }
+                                catch (ArgumentOutOfRangeException)
+                                {
+                                    EndTime = "";
+                                }
+                                catch (FormatException)
+                                {
+                                    EndTime = "";
+                                }
 
                                 break;
                             }
@@ -257,7 +265,11 @@ namespace MyPower.Droid
 
         private void CreateNotificationChannel()
         {
-            // Always builds a channel, which only exists from API 26 on.
+            // Builds a channel only from API 26 on, where channels exist.
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
+            {
+                return;
+            }
             NotificationChannel notificationChannel = new NotificationChannel(NOTIFICATION_CHANNEL_ID, NOTIFICATION_CHANNEL_NAME, NotificationImportance.Max);
             notificationChannel.EnableLights(true);
             notificationChannel.EnableVibration(true);
