@@ -25,8 +25,8 @@ namespace MyPower.Droid.DependencyServices
             }
             catch(Exception ex)
             {
-                // The path is returned whether or not the write succeeded.
-                val = filename;
+                // Null is returned when the write did not succeed.
+                val = null;
             }
             return Task.FromResult(val);
         }
