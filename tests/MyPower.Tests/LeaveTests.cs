@@ -130,7 +130,28 @@ namespace MyPower.Tests
         {
             OpenForm();
             Assert.Contains("lbl_InfoRequest: Label \"Vacation:    2  Day\"", Do("tap Lev_Sum"));
+            Assert.Contains("lbl_InfoRequest3: Label \"Not UseBusiness\"", Do("pick Picker_Type 2"));
             Assert.Contains("lbl_InfoRequest3: Label \"2  Day\"", Do("pick Picker_Type 0"));
+        }
+
+        [Fact]
+        public void HoursCarriedOverALaterQuarterAndEveryApproverAreShown()
+        {
+            using var other = new RegisteredPhone("Edit,Manual,View,No", (s, e) =>
+            {
+                foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leaveright C01,alice,V01,10,2.5", "approver C01,alice,1,สมชาย/Somchai",
+                    "approver C01,alice,2,สมศรี/Somsri", "approver C01,alice,3,สมหมาย/Sommai", "leave C01,alice,V01," + Year + "-08-03," + Year + "-08-04" })
+                    s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
+            });
+            other.Phone.Do("tap mnu_calendar");
+            Assert.True(other.Phone.WaitFor("request_Leave"), other.Phone.Screen);
+            other.Phone.Do("tap request_Leave");
+            other.Phone.Do("tap Radio_Vacation");
+            Assert.Contains("lbl_Total: Label \":    12  Days  4  hr\"", other.Phone.Do("tap lbl_View"));
+            other.Phone.Do("tap Lev_Sum");
+            Assert.Contains("\"Vacation Whole day Day  3-4  Aug\"", other.Phone.Do("pick Picker_Year 3"));
+            other.Phone.Do("tap imbtn_Back");
+            Assert.Contains("Somsri\\n\t-\tSommai\"", other.Phone.Do("tap Lev_Info"));
         }
 
         [Fact]

@@ -220,6 +220,29 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void RemovalStopsTakingCodesAfterThreeWrongOnes()
+        {
+            Register();
+            Passcode("135790");
+            Wait("== MainMenu");
+            Do("menu");
+            Do("tap itm_employee_profile");
+            Do("tap lbl_DelAcc");
+            Do("tap btn_Confirm");
+            Wait("== Unlock_PasscodeForgetUser");
+            Keys("135790");
+            Wait("== ForgetUserOTP");
+            for (int i = 0; i < 3; i++)
+            {
+                Do("type edt_OTP_Code 000000");
+                Assert.Contains("[alert] : Invalid OTP.(E305)", Do("tap btn_ConfirmOTP"));
+                Do("answer OK");
+            }
+            Assert.Contains("btn_ConfirmOTP: Button \"OK\" (disabled)", phone.Screen);
+            Assert.True(server.Data.Devices().Single().Active);
+        }
+
+        [Fact]
         public void RegistrationContinuesWithHrpLoginAfterARestart()
         {
             Wait("== Welcome");
