@@ -1,5 +1,5 @@
 // The REST variant of this page (another app's year/list web API, rows Lev_ListByHrIDInLastYear with travel
-// dates): split off the MilaTro piece and kept out of the build (see README); the leave app's versions of the
+// dates): split off the Layout piece and kept out of the build (see README); the leave app's versions of the
 // constructor, Back_Clicked, Picker_Year_SelectedIndexChanged and imgbtn_*_Clicked are in App_Final/Lev_RequestList*.
 using MilaTro.Model;
 using System;
