@@ -732,7 +732,7 @@ namespace MyPower
 
 
                     //recive file
-                    string Snorf86Encode = "";
+                    string receivedText = "";
 
                     try
                     {
@@ -752,17 +752,17 @@ namespace MyPower
                                 bytesRead = stream.Read(readbuffer, 0, TCPclientCon.ReceiveBufferSize);
                             }
                             readbuffer = received.ToArray();
-                            Snorf86Encode = System.Text.Encoding.UTF8.GetString(readbuffer, 0, readbuffer.Length);
+                            receivedText = System.Text.Encoding.UTF8.GetString(readbuffer, 0, readbuffer.Length);
 
-                            if (Snorf86Encode.Length > 0)
+                            if (receivedText.Length > 0)
                             {
                                 //---------
-                                int snefn = Snorf86Encode.IndexOf('=');
-                                if (snefn < 0)
+                                int paddingIndex = receivedText.IndexOf('=');
+                                if (paddingIndex < 0)
                                 {
-                                    snefn = Snorf86Encode.Length;
+                                    paddingIndex = receivedText.Length;
                                 }
-                                string subSnorf86Base64 = (Snorf86Encode.Substring(0, snefn) + "=").Trim().Replace("\\0", "");
+                                string base64Part = (receivedText.Substring(0, paddingIndex) + "=").Trim().Replace("\\0", "");
                                 //---------
                             }
 

@@ -55,11 +55,11 @@ namespace MyPower.App_Final
             }
         }
 
-        object LoadDraftItemTemplate() => new gh { root = this }.LoadDataTemplate();
-        object LoadQ4ItemTemplate() => new gh { root = this }.LoadDataTemplate();
-        object LoadQ3ItemTemplate() => new gh { root = this }.LoadDataTemplate();
-        object LoadQ2ItemTemplate() => new gh { root = this }.LoadDataTemplate();
-        object LoadQ1ItemTemplate() => new gh { root = this }.LoadDataTemplate();
+        object LoadDraftItemTemplate() => new ListViewRequestTemplate { root = this }.LoadDataTemplate();
+        object LoadQ4ItemTemplate() => new ListViewRequestTemplate { root = this }.LoadDataTemplate();
+        object LoadQ3ItemTemplate() => new ListViewRequestTemplate { root = this }.LoadDataTemplate();
+        object LoadQ2ItemTemplate() => new ListViewRequestTemplate { root = this }.LoadDataTemplate();
+        object LoadQ1ItemTemplate() => new ListViewRequestTemplate { root = this }.LoadDataTemplate();
         object LoadDraftGroupHeaderTemplate() => CreateNameTemplate().CreateContent();
         object LoadQ4GroupHeaderTemplate() => CreateNameTemplate().CreateContent();
         object LoadQ3GroupHeaderTemplate() => CreateNameTemplate().CreateContent();

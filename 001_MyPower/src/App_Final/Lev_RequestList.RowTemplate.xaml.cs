@@ -7,7 +7,7 @@ namespace MyPower.App_Final
 {
     public partial class Lev_RequestList : ContentPage
     {
-        private sealed partial class gh
+        private sealed partial class ListViewRequestTemplate
         {
             internal Lev_RequestList root;
             /// <summary>

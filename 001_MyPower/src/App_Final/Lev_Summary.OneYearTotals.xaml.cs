@@ -19,7 +19,7 @@ namespace MyPower.App_Final
             string ls_Show = "";
             string lbl_show = "";
             string leave_code;
-            string nosendtrannowwmal;
+            string ls_LeaveCode;
             List<string> ls_tmplist = new List<string>();
             int ii_sum_day = 0;
             int ii_sum_Hour = 0;
@@ -42,7 +42,7 @@ namespace MyPower.App_Final
             showNow.ToString("yyyy", ls_Culture.DateTimeFormat);
             showNow = showNow.AddYears(-2);
             showNow.ToString("yyyy", ls_Culture.DateTimeFormat);
-            nosendtrannowwmal = lbl_Hideleavecode.Text;
+            ls_LeaveCode = lbl_Hideleavecode.Text;
             if (ls_Year3 != "All" && ls_Type2 != null && ls_Type2.Length > 0 && ls_Type2 != "All")
             {
 
@@ -57,10 +57,10 @@ namespace MyPower.App_Final
                 string iiyearShow = iiYear.ToString();
 
 
-                nosendtrannowwmal = lbl_Hideleavecode.Text;
+                ls_LeaveCode = lbl_Hideleavecode.Text;
                 // SqlText doubles each quote, so a quote in the year, code or record type does not
                 // end the SQL literal early.
-                var lsCommand = Core_Function.Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue FROM M2TaskActivity WHERE  TaskScheduleID = '" + SqlText(iiyearShow) + "' AND ActivityTopic = '" + SqlText(nosendtrannowwmal) + "' AND RecordType ='" + SqlText(ls_RecordType2) + "'");
+                var lsCommand = Core_Function.Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue FROM M2TaskActivity WHERE  TaskScheduleID = '" + SqlText(iiyearShow) + "' AND ActivityTopic = '" + SqlText(ls_LeaveCode) + "' AND RecordType ='" + SqlText(ls_RecordType2) + "'");
                 if (lsCommand.Result.Count > 0)
                 {
                     string dataValue = lsCommand.Result[0].PropertyDataValue;
