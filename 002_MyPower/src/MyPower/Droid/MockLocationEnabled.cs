@@ -18,7 +18,7 @@ namespace MyPower.Droid
             if (mgr.GetSystemService(Context.LocationService) is LocationManager LocationManager)
             {
                 // Only the GPS provider is checked, and only on API 18 or later.
-                if (LocationManager.IsProviderEnabled(LocationManager.GpsProvider) && (int)Build.VERSION.SdkInt >= 18)
+                if (LocationManager.IsProviderEnabled(LocationManager.GpsProvider) && Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr2)
                 {
                     try
                     {

@@ -13,8 +13,10 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        JellyBeanMr2 = 18,
         Lollipop = 21,
         M = 23,
         O = 26,
+        Q = 29,
     }
 }

@@ -15,7 +15,7 @@ namespace MyPower.Droid.DependencyServices
         {
             // Light status bar icons and SetStatusBarColor need API 23 (M) or later. On older
             // versions, nothing is changed.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // Window changes must run on the UI thread.
                 Device.BeginInvokeOnMainThread(() =>
@@ -34,7 +34,7 @@ namespace MyPower.Droid.DependencyServices
         [System.Obsolete]
         public void SetWhiteStatusBar()
         {
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 Device.BeginInvokeOnMainThread(() =>
                {
