@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MyPower.Tests
 {
-    /// <summary>Daily attendance (job 16) on the phone against the HR server stand-in.</summary>
+    /// <summary>Daily attendance on the phone against the HR server stand-in.</summary>
     public class AttendanceTests : IDisposable
     {
         const string Office = "13.7563,100.5018,0";

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MyPower.Tests
 {
-    /// <summary>The leave pages on the phone against the HR server stand-in (jobs 17–21).</summary>
+    /// <summary>The leave pages on the phone against the HR server stand-in.</summary>
     public sealed class LeaveTests : IDisposable
     {
         static readonly int Year = DateTime.Now.Year;

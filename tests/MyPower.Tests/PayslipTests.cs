@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MyPower.Tests
 {
-    /// <summary>Payslips (jobs 22–23) on the phone, against the HR server stand-in.</summary>
+    /// <summary>Payslips on the phone, against the HR server stand-in.</summary>
     public class PayslipTests : IDisposable
     {
         readonly RegisteredPhone home;

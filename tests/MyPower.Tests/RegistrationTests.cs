@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MyPower.Tests
 {
-    /// <summary>Jobs 1–11: start, registration, passcode, unlock, forgot passcode, remove the account.</summary>
+    /// <summary>Start, registration, passcode, unlock, forgot passcode, remove the account.</summary>
     public class RegistrationTests : IDisposable
     {
         readonly HrServer server;
@@ -52,7 +52,7 @@ namespace MyPower.Tests
             return screen;
         }
 
-        /// <summary>Registration by OTP up to the passcode (jobs 2, 3, 5).</summary>
+        /// <summary>Registration by OTP up to the passcode.</summary>
         void Register()
         {
             Wait("== Welcome");
@@ -184,7 +184,7 @@ namespace MyPower.Tests
             Wait("== MainMenu");
             RegisteredPhone.Logout(phone);
             Do("set fingerprint match");
-            OpenAsItsHandlerDoes("lbl_ForgetPassword"); // the link is hidden in the first commit's Unl_Passcode.xaml
+            OpenAsItsHandlerDoes("lbl_ForgetPassword"); // the link is hidden in Unl_Passcode.xaml
             Wait("== App_ForgetPasscodeCreate");
             Keys("246801");
             Wait("== App_ForgetPasscodeConfirm");

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 namespace MyPower.App_Final
 {
-    // Members of the form that its pieces use but none defines, written from their callers.
+    // Members of the form that its pieces use but none of the others defines.
     public partial class Lev_Request : ContentPage
     {
         int li_LevelWaiting = 0;

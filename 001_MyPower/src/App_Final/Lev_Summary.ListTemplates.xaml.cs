@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace MyPower.App_Final
 {
-    // Members of the page that its pieces use but none defines, written from their callers.
+    // Members of the page that its pieces use but none of the others defines.
     public partial class Lev_Summary : ContentPage
     {
         public static CultureInfo ls_Culture = new CultureInfo("en-US");
