@@ -160,7 +160,7 @@ namespace MyPower
                 TimeSpan t = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", provider.DateTimeFormat), "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) - OldDate;
                 // Days truncates, so 29 days 23 hours still counts as 29 and the remembered unlock
                 // holds.
-                int days = (int)t.Days;
+                int days = t.Days;
                 // The third field must be an integer. Only 1 can lead to an automatic unlock; any
                 // other value leaves iUnlock at 0.
                 int Status = Convert.ToInt32(sAutoLock);

@@ -139,7 +139,6 @@ namespace MyPower
             // it below is checked against the documents folder.
             ls_strFilename = Core_Function.getVerb("Parm", ll_decryptMessage, 2);
 
-            String avb = "1" + ls_RQ1 + ls_strFilename;
 
             // Send Data Continue
             while (ls_RQ1.Equals("X51"))
@@ -361,7 +360,6 @@ namespace MyPower
                                 lb_nextRead = true;
                                 ls_strFilename = Core_Function.getVerb("Parm", ll_decryptMessage, 2);
 
-                            String sd = ls_RQ1 + ls_strFilename;
 
                         }
                         }

@@ -242,7 +242,7 @@ namespace MyPower
                         do
                         {
 
-                            rd_requestcount = stm.Read(the_request2, (Int32)0, tcpclnt.ReceiveBufferSize);
+                            rd_requestcount = stm.Read(the_request2, 0, tcpclnt.ReceiveBufferSize);
                             memStreamPayXslt.Write(the_request2, 0, rd_requestcount);
 
                             // The pause gives more bytes time to arrive before DataAvailable is
@@ -271,14 +271,14 @@ namespace MyPower
                     for (int i = 0; i <= count - 2; i++)
                     {
                         if (i == 0)
-                            subfolder = (String)strlist[i];
+                            subfolder = strlist[i];
                         else
                         {
-                            subfolder = (String)subfolder + "/" + (String)strlist[i];
+                            subfolder = subfolder + "/" + strlist[i];
                         }
 
                         if (i == strlist.Length - 2)
-                            subfolder = (String)subfolder + "/";
+                            subfolder = subfolder + "/";
                     }
 
                     subpath = (String)strlist[strlist.Length - 1];

@@ -605,7 +605,7 @@ namespace MyPower.App_Final
 
             // Parsing and re-formatting in ls_Culture keeps the year in the same calendar that the
             // stored rows use.
-            tmpDate = DateTime.ParseExact((string)item.Items[item.SelectedIndex], "yyyy", ls_Culture.DateTimeFormat).ToString("yyyy", ls_Culture.DateTimeFormat);
+            tmpDate = DateTime.ParseExact(item.Items[item.SelectedIndex], "yyyy", ls_Culture.DateTimeFormat).ToString("yyyy", ls_Culture.DateTimeFormat);
 
             SortListAndShow(tmpDate);
         }

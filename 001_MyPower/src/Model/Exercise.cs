@@ -273,7 +273,7 @@ namespace MyPower.Model
         }
         #endregion
 
-        #region INotifyProdecrChanged memeber
+        #region INotifyPropertyChanged member
         public event PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged(string name)
         {
