@@ -38,12 +38,13 @@ namespace MyPower.Tests
 
         public void Dispose() => home.Dispose();
 
-        /// <summary>The main menu's calendar tile, then the daily attendance page's leave button: the leave form of today.</summary>
-        void OpenForm()
+        /// <summary>The main menu's calendar tile, then the daily attendance page's leave button: the leave form of today (on this test's phone, or another).</summary>
+        void OpenForm(Phone on = null)
         {
-            phone.Do("tap mnu_calendar");
-            Assert.True(phone.WaitFor("request_Leave"), phone.Screen);
-            Assert.Contains("== Lev_Request ==", phone.Do("tap request_Leave"));
+            on ??= phone;
+            on.Do("tap mnu_calendar");
+            Assert.True(on.WaitFor("request_Leave"), on.Screen);
+            Assert.Contains("== Lev_Request ==", on.Do("tap request_Leave"));
         }
 
         /// <summary>From the form: back to daily attendance, and its leave button again.</summary>
@@ -143,9 +144,7 @@ namespace MyPower.Tests
                     "approver C01,alice,2,สมศรี/Somsri", "approver C01,alice,3,สมหมาย/Sommai", "leave C01,alice,V01," + Year + "-08-03," + Year + "-08-04" })
                     s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             });
-            other.Phone.Do("tap mnu_calendar");
-            Assert.True(other.Phone.WaitFor("request_Leave"), other.Phone.Screen);
-            other.Phone.Do("tap request_Leave");
+            OpenForm(other.Phone);
             other.Phone.Do("tap Radio_Vacation");
             Assert.Contains("lbl_Total: Label \":    12  Days  4  hr\"", other.Phone.Do("tap lbl_View"));
             other.Phone.Do("tap Lev_Sum");

@@ -196,8 +196,8 @@ namespace MyPower.Tests
             Wait("== MainMenu");
         }
 
-        [Fact]
-        public void RemoveTheAccountFromTheDevice()
+        /// <summary>A registered phone, from the main menu to the removal's OTP page (User Information → Remove account → passcode).</summary>
+        void OpenRemoval()
         {
             Register();
             Passcode("135790");
@@ -209,6 +209,12 @@ namespace MyPower.Tests
             Wait("== Unlock_PasscodeForgetUser");
             Keys("135790");
             Wait("== ForgetUserOTP");
+        }
+
+        [Fact]
+        public void RemoveTheAccountFromTheDevice()
+        {
+            OpenRemoval();
             Do("type edt_OTP_Code " + UserOtp);
             Do("tap btn_ConfirmOTP");
             Wait("(the app is not running");
@@ -222,16 +228,7 @@ namespace MyPower.Tests
         [Fact]
         public void RemovalStopsTakingCodesAfterThreeWrongOnes()
         {
-            Register();
-            Passcode("135790");
-            Wait("== MainMenu");
-            Do("menu");
-            Do("tap itm_employee_profile");
-            Do("tap lbl_DelAcc");
-            Do("tap btn_Confirm");
-            Wait("== Unlock_PasscodeForgetUser");
-            Keys("135790");
-            Wait("== ForgetUserOTP");
+            OpenRemoval();
             for (int i = 0; i < 3; i++)
             {
                 Do("type edt_OTP_Code 000000");
