@@ -64,11 +64,10 @@ namespace MyPower.App_Final
 				{
 					b = "0";
 				}
-				// The two boxes are joined into a decimal string and read as hours. For example,
-				// "1" and "30" become "1.30", which is 1.3 hours and gives 78 minutes. The same
-				// entry is later stored as "1.30" and read back at line 552 as 90 minutes.
+				// The two boxes are hours and minutes. For example, "1" and "30" give 90 minutes,
+				// as the entry stored as "1.30" is read back below.
 				ls_TotalMinute = a+ "."+ b;
-				li_TotalMinute = System.Convert.ToInt32(System.Convert.ToDouble(ls_TotalMinute)*60);
+				li_TotalMinute = System.Convert.ToInt32(a) * 60 + System.Convert.ToInt32(b);
 			}
 
 
@@ -291,12 +290,19 @@ namespace MyPower.App_Final
 							{
 								string[] items_PropertyDataValue = new string[] {"", "" };
 								// PropertyDataValue is a comma list with the status as field 6, so
-								// it must have at least seven fields. Only the first overlapping
-								// row is looked at.
-								items_PropertyDataValue = StructActivity[0].PropertyDataValue.Split(',');
-								ls_LevStatus2 = items_PropertyDataValue[6];
-								
-								ls_LevStatus2 = ls_LevStatus2.ToUpper();
+								// it must have at least seven fields. The first active overlapping
+								// row is taken, else the last row.
+								foreach (M2TaskActivity row in StructActivity)
+								{
+									items_PropertyDataValue = row.PropertyDataValue.Split(',');
+									ls_LevStatus2 = items_PropertyDataValue[6];
+									
+									ls_LevStatus2 = ls_LevStatus2.ToUpper();
+									if (ls_LevStatus2!="REJECTED" && ls_LevStatus2!="CANCELLED" && ls_LevStatus2!="DRAFTM")
+									{
+										break;
+									}
+								}
 								// An overlapping record blocks the request unless its status,
 								// compared in upper case, is REJECTED, CANCELLED or DRAFTM.
 								if (ls_LevStatus2!="REJECTED" && ls_LevStatus2!="CANCELLED" && ls_LevStatus2!="DRAFTM")
@@ -564,18 +570,31 @@ namespace MyPower.App_Final
 								}
 
 								int countData = StructActivity.Count;
+								bool lb_ActiveRow = false;
 
-								// Adds up the minutes of every active or inactive overlapping
-								// record for the day. The status is not filtered here.
+								// Adds up the minutes of every active overlapping record for the
+								// day.
 								for (int i = 0; i < countData; i++)
 								{
 									PropertyDataValue = StructActivity[i].PropertyDataValue;
+									// A rejected, cancelled or draft record takes no time and
+									// blocks nothing. Its status stands for the day only while no
+									// active record has been seen.
+									string ls_RowStatus = PropertyDataValue.Split(',')[6].ToUpper();
+									if (ls_RowStatus=="REJECTED" || ls_RowStatus=="CANCELLED" || ls_RowStatus=="DRAFTM")
+									{
+										if (!lb_ActiveRow)
+										{
+											ls_LevStatus2 = ls_RowStatus;
+										}
+										continue;
+									}
+									lb_ActiveRow = true;
 									string topic = StructActivity[i].ActivityTopic;
 									FeatureEdit = StructActivity[i].ActivityTopic;
 									items_PropertyDataValue = PropertyDataValue.Split(',');
 
-									// ls_LevStatus2 is overwritten on each pass, so the status
-									// check at line 576 uses the last row's status only.
+									// ls_LevStatus2 holds the last active record's status.
 									ls_LevStatus2 = items_PropertyDataValue[6];
 
 									// Each existing record's duration is decoded from field 5 of
@@ -698,7 +717,7 @@ namespace MyPower.App_Final
 
 								
 								ls_LevStatus2 = ls_LevStatus2.ToUpper();
-								// The blocking checks below run only when the last row's status is
+								// The blocking checks below run only when a record of the day is
 								// still active. They are applied in order: time left, first half,
 								// second half, same leave code, then clock overlap.
 								if (ls_LevStatus2!="REJECTED" && ls_LevStatus2!="CANCELLED" && ls_LevStatus2!="DRAFTM")
@@ -837,10 +856,10 @@ namespace MyPower.App_Final
 										}
 								}
 								}
-								else if (ls_LevStatus2=="Rejected" && li_TotalWorkingTime > li_TimeRemain)
+								else if (ls_LevStatus2=="REJECTED" && li_TotalWorkingTime > li_TimeRemain)
 								{
-									// The last row's status was inactive, and the request needs
-									// more minutes than the day has left.
+									// No record was active, and the request needs more minutes
+									// than the day has left.
 									if (ls_Language == "ENG")
 									{
 										await DisplayAlert("", "Can't leave beacause Right not enought", "OK").ConfigureAwait(true);
@@ -852,9 +871,9 @@ namespace MyPower.App_Final
 								}
 								else
 								{
-									// The last row's status was inactive and there is enough time
-									// left, so the request goes through without the half-day,
-									// leave-code or overlap checks.
+									// No record was active and there is enough time left, so the
+									// request goes through without the half-day, leave-code or
+									// overlap checks.
 									string ls_PropertyDataValue = "";
 									ls_ItmNo = lbl_HideAbsView.Text;
 									if (ls_ItmNo.Trim().Length>0)
