@@ -412,15 +412,15 @@ namespace MyPower.App_Final
                         string li_Minute = "";
                         li_Hour = edt_Hour.Text;
                         li_Minute = edt_Minute.Text;
-                        // Hours and minutes are joined as text, so 2 and 30 give "2.30", not 2.5.
-                        ls_ReqHour = li_Hour + "." + li_Minute;
+                        // Hours and minutes give hours, so 2 and 30 give 2.5.
+                        ls_ReqHour = ((li_Hour.Length == 0 ? 0 : Convert.ToDouble(li_Hour, ls_Culture)) + (li_Minute.Length == 0 ? 0 : Convert.ToDouble(li_Minute, ls_Culture)) / 60).ToString(ls_Culture);
                     }
                     if (ls_flagFeature.Trim() == "4")
                     {
                         TimeSpan fromWorktime = TimePicker_end.Time;
                         TimeSpan toWorktime = TimePicker_start.Time;
                         TimeSpan Diff_Time = fromWorktime - toWorktime;
-                        ls_ReqHour = Diff_Time.ToString();
+                        ls_ReqHour = Diff_Time.TotalHours.ToString(ls_Culture);
                         var resultBegindate = TimePicker_start.Time;
                         string ls_begindate = resultBegindate.ToString();
                         var resultEnddate = TimePicker_end.Time;
@@ -491,8 +491,8 @@ namespace MyPower.App_Final
                         {
 
                             ls_sqlCommand = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_DateFrom + "," + ls_DateTo + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
-                        + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + ",Approver[Name[" + ls_ApproverStat +
-                        "]],RecRefNo[Mobile,0]";
+                        + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + "],Approver[Name[" + ls_ApproverStat +
+                        "]]]],RecRefNo[Mobile,0]]]";
                             // MobileEditFlag "3" marks a row written by this edit. EditMode shows
                             // the first button set for it on the next load.
                             ls_Head = "3";
@@ -549,8 +549,9 @@ namespace MyPower.App_Final
                         double lf_REQ_HOUR = 0;
 
                         // Finds records of this year whose date range covers the start date,
-                        // meaning leave already taken that day.
-                        List<M2TaskActivity> book3 = Core_Function.Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue FROM M2TaskActivity WHERE  RecordType = '" + ls_Type + "' AND TaskScheduleID = '" + ls_Year + "'  AND (ActivityDateFrom <=  '" + ls_DateFrom + "' AND ActivityDateTo >= '" + ls_DateFrom + "')").Result;
+                        // meaning leave already taken that day, and the edited record itself, so
+                        // that it is saved on a day without other records too.
+                        List<M2TaskActivity> book3 = Core_Function.Database.sqlCommandM2TaskActivity("SELECT PropertyDataValue,ActivityItmNo FROM M2TaskActivity WHERE  (RecordType = '" + ls_Type + "' AND TaskScheduleID = '" + ls_Year + "'  AND (ActivityDateFrom <=  '" + ls_DateFrom + "' AND ActivityDateTo >= '" + ls_DateFrom + "')) OR ActivityItmNo = '" + EscapeSqlText(RefNo) + "'").Result;
                         if (book3.Count > 0)
                         {
                             checkcount = book3.Count;
@@ -625,15 +626,14 @@ namespace MyPower.App_Final
                                         TimeSpan beginTime = new TimeSpan(FromHour, FromMinute, FromSenond);
                                         TimeSpan endTime = new TimeSpan(ToHour, ToMinute, ToSecond);
                                         var resulth = endTime.Subtract(beginTime);
-                                        string[] check1 = resulth.ToString().Split(':');
-                                        // Hours and minutes are joined as decimal text, so
-                                        // 09:00-10:30 gives 01:30 and then 1.30, not 1.5.
-                                        li_Hour = Convert.ToDouble(check1[0] + "." + check1[1]);
+                                        // 09:00-10:30 gives 1.5 hours.
+                                        li_Hour = resulth.TotalHours;
                                     }
                                     else if (li_FromTime.IndexOf('.') >= 0)
                                     {
-                                        // A value with a dot is read directly as hours.
-                                        li_Hour = Convert.ToDouble(li_FromTime, ls_Culture);
+                                        // A value with a dot is hours and minutes, so "1.30" is
+                                        // 1.5 hours.
+                                        li_Hour = Convert.ToDouble(li_FromTime.Split('.')[0], ls_Culture) + Convert.ToDouble(li_FromTime.Split('.')[1], ls_Culture) / 60;
                                     }
                                     else
                                     {
@@ -643,6 +643,14 @@ namespace MyPower.App_Final
                                         li_Hour = li_Hour / 60;
                                     }
 
+                                }
+
+                                // The edited record's own time is replaced by the request, and a
+                                // rejected, cancelled or draft record takes no time.
+                                string ls_RowStatus = arrLeave.Length >= 10 ? arrLeave[6].ToUpper() : "";
+                                if (book3[x1].ActivityItmNo.ToString(ls_Culture) == RefNo || ls_RowStatus == "REJECTED" || ls_RowStatus == "CANCELLED" || ls_RowStatus == "DRAFTM")
+                                {
+                                    li_Hour = 0;
                                 }
 
                                 setApprovingLevel(li_ApproverStat, li_Feature);
@@ -662,11 +670,14 @@ namespace MyPower.App_Final
 
                                 lf_REQ_HOUR = Convert.ToDouble(ls_ReqHour, ls_Culture);
 
-                                // This test runs for each overlapping record against the running
-                                // total. An alert is shown when the free hours are more than the
-                                // request. Otherwise the stored row is rewritten, so it may be
-                                // rewritten more than once per save.
-                                if (leave_hour > lf_REQ_HOUR)
+                                // The test runs once, on the total of every record. An alert is
+                                // shown when the free hours are fewer than the request. Otherwise
+                                // the stored row is rewritten.
+                                if (x1 < book3.Count - 1)
+                                {
+                                    continue;
+                                }
+                                if (leave_hour < lf_REQ_HOUR)
                                 {
 
                                     if (ls_Language == "ENG")
@@ -682,8 +693,8 @@ namespace MyPower.App_Final
                                 {
 
                                     string ls_sqlCommand2 = "L01[Info[" + ls_Leavecode + ",TH[" + ls_LeaveThai + "],EN[" + ls_LeaveEng + "]," + ls_DateFrom + "," + ls_DateTo + "," + ls_Feature + "," + ls_WaitingStat + "," + ls_ProceStat + ",1,"
-                                    + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + ",Approver[Name[" + ls_ApproverStat +
-                                    "],RecRefNo[Mobile,0]";
+                                    + "Reason[" + li_Reason + "],AttachFile[" + tmpFile1 + "," + tmpFile2 + "," + tmpFile3 + "],Approver[Name[" + ls_ApproverStat +
+                                    "]]]],RecRefNo[Mobile,0]]]";
                                     ls_Head = "3";
 
                                     // The update targets the row by ActivityItmNo only and
