@@ -200,8 +200,8 @@ namespace MyPower.App_Final
                 lbl_TextBalance.Text = ls_le;
             }
 
-            // Only these four combinations of day, hour and minute are shown. Any other mix, such
-            // as 0 days with some hours, shows "-".
+            // Zero days, whole days, days and hours, or days, hours and minutes are shown. For
+            // example, half a day left shows "0  Day  4  hr".
             if ((li_hour1.ToString() == "0") && (li_hour2.ToString() == "0") && (li_hour3.ToString() == "0"))
             {
                 lbl_TotalBalance.Text = ":    " + "0" + " " + ls_day;
@@ -210,11 +210,11 @@ namespace MyPower.App_Final
             {
                 lbl_TotalBalance.Text = ":    " + li_hour1.ToString() + "  " + ls_day;
             }
-            else if ((li_hour1.ToString() != "0") && (li_hour2.ToString() != "0") && (li_hour3.ToString() == "0"))
+            else if ((li_hour2.ToString() != "0") && (li_hour3.ToString() == "0"))
             {
                 lbl_TotalBalance.Text = ":    " + li_hour1.ToString() + "  " + ls_day + "  " + li_hour2.ToString() + "  " + ls_hr;
             }
-            else if ((li_hour1.ToString() != "0") && (li_hour2.ToString() != "0") && (li_hour3.ToString() != "0"))
+            else if (li_hour3.ToString() != "0")
             {
                 lbl_TotalBalance.Text = ":    " + li_hour1.ToString() + "  " + ls_day + "  " + li_hour2.ToString() + "  " + ls_hr + "  " + li_hour3.ToString() + "  " + ls_min;
             }
@@ -286,11 +286,11 @@ namespace MyPower.App_Final
             {
                 lbl_Use.Text = ":    " + li_outday1.ToString() + "  " + ls_day;
             }
-            else if ((li_outday1.ToString() != "0") && (li_outhr1.ToString() != "0") && (li_outhr11.ToString() == "0"))
+            else if ((li_outhr1.ToString() != "0") && (li_outhr11.ToString() == "0"))
             {
                 lbl_Use.Text = ":    " + li_outday1.ToString() + "  " + ls_day + "  " + li_outhr1.ToString() + "  " + ls_hr;
             }
-            else if ((li_outday1.ToString() != "0") && (li_outhr1.ToString() != "0") && (li_outhr11.ToString() != "0"))
+            else if (li_outhr11.ToString() != "0")
             {
                 lbl_Use.Text = ":    " + li_outday1.ToString() + "  " + ls_day + "  " + li_outhr1.ToString() + "  " + ls_hr + "  " + li_outhr11.ToString() + "  " + ls_min;
             }
@@ -301,8 +301,8 @@ namespace MyPower.App_Final
 
             lbl_TextTotal.Text = ls_e1;
 
-            // Unlike the other rows, there is no fallback branch here. A combination that is not
-            // listed leaves lbl_Total with its previous text.
+            // Unlike the other rows, there is no fallback branch here. The four branches cover
+            // every combination.
             if ((li_Hr.ToString() == "0") && (li_Hr2.ToString() == "0") && (li_Hr3.ToString() == "0"))
             {
                 lbl_Total.Text = ":    " + "0" + " " + ls_day;
@@ -311,11 +311,11 @@ namespace MyPower.App_Final
             {
                 lbl_Total.Text = ":    " + li_Hr.ToString() + "  " + ls_day;
             }
-            else if ((li_Hr.ToString() != "0") && (li_Hr2.ToString() != "0") && (li_Hr3.ToString() == "0"))
+            else if ((li_Hr2.ToString() != "0") && (li_Hr3.ToString() == "0"))
             {
                 lbl_Total.Text = ":    " + li_Hr.ToString() + "  " + ls_day + "  " + li_Hr2.ToString() + "  " + ls_hr;
             }
-            else if ((li_Hr.ToString() != "0") && (li_Hr2.ToString() != "0") && (li_Hr3.ToString() != "0"))
+            else if (li_Hr3.ToString() != "0")
             {
                 lbl_Total.Text = ":    " + li_Hr.ToString() + "  " + ls_day + "  " + li_Hr2.ToString() + "  " + ls_hr + "  " + li_Hr3.ToString() + "  " + ls_min;
             }
@@ -388,11 +388,11 @@ namespace MyPower.App_Final
             {
                 lbl_TotalOfYear.Text = ":    " + li_outday2.ToString() + "  " + ls_day;
             }
-            else if ((li_outday2.ToString() != "0") && (li_outhr2.ToString() != "0") && (li_outhr22.ToString() == "0"))
+            else if ((li_outhr2.ToString() != "0") && (li_outhr22.ToString() == "0"))
             {
                 lbl_TotalOfYear.Text = ":    " + li_outday2.ToString() + "  " + ls_day + "  " + li_outhr2.ToString() + "  " + ls_hr;
             }
-            else if ((li_outday2.ToString() != "0") && (li_outhr2.ToString() != "0") && (li_outhr22.ToString() != "0"))
+            else if (li_outhr22.ToString() != "0")
             {
                 lbl_TotalOfYear.Text = ":    " + li_outday2.ToString() + "  " + ls_day + "  " + li_outhr2.ToString() + "  " + ls_hr + "  " + li_outhr22.ToString() + "  " + ls_min;
             }
@@ -477,11 +477,11 @@ namespace MyPower.App_Final
             {
                 lbl_Trf.Text = ":    " + li_outday3.ToString() + "  " + ls_day;
             }
-            else if ((li_outday3.ToString() != "0") && (li_outhr3.ToString() != "0") && (li_outhr33.ToString() == "0"))
+            else if ((li_outhr3.ToString() != "0") && (li_outhr33.ToString() == "0"))
             {
                 lbl_Trf.Text = ":    " + li_outday3.ToString() + "  " + ls_day + "  " + li_outhr3.ToString() + "  " + ls_hr;
             }
-            else if ((li_outday3.ToString() != "0") && (li_outhr3.ToString() != "0") && (li_outhr33.ToString() != "0"))
+            else if (li_outhr33.ToString() != "0")
             {
                 lbl_Trf.Text = ":    " + li_outday3.ToString() + "  " + ls_day + "  " + li_outhr3.ToString() + "  " + ls_hr + "  " + li_outhr33.ToString() + "  " + ls_min;
             }
