@@ -118,6 +118,17 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void DraftOfAFewHoursIsEditedWithItsAttachment()
+        {
+            OpenForm();
+            Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:30", "type edt_reason first",
+                "set file " + pdf, "tap img_Doc3", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
+            Assert.Contains("[alert] : Send edit already", Do("type edt_reason edited", "tap bt_Request2"));
+            Assert.Contains("edt_reason: Editor \"edited\"", Do("answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_View 0"));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Shown(Do("tap img_View3"))));
+        }
+
+        [Fact]
         public void ListShowsTheChosenYear()
         {
             OpenForm();
@@ -141,12 +152,14 @@ namespace MyPower.Tests
             using var other = new RegisteredPhone("Edit,Manual,View,No", (s, e) =>
             {
                 foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation", "leaveright C01,alice,V01,10,2.5", "approver C01,alice,1,สมชาย/Somchai",
-                    "approver C01,alice,2,สมศรี/Somsri", "approver C01,alice,3,สมหมาย/Sommai", "leave C01,alice,V01," + Year + "-08-03," + Year + "-08-04" })
+                    "approver C01,alice,2,สมศรี/Somsri", "approver C01,alice,3,สมหมาย/Sommai", "leave C01,alice,V01," + Year + "-08-03," + Year + "-08-04", "leave C01,alice,V01," + Year + "-09-01," + Year + "-09-10" })
                     s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             });
             OpenForm(other.Phone);
             other.Phone.Do("tap Radio_Vacation");
-            Assert.Contains("lbl_Total: Label \":    12  Days  4  hr\"", other.Phone.Do("tap lbl_View"));
+            string balance = other.Phone.Do("tap lbl_View");
+            Assert.Contains("lbl_Total: Label \":    12  Days  4  hr\"", balance);
+            Assert.Contains("lbl_TotalBalance: Label \":    0  Day  4  hr\"", balance);
             other.Phone.Do("tap Lev_Sum");
             Assert.Contains("\"Vacation Whole day Day  3-4  Aug\"", other.Phone.Do("pick Picker_Year 3"));
             other.Phone.Do("tap imbtn_Back");
@@ -162,15 +175,19 @@ namespace MyPower.Tests
             Assert.Contains("lbl_ConditionAll: Label \"\t-\tVacation\\n\t-\tSick\\n\t-\tBusiness\"", screen);
         }
 
+        /// <summary>The file that the attachment viewer on the screen shows.</summary>
+        static string Shown(string screen)
+        {
+            Assert.Contains("== App_ViewRequestPDF ==", screen);
+            return Regex.Match(screen, "DisplayPDF: CustomWebView \"PDF.js viewer\" file=(.*\\.pdf)\n").Groups[1].Value;
+        }
+
         [Fact]
         public void AttachmentOpensInTheViewer()
         {
             OpenForm();
             Do("set file " + pdf, "tap img_Doc2");
-            string screen = Do("tap img_View2");
-            Assert.Contains("== App_ViewRequestPDF ==", screen);
-            string shown = Regex.Match(screen, "DisplayPDF: CustomWebView \"PDF.js viewer\" file=(.*\\.pdf)\n").Groups[1].Value;
-            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(shown));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Shown(Do("tap img_View2"))));
         }
 
         [Fact]
@@ -181,6 +198,29 @@ namespace MyPower.Tests
             Assert.Contains("lbl_View: Label \"Right Expired\"", screen);
             Assert.Contains("lbl_TotalBalance: Label \":    0 Day\"", screen);
             Assert.DoesNotContain("bt_Request:", screen);
+        }
+
+        [Fact]
+        public void CancelledLeaveTakesNoTimeAndHidesNoActiveOne()
+        {
+            OpenForm();
+            Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes", "tap imbtn_Back", "tap Lev_Add");
+            Do("tap Radio_Business", "tap Radio_Feature2", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
+            Assert.Contains("[alert] : Request sent", Do("tap Radio_Vacation", "tap Radio_Feature3", "tap bt_Request", "answer YES"));
+            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap Lev_Add", "type edt_Day 2", "tap Radio_Vacation", "tap bt_Request", "answer YES"));
+            Assert.Equal(new[] { "FHalf", "SHalf", "WholeDay" }, Requests().Where(r => r.DateFrom == Today).Select(r => r.Feature).Order());
+        }
+
+        [Fact]
+        public void RejectedLeaveLeavesADayOfEightHours()
+        {
+            server.Data.LeaveCommand("leave", "C01,alice,V01," + Today);
+            var rejected = Requests().Single(r => r.DateFrom == Today);
+            rejected.State = "Rejected";
+            server.Data.Db.Update(rejected);
+            home.Refresh();
+            OpenForm();
+            Assert.Contains("[alert] : Can't leave beacause Right not enought", Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 07:00", "pick TimePicker_end 17:00", "tap bt_Request", "answer YES"));
         }
 
         [Fact]
@@ -213,6 +253,23 @@ namespace MyPower.Tests
                 server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             OpenForm();
             Assert.Contains("[alert] : this type of leave cannot be taken on holidays.", Do("pick Picker_Type 0"));
+        }
+
+        [Fact]
+        public void WorkDayLeaveEndsAfterItsDaysOff()
+        {
+            using var other = new RegisteredPhone("Edit,Manual,View,No", (s, e) =>
+            {
+                foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation,WorkDay", "leaveright C01,alice,V01,20", "approver C01,alice,1,สมชาย/Somchai" })
+                    s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
+            });
+            OpenForm(other.Phone);
+            // Twelve days that are not Saturdays or Sundays, from today.
+            var end = DateTime.Today.AddDays(-1);
+            for (int days = 0; days < 12; )
+                if ((end = end.AddDays(1)).DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday)) days++;
+            other.Phone.Do("type edt_Day 12");
+            Assert.Contains("lbl_endDatePicker: Label \"" + end.Day + " " + end.ToString("MMM", System.Globalization.CultureInfo.InvariantCulture) + "\"", other.Phone.Do("tap Radio_Vacation"));
         }
 
         [Fact]
