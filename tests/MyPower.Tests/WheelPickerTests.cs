@@ -64,6 +64,30 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void TouchBetweenTheWheelsMovesNoWheel()
+        {
+            var picker = new WheelPicker(Application.Context) { ItemsSource = new List<IList<object>> { Items(10), Items(10) } };
+            var window = Show(picker);
+            WheelChangedEventArgs got = null;
+            picker.SelectedItemIndexChanged += (s, e) => got = e;
+            var before = picker.SelectedItemsIndex;
+            float y = picker.Height / 2f;
+            Touch(picker, 100, (0, y), (50, y));
+            Touch(picker, picker.Width / 2f, (1000, y), (1100, y - 40), (1200, y - 80), (1600, y - 80));
+            window.RunFrames();
+            Assert.Null(got);
+            Assert.Equal(before, picker.SelectedItemsIndex);
+        }
+
+        [Fact]
+        public void WithoutSelectionLinesTheMiddleItemIsDrawnSelected()
+        {
+            var picker = new WheelPicker(Application.Context) { ItemsSource = Items(5), ShowSelectionLines = false, ItemTextColor = new Android.Graphics.Color(0) };
+            var window = Show(picker);
+            Assert.Contains(window.LastFrame.Drawn, d => d.Text == "a0");
+        }
+
+        [Fact]
         public void SelectingInCodeClampsAndRaisesPropertyChangedOnly()
         {
             var picker = new WheelPicker(Application.Context) { ItemsSource = Items(10) };

@@ -932,9 +932,6 @@ namespace Valvonix
 
 		private void UpdateAreaSelectionLines()
 		{
-			if (!_showSelectionLines)
-				return;
-
 			var halfSelectionLinesThickness = _selectionLinesThickness / 2f;
 
 			// The lines sit half a gap outside the middle row, so they fall between neighbouring
@@ -1401,10 +1398,9 @@ namespace Valvonix
 				// given by alignment.
 				var o = _wheels.FirstOrDefault(w => downX >= w.Margin.Left && downX <= w.Margin.Right);
 
+				activeWheel = o;
 				if (o == null)
 					return;
-
-				activeWheel = o;
 
 				//new touch: reset velocity and init scroll direction
 				o.Velocity.Clear();

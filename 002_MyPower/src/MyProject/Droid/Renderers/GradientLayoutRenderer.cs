@@ -33,7 +33,7 @@ namespace MyProject.Droid.Renderers
 			LinearGradient gradient;
 			switch (Mode)
 			{
-				case GradientColorStackMode.ToRight:
+				case GradientColorStackMode.ToLeft:
 					// Starts at the right edge and ends at the left, so the first color sits on
 					// the right.
 					gradient = new LinearGradient(
@@ -65,14 +65,14 @@ namespace MyProject.Droid.Renderers
 					break;
 				case GradientColorStackMode.ToBottomLeft:
 					gradient = new LinearGradient(
-						0, Height, Width, 0,
+						Width, 0, 0, Height,
 						androidColors,
 						null,
 						Shader.TileMode.Mirror);
 					break;
 				case GradientColorStackMode.ToTopRight:
 					gradient = new LinearGradient(
-						Width, 0, 0, Height,
+						0, Height, Width, 0,
 						androidColors,
 						null,
 						Shader.TileMode.Mirror);
@@ -84,7 +84,7 @@ namespace MyProject.Droid.Renderers
 						null,
 						Shader.TileMode.Mirror);
 					break;
-				// Any unlisted mode falls back to left to right.
+				// ToRight, like any unlisted mode, runs left to right.
 				default:
 					gradient = new LinearGradient(
 						0, 0, Width, 0,
