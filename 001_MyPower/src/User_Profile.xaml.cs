@@ -225,10 +225,9 @@ namespace MyPower
                         return;
                     }
 
-                    // selectedImageFile is read inside the stream lambdas. If it is null while an
-                    // older path is still held, reaching this line with a null result throws, and
-                    // the outer catch absorbs it.
-                    if (ls_selectedImageFile.Length > 0)
+                    // selectedImageFile is read inside the stream lambdas, so a cancelled pick
+                    // (null) leaves the images and Save as the earlier pick left them.
+                    if (selectedImageFile != null && ls_selectedImageFile.Length > 0)
                     {
                         // Each image gets its own factory, so each view opens a separate stream on
                         // the picked file instead of sharing one stream.

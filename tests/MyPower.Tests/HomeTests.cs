@@ -116,7 +116,7 @@ namespace MyPower.Tests
         }
 
         [Fact]
-        public void ProfilePhotoIsPickedAndSaved()
+        public void ProfilePhotoIsPickedAndSavedAndACancelledPickChangesNothing()
         {
             using var home = new RegisteredPhone();
             string photo = Path.Combine(home.Documents, "..", "picked.png");
@@ -127,6 +127,9 @@ namespace MyPower.Tests
             home.Phone.Do("tap Img_Settings");
             Assert.Contains("[alert] : Save Completed [OK]", home.Phone.Do("tap btn_Save"));
             Assert.Equal(File.ReadAllBytes(photo), File.ReadAllBytes(Path.Combine(home.Documents, "ImageProfile.png")));
+            home.Phone.Do("answer OK");
+            home.Phone.Do("set photo");
+            Assert.Contains("btn_Save: Button \"SAVE\" (disabled)", home.Phone.Do("tap Img_Settings"));
         }
 
         [Fact]
