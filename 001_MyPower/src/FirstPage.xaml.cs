@@ -25,12 +25,11 @@ namespace MyPower
         }
 
         /// <summary>
-        /// The delay task is neither awaited nor kept, so it causes no pause and the load page is
-        /// pushed at once, without animation.
+        /// Waits 30 seconds, then pushes the load page without animation.
         /// </summary>
-        public void autoPage()
+        public async void autoPage()
         {
-            Task.Delay(30000);
+            await Task.Delay(30000);
             Navigation.PushModalAsync(new LoadPage(), false);
         }
     }
