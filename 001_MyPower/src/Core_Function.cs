@@ -302,10 +302,10 @@ namespace MyPower
 						int lt_idx2 = 0;
 						int verb_len = ",WorkTime[".Length;
 						lt_idx1=ls_str1.IndexOf(",WorkTime[", 0, StringComparison.Ordinal);
-						// The end is the first ']' anywhere in the message, not the first one
-						// after ",WorkTime[". The field can only be read when no ']' comes before
-						// the marker.
-						lt_idx2 = ls_str1.IndexOf("]", StringComparison.Ordinal);
+						// The end is the first ']' after ",WorkTime[", so a ']' in an earlier
+						// field does not cut the field short. Without the marker the start is -1,
+						// IndexOf throws and the outer catch returns an empty string.
+						lt_idx2 = ls_str1.IndexOf("]", lt_idx1, StringComparison.Ordinal);
 						if (lt_idx1 >= 0 &lt_idx2 >= 0){
 							new_verb=ls_str1.Substring(lt_idx1 + verb_len,lt_idx2 - (lt_idx1 + verb_len));
 						}

@@ -203,6 +203,7 @@ namespace MyPower.Tests
             Assert.Equal("2024-05-10 17:02W", Core_Function.getVerb("WorkStampTime", Core_Function.getVerb("GetWorkStampTime", day, 0), 1));
             Assert.Equal("ChkAreaInfo[A1[Head office,13.7563:100.5018:0,100,1]]", Core_Function.getVerb("DailyAttnStateChkAreaInfo", day, 0));
             Assert.Equal("08:00-12:00,13:00-17:00", Core_Function.getVerb("WorkTimeOnly", "D1[D1,DY,WorkTime[08:00-12:00,13:00-17:00]", 0));
+            Assert.Equal("08:00-12:00,13:00-17:00", Core_Function.getVerb("WorkTimeOnly", day, 0)); // fields with ']' come first
         }
     }
 }
