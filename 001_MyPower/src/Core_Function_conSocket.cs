@@ -573,6 +573,19 @@ namespace MyPower
 
         }
 
+        /// <summary>
+        /// True while the bytes received so far are a PDF whose last line ("%%EOF") has not come
+        /// yet. The server sends a file with no length or end mark of its own, so a pause in the
+        /// transfer must not end the file.
+        /// </summary>
+        public static bool IsPartialPdf(MemoryStream received)
+        {
+            byte[] bytes = received.GetBuffer();
+            int tail = (int)Math.Min(16, received.Length);
+            return Encoding.ASCII.GetString(bytes, 0, (int)Math.Min(5, received.Length)) == "%PDF-"
+                && !Encoding.ASCII.GetString(bytes, (int)received.Length - tail, tail).TrimEnd().EndsWith("%%EOF", StringComparison.Ordinal);
+        }
+
         public static async void CoreConnectforRequestFile(string ls_FileNameInMobile, string PathReqFile)
         {
             string ls_CONNECTID = "";
@@ -745,7 +758,7 @@ namespace MyPower
                             while (bytesRead > 0)
                             {
                                 received.Write(readbuffer, 0, bytesRead);
-                                if (!stream.DataAvailable)
+                                if (!stream.DataAvailable && !IsPartialPdf(received))
                                 {
                                     break;
                                 }

@@ -185,12 +185,22 @@ namespace MyPower
                         {
                             try
                             {
-                            // The received bytes are written to disk undecrypted; the buffer is
-                            // trimmed to the number of bytes actually read.
+                            // The received bytes are written to disk undecrypted; reads go on
+                            // until the PDF has come to its end or the server closes the
+                            // connection, and the buffer holds only the bytes read.
                             byte[] byteData = new byte[client.ReceiveBufferSize];
 
                              int li_read = ns.Read(byteData, 0, client.ReceiveBufferSize);
-                             Array.Resize(ref byteData, li_read);
+                             using (MemoryStream received = new MemoryStream())
+                             {
+                                 received.Write(byteData, 0, li_read);
+                                 while (li_read > 0 && Core_Function.IsPartialPdf(received))
+                                 {
+                                     li_read = ns.Read(byteData, 0, client.ReceiveBufferSize);
+                                     received.Write(byteData, 0, li_read);
+                                 }
+                                 byteData = received.ToArray();
+                             }
 
                              string responseData1 = Encoding.UTF8.GetString(byteData, 0, byteData.Length);
 

@@ -210,7 +210,7 @@ namespace MyPower
                             while (li_Read > 0)
                             {
                                 ms_File.Write(inStream, 0, li_Read);
-                                if (!serverStream.DataAvailable)
+                                if (!serverStream.DataAvailable && !Core_Function.IsPartialPdf(ms_File))
                                     break;
                                 li_Read = serverStream.Read(inStream, 0, inStream.Length);
                             }

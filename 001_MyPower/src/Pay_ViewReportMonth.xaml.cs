@@ -246,11 +246,11 @@ namespace MyPower
                             memStreamPayXslt.Write(the_request2, 0, rd_requestcount);
 
                             // The pause gives more bytes time to arrive before DataAvailable is
-                            // checked. The loop stops as soon as nothing is buffered, so a file is
-                            // cut short if the sender stalls for longer than this pause.
+                            // checked. The loop stops once nothing is buffered and the PDF has
+                            // come to its end, or when the server closes the connection.
                             System.Threading.Thread.Sleep(500);
                         }
-                        while (stm.DataAvailable);
+                        while (rd_requestcount > 0 && (stm.DataAvailable || Core_Function.IsPartialPdf(memStreamPayXslt)));
 
                         rd_request = memStreamPayXslt.ToArray();
                     }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -25,7 +28,13 @@ namespace MyPower.Tests
             (server, phone) = (home.Server, home.Phone);
         }
 
-        public void Dispose() => home.Dispose();
+        TcpListener relay;
+
+        public void Dispose()
+        {
+            relay?.Stop();
+            home.Dispose();
+        }
 
         void AddPayslip(string period)
         {
@@ -52,6 +61,48 @@ namespace MyPower.Tests
         {
             try { PdfReader.Open(file, password, PdfDocumentOpenMode.Import).Dispose(); return true; }
             catch (PdfReaderException) { return false; }
+        }
+
+        /// <summary>
+        /// Stands between the app and the server's document socket as a slow network does: a PDF
+        /// comes in two parts, a second and a half apart.
+        /// </summary>
+        void PauseInFiles()
+        {
+            relay = new TcpListener(IPAddress.Loopback, 0);
+            relay.Start();
+            int socketPort = server.SocketPort;
+            typeof(HrServer).GetField("<SocketPort>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(server, ((IPEndPoint)relay.LocalEndpoint).Port);
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var app = await relay.AcceptTcpClientAsync();
+                    var hr = new TcpClient();
+                    await hr.ConnectAsync(IPAddress.Loopback, socketPort);
+                    _ = Pass(app.GetStream(), hr.GetStream(), false);
+                    _ = Pass(hr.GetStream(), app.GetStream(), true);
+                }
+            });
+        }
+
+        static async Task Pass(NetworkStream from, NetworkStream to, bool pauseInPdf)
+        {
+            var buffer = new byte[1 << 20];
+            try
+            {
+                for (int n; (n = await from.ReadAsync(buffer)) > 0;)
+                {
+                    int first = pauseInPdf && Encoding.ASCII.GetString(buffer, 0, Math.Min(n, 5)) == "%PDF-" ? n / 2 : n;
+                    await to.WriteAsync(buffer.AsMemory(0, first));
+                    await Task.Delay(first < n ? 1500 : 0);
+                    await to.WriteAsync(buffer.AsMemory(first, n - first));
+                }
+            }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
+            to.Close();
         }
 
         string Slip => Path.Combine(folder, "phone", "Documents", "Payslip", year.ToString(), "1_slip_" + year + "-03.pdf");
@@ -96,6 +147,23 @@ namespace MyPower.Tests
             phone.Do("tap img_Download 0");
             Assert.Contains("Download file completed", phone.Do("answer OK"));
             Assert.Contains("img_Share: ImageButton", phone.Screen);
+            Assert.True(Opens(Slip, "MB00000001*"));
+        }
+
+        [Fact]
+        public void APdfThatComesWithAPauseIsSavedWholeInTheRefreshAndTheDownload()
+        {
+            AddPayslip(year + "-03");
+            PauseInFiles();
+            Year("(1 rows)");
+            for (int i = 0; i < 100 && !File.Exists(Slip); i++) System.Threading.Thread.Sleep(100);
+            Assert.Contains("img_PDF_On: ImageButton", phone.Do("pick ListViewYear 0"));
+            Assert.True(Opens(Slip, "MB00000001*"));
+            phone.Do("tap Delete 0");
+            phone.Do("answer OK");
+            Assert.Contains("img_Download: ImageButton", phone.Do("answer OK"));
+            phone.Do("tap img_Download 0");
+            Assert.Contains("Download file completed", phone.Do("answer OK"));
             Assert.True(Opens(Slip, "MB00000001*"));
         }
 

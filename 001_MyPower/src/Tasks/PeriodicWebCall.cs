@@ -455,16 +455,17 @@ namespace MyPower.Tasks
                                     using (MemoryStream ms = new MemoryStream())
                                     {
                                         int bytesRead = 0;
-                                        // Reads until the stream reports no pending data. The
-                                        // half-second sleep gives the next chunk time to arrive,
-                                        // since DataAvailable only reflects bytes already received
-                                        // and a short gap would end the file early.
+                                        // Reads until the stream reports no pending data and the
+                                        // PDF has come to its end, or the server closes the
+                                        // connection. The half-second sleep gives the next chunk
+                                        // time to arrive, since DataAvailable only reflects bytes
+                                        // already received.
                                         do
                                         {
                                             bytesRead = serverStream.Read(instream, 0, (int)clientSocket.ReceiveBufferSize);
                                             ms.Write(instream, 0, bytesRead);
                                             System.Threading.Thread.Sleep(500);
-                                        } while (serverStream.DataAvailable);
+                                        } while (bytesRead > 0 && (serverStream.DataAvailable || Core_Function.IsPartialPdf(ms)));
 
                                         // From here instream holds exactly the received bytes, not
                                         // the 10,000,000-byte staging array.
