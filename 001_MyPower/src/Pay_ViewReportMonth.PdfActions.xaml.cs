@@ -20,13 +20,13 @@ namespace MyPower
         #region Read File
 
         /// <summary>
-        /// Requests one report file over a single TcpClient connection: sends an X15 request, then
-        /// loops while the server answers X51, acknowledging each chunk and writing it to disk, and
-        /// finally answers an X55 reply with an X19 request. Every outgoing message passes through
-        /// Core_Function.getCypherText before UTF-8 encoding, and every reply is decrypted with
-        /// getDecryptStringSocket.
+        /// Requests one report file, PathReqFile on the server, over a single TcpClient connection:
+        /// sends an X15 request, then loops while the server answers X51, acknowledging each chunk
+        /// and writing it to disk, and finally answers an X55 reply with an X19 request. Every
+        /// outgoing message passes through Core_Function.getCypherText before UTF-8 encoding, and
+        /// every reply is decrypted with getDecryptStringSocket.
         /// </summary>
-        public static void ConnectforRequestFile2(String server, Int32 port)
+        public static void ConnectforRequestFile2(String server, Int32 port, String PathReqFile)
         {
            
           
@@ -38,7 +38,7 @@ namespace MyPower
             NetworkStream ns = client.GetStream();
 
             // ขอ ...
-            string message = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[u:\\LanteVo\\S001\\A00VP13\\A2_Payment\\RptGen\\1352/(2020-06-29)T10BGJGNTT2U_0101-001(25630629_11:45_สรุปข้อมูลการจ่าย).pdf]]";
+            string message = "CC[Socket," + CONNECTID + ",0] RQ[" + CONNECTID + ",X15,0000,Parm[" + PathReqFile + "]]";
             // The request is encrypted as text first and encoded to UTF-8 afterwards, so the
             // server receives the cipher string's bytes, not the plain request.
             message = Core_Function.getCypherText(message);

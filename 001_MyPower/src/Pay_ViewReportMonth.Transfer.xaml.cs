@@ -686,7 +686,7 @@ namespace MyPower
             AskForDeleteFile(ind_mem);
         }
 
-        public static async void RequestPortforRequstFile2()
+        public static async void RequestPortforRequstFile2(string PathReqFile)
         {
             String ls_val = await Core_Function.SetupRequest("GPT", "", "");
             int ind = 1;
@@ -719,7 +719,7 @@ namespace MyPower
             }
             if (port != 0)
             {
-                ViewReportMonth.ConnectforRequestFile2(Core_Function.server, port);
+                ViewReportMonth.ConnectforRequestFile2(Core_Function.server, port, PathReqFile);
             }
         }
     }
