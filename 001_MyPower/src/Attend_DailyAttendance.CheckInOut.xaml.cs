@@ -250,28 +250,28 @@ namespace MyPower
                 string ls_DateNow = DateTime.Now.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat);
                 if (ls_Type == "In1")
                 {
-                    // The trailing space matches the "date time " form written for a new row.
-                    ls_PropertyDataValueColAA = ls_DateNow + " " + ls_HHMMA + " ";//Add date before time
+                    // The same "date time" form as written for a new row.
+                    ls_PropertyDataValueColAA = ls_DateNow + " " + ls_HHMMA;//Add date before time
                 }
                 else if (ls_Type == "In2")
                 {
-                    ls_PropertyDataValueColBB = ls_DateNow + " " + ls_HHMMB + " ";//Add date before time
+                    ls_PropertyDataValueColBB = ls_DateNow + " " + ls_HHMMB;//Add date before time
                 }
                 else if (ls_Type == "In3")
                 {
-                    ls_PropertyDataValueColCC = ls_DateNow + " " + ls_HHMMC + " ";//Add date before time
+                    ls_PropertyDataValueColCC = ls_DateNow + " " + ls_HHMMC;//Add date before time
                 }
                 else if (ls_Type == "Out1")
                 {
-                    ls_PropertyDataValueColDD = ls_DateNow + " " + ls_HHMMD + " ";//Add date before time
+                    ls_PropertyDataValueColDD = ls_DateNow + " " + ls_HHMMD;//Add date before time
                 }
                 else if (ls_Type == "Out2")
                 {
-                    ls_PropertyDataValueColEE = ls_DateNow + " " + ls_HHMME + " ";//Add date before time
+                    ls_PropertyDataValueColEE = ls_DateNow + " " + ls_HHMME;//Add date before time
                 }
                 else if (ls_Type == "Out3")
                 {
-                    ls_PropertyDataValueColFF = ls_DateNow + " " + ls_HHMMF + " ";//Add date before time
+                    ls_PropertyDataValueColFF = ls_DateNow + " " + ls_HHMMF;//Add date before time
                 }
 
                 // Slot order in the stored list is In1,Out1,In2,Out2,In3,Out3, which is why
@@ -292,14 +292,14 @@ namespace MyPower
                 string AddDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat);
                 string PropertyDataValue = "";
 
-                string ls_HHMM = ls_Time + " ";
+                string ls_HHMM = ls_Time;
 
 
                 if (ls_Type == "In1")
                 {
                     // On first save the other five slots stay empty between the commas, giving six
                     // positions. With 2024-05-01 and 08:30 this yields "WorkStampTime[2024-05-01
-                    // 08:30 ,,,,,]".
+                    // 08:30,,,,,]".
                     PropertyDataValue = "WorkStampTime[" + ls_Date + " " + ls_HHMM + ",,,,,]";
                 }
                 else if (ls_Type == "In2")
