@@ -95,20 +95,17 @@ namespace MyPower.App_Final
                         {
 
                             int li_Other = 0;
-                            // li_Other is li_Day minus the count from CheckDayOfWeek, and li_Day
-                            // is then raised by it. The end date passes over the days off: the
-                            // range grows until it holds the typed number of days without them,
-                            // as the range is counted back when the request is shown. Example: 12
-                            // days from Monday 2024-01-15 end on Tuesday 2024-01-30.
-                            li_Other = li_Day - li_countGetDayoff;
-                            li_Day = li_Day + li_Other;
-                            ldt_day = DateTime.ParseExact(ls_startDate, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
-                            int li_Span = Convert.ToInt32(ls_day);
-                            while (li_Span - CheckDayOfWeek(li_Span) < Convert.ToInt32(ls_day))
+                            // li_Other keeps the typed day count, and li_Day grows over the days
+                            // off until the range holds that many days without them, as the range
+                            // is counted back when the request is shown. Example: 12 days from
+                            // Monday 2024-01-15 end on Tuesday 2024-01-30.
+                            li_Other = li_Day;
+                            while (li_Day - CheckDayOfWeek(li_Day) < li_Other)
                             {
-                                li_Span++;
+                                li_Day++;
                             }
-                            ldt_day = ldt_day.AddDays(li_Span - 1);
+                            ldt_day = DateTime.ParseExact(ls_startDate, "yyyy-MM-dd", ls_Culture.DateTimeFormat);
+                            ldt_day = ldt_day.AddDays(li_Day - 1);
                             ls_setdateday = ldt_day.ToString("yyyy-MM-dd", ls_Culture.DateTimeFormat);
 
                             endDatePicker.Date = DateTime.ParseExact(ls_setdateday, "yyyy-MM-dd", ls_Culture.DateTimeFormat);

@@ -218,10 +218,6 @@ namespace MyPower.App_Final
             {
                 lbl_TotalBalance.Text = ":    " + li_hour1.ToString() + "  " + ls_day + "  " + li_hour2.ToString() + "  " + ls_hr + "  " + li_hour3.ToString() + "  " + ls_min;
             }
-            else
-            {
-                lbl_TotalBalance.Text = ":    " + "-";
-            }
 
             //Used //
 
@@ -294,15 +290,10 @@ namespace MyPower.App_Final
             {
                 lbl_Use.Text = ":    " + li_outday1.ToString() + "  " + ls_day + "  " + li_outhr1.ToString() + "  " + ls_hr + "  " + li_outhr11.ToString() + "  " + ls_min;
             }
-            else
-            {
-                lbl_Use.Text = ":    " + "-";
-            }
 
             lbl_TextTotal.Text = ls_e1;
 
-            // Unlike the other rows, there is no fallback branch here. The four branches cover
-            // every combination.
+            // The four branches cover every combination, as in the other rows.
             if ((li_Hr.ToString() == "0") && (li_Hr2.ToString() == "0") && (li_Hr3.ToString() == "0"))
             {
                 lbl_Total.Text = ":    " + "0" + " " + ls_day;
@@ -396,10 +387,6 @@ namespace MyPower.App_Final
             {
                 lbl_TotalOfYear.Text = ":    " + li_outday2.ToString() + "  " + ls_day + "  " + li_outhr2.ToString() + "  " + ls_hr + "  " + li_outhr22.ToString() + "  " + ls_min;
             }
-            else
-            {
-                lbl_TotalOfYear.Text = ":    " + "-";
-            }
 
             //Transfered //
 
@@ -484,10 +471,6 @@ namespace MyPower.App_Final
             else if (li_outhr33.ToString() != "0")
             {
                 lbl_Trf.Text = ":    " + li_outday3.ToString() + "  " + ls_day + "  " + li_outhr3.ToString() + "  " + ls_hr + "  " + li_outhr33.ToString() + "  " + ls_min;
-            }
-            else
-            {
-                lbl_Trf.Text = ":    " + "-";
             }
 
             //Show Transfered //

@@ -51,7 +51,6 @@ namespace MyPower.App_Final
 			}
 			else if (ls_Feature == "Hour")
 			{
-				string ls_TotalMinute="";
 				string a = edt_Hour.Text;
 				string b = edt_Minute.Text;
 				if (a.Length == 0 || a == null)
@@ -66,7 +65,6 @@ namespace MyPower.App_Final
 				}
 				// The two boxes are hours and minutes. For example, "1" and "30" give 90 minutes,
 				// as the entry stored as "1.30" is read back below.
-				ls_TotalMinute = a+ "."+ b;
 				li_TotalMinute = System.Convert.ToInt32(a) * 60 + System.Convert.ToInt32(b);
 			}
 
