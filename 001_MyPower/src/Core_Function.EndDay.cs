@@ -539,8 +539,8 @@ namespace MyPower
             if (ls_Date != null && ls_Shif2 != null && ls_Date.Length > 0)
             {
                 string[] lsa_ShiftTime = ls_Shif2.Split('-');
-                // With fewer than two parts both bounds stay empty, and the ParseExact calls below
-                // then throw FormatException for "auto".
+                // With fewer than two parts the day has no shift bounds; it is read as
+                // 00:00-00:00, so "auto" still sends it as below.
                 if (lsa_ShiftTime.Length >= 2)
                 {
                     st_Datein = lsa_ShiftTime[0];
@@ -548,8 +548,8 @@ namespace MyPower
                 }
                 else
                 {
-                    st_Datein = "";
-                    st_Dateout = "";
+                    st_Datein = "00:00";
+                    st_Dateout = "00:00";
                 }
                 if (ls_Action == "auto")
                 {

@@ -212,6 +212,18 @@ namespace MyPower.Tests
         }
 
         [Fact]
+        public void ClockLeaveBesideAnotherSendsItsFileAndMayNotOverlapAnEarlierOne()
+        {
+            OpenForm();
+            Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:00", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
+            Assert.Contains("[alert] : Request sent", Do("tap Radio_Business", "tap Radio_Feature6", "pick TimePicker_start 14:00", "pick TimePicker_end 15:00",
+                "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES"));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(server.Data.ReceivedFiles().Single().Path));
+            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap Lev_Add", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:30", "pick TimePicker_end 10:30", "tap bt_Request", "answer YES"));
+            Assert.Equal(2, Requests().Count(r => r.DateFrom == Today));
+        }
+
+        [Fact]
         public void RejectedLeaveLeavesADayOfEightHours()
         {
             server.Data.LeaveCommand("leave", "C01,alice,V01," + Today);

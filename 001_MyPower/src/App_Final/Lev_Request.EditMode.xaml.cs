@@ -498,7 +498,8 @@ namespace MyPower.App_Final
                             ls_Head = "3";
                             string sxl = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag) VALUES " +
                             "('" + EscapeSqlText(ls_sqlCommand) + "','" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + EscapeSqlText(ls_Leavecode) + "','" + ls_Year + "','" + ls_DateFrom + "','" + ls_DateTo + "','" + ls_RecordGrp + "','" + ls_RecordType + "','" + ls_ApprStatus + "','" + ls_ProStatus + "','" + ls_Head + "');";
-                            Core_Function.Database.sqlCommandM2TaskActivity(sxl);
+                            // The insert is waited for, so a failure stops before the alert.
+                            Core_Function.Database.sqlCommandM2TaskActivity(sxl).Wait();
 
 
 
@@ -698,7 +699,8 @@ namespace MyPower.App_Final
                                     ls_Head = "3";
 
                                     // The update targets the row by ActivityItmNo only and
-                                    // replaces its text, dates, type and edit flag.
+                                    // replaces its text, dates, type and edit flag. It is waited
+                                    // for, so a failure stops before the alert.
                                     Core_Function.Database.sqlCommandM2TaskActivity("Update M2TaskActivity SET " +
                                     "PropertyDataValue = '" + EscapeSqlText(ls_sqlCommand2) +
                                     "', UpdateDatetime ='" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) +
@@ -707,7 +709,7 @@ namespace MyPower.App_Final
                                     "', ActivityDateTo = '" + ls_DateTo +
                                     "' ,RecordType ='" + ls_RecordType +
                                     "' ,MobileEditFlag ='" + ls_Head +
-                                    "' WHERE ActivityItmNo = '" + EscapeSqlText(RefNo) + "'");
+                                    "' WHERE ActivityItmNo = '" + EscapeSqlText(RefNo) + "'").Wait();
 
                                     if (ls_Language == "ENG")
                                     {

@@ -664,10 +664,9 @@ namespace MyPower.App_Final
 										{
 											ls_TimeOverlap = "1";
 										}
-										else
+										else if (ls_TimeOverlap != "1")
 										{
-											// This is reset on every range row, so the last range
-											// row in the loop decides the result.
+											// An overlap found on an earlier range row stands.
 											ls_TimeOverlap = "0";
 										}
 										
@@ -843,11 +842,10 @@ namespace MyPower.App_Final
 											}
 											else
 											{
-												// In this path the insert is not followed by
-												// RequestPortforSendFile, unlike the matching path
-												// at line 326.
 												string ls_UpdateQuery = "INSERT INTO M2TaskActivity (PropertyDataValue,UpdateDatetime,ActivityTopic,TaskScheduleID,ActivityDateFrom,ActivityDateTo,RecordGrp,RecordType,ApprStatus,ProcStatus,MobileEditFlag,RecordDataType) VALUES ('" + EscapeSql(ls_PropertyDataValue) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", ls_Culture.DateTimeFormat) + "','" + EscapeSql(ls_Leavecode) + "','" + ls_Year + "','" + ls_ActivityDateFrom + "','" + ls_ActivityDateTo + "','" + ls_RecordGrp + "','" + ls_RecordType + "','" + EscapeSql(ls_LevStatus2) + "','" + ls_ProcStatus + "','" + ls_MobileEdit + "','1');";
 												await Core_Function.Database.sqlCommandM2TaskActivity(ls_UpdateQuery).ConfigureAwait(true);
+
+												RequestPortforSendFile("");
 
 												AfterSendRequest("1", ls_AprovStatus);
 											}
