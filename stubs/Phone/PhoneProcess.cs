@@ -67,26 +67,33 @@ namespace StandIn
             string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             string verb = words[0], name = words.Length > 1 ? words[1] : "", rest = words.Length > 2 ? words[2] : "";
             string error = null;
-            try
+            // As a user does, a step waits (up to 10 s) for the view or the dialog that it needs to come up.
+            for (long until = Environment.TickCount64 + 10000; ; System.Threading.Thread.Sleep(100))
             {
-                if (FormsPlatform.Dialogs.Any() && new[] { "tap", "type", "pick", "back", "menu" }.Contains(verb))
-                    throw new InvalidOperationException("an alert is open: answer it first");
-                switch (verb)
+                error = null;
+                try
                 {
-                    case "tap": UiThread.Invoke(() => Tap(Find(name, rest))); break;
-                    case "type": UiThread.Invoke(() => Type(Find(name), rest)); break;
-                    case "pick": UiThread.Invoke(() => Pick(Find(name), rest)); break;
-                    case "back": UiThread.Invoke(Back); break;
-                    case "menu": UiThread.Invoke(() => ((FlyoutPage)FormsPlatform.Top).IsPresented = true); break;
-                    case "answer": UiThread.Invoke(() => Answer(line.Substring(6).Trim())); break;
-                    case "set": Settings.Set(name, rest.Length > 0 ? rest : null); break;
-                    case "wait": Wait(line.Substring(4).Trim()); break;
-                    case "quit": Activities.End("the phone's user closed the app"); break;
-                    default: error = "unknown command: " + verb; break;
+                    if (FormsPlatform.Dialogs.Any() && new[] { "tap", "type", "pick", "back", "menu" }.Contains(verb))
+                        throw new InvalidOperationException("an alert is open: answer it first");
+                    switch (verb)
+                    {
+                        case "tap": UiThread.Invoke(() => Tap(Find(name, rest))); break;
+                        case "type": UiThread.Invoke(() => Type(Find(name), rest)); break;
+                        case "pick": UiThread.Invoke(() => Pick(Find(name), rest)); break;
+                        case "back": UiThread.Invoke(Back); break;
+                        case "menu": UiThread.Invoke(() => ((FlyoutPage)FormsPlatform.Top).IsPresented = true); break;
+                        case "answer": UiThread.Invoke(() => Answer(line.Substring(6).Trim())); break;
+                        case "set": Settings.Set(name, rest.Length > 0 ? rest : null); break;
+                        case "wait": Wait(line.Substring(4).Trim()); break;
+                        case "quit": Activities.End("the phone's user closed the app"); break;
+                        default: error = "unknown command: " + verb; break;
+                    }
                 }
+                catch (AggregateException e) { error = e.InnerException.Message; }
+                catch (Exception e) { error = e.Message; }
+                if (error == null || ended != null || Environment.TickCount64 > until
+                    || !(error.StartsWith("no view named") || error.EndsWith(" is not shown") || error == "no dialog is open")) break;
             }
-            catch (AggregateException e) { error = e.InnerException.Message; }
-            catch (Exception e) { error = e.Message; }
             if (ended == null) UiThread.WaitIdle();
             string screen = Render();
             return error == null ? screen : "! " + error + "\n" + screen;

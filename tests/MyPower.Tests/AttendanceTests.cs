@@ -109,8 +109,9 @@ namespace MyPower.Tests
         public void StampOutAfterAnInFifteenMinutesAgoThenEndTheDay()
         {
             string stampIn = DateTime.Now.AddMinutes(-20).ToString("yyyy-MM-dd HH:mm", En);
-            Assert.Contains("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\"", Open(data: (s, alice) =>
-                s.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]")));
+            Open(data: (s, alice) =>
+                s.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]"));
+            Assert.True(phone.WaitFor("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\""), phone.Screen);
             Assert.True(phone.WaitFor("btn_RecTime: Button \"Time Stamp\"\n"));
             string stampOut = Shown(phone.Do("tap btn_RecTime"), "Out1");
             Assert.True(phone.WaitFor("btn_EndDay: Button"), phone.Screen); // shown once the pair is complete

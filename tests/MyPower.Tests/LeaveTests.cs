@@ -39,12 +39,14 @@ namespace MyPower.Tests
         public void Dispose() => home.Dispose();
 
         /// <summary>The main menu's calendar tile, then the daily attendance page's leave button: the leave form of today (on this test's phone, or another).</summary>
-        void OpenForm(Phone on = null)
+        void OpenForm(RegisteredPhone on = null)
         {
-            on ??= phone;
-            on.Do("tap mnu_calendar");
-            Assert.True(on.WaitFor("request_Leave"), on.Screen);
-            Assert.Contains("== Lev_Request ==", on.Do("tap request_Leave"));
+            on ??= home;
+            on.Phone.Do("tap mnu_calendar");
+            Assert.True(on.Phone.WaitFor("request_Leave"), on.Phone.Screen);
+            Assert.Contains("== Lev_Request ==", on.Phone.Do("tap request_Leave"));
+            // The form asks the server for the rights in the background and shows no sign when they come: wait until they are kept.
+            for (int i = 0; i < 200 && on.Sql("SELECT ActivityTopic FROM M2TaskActivity WHERE RecordType = '2'").Count == 0; i++) System.Threading.Thread.Sleep(100);
         }
 
         /// <summary>From the form: back to daily attendance, and its leave button again.</summary>
@@ -155,7 +157,7 @@ namespace MyPower.Tests
                     "approver C01,alice,2,สมศรี/Somsri", "approver C01,alice,3,สมหมาย/Sommai", "leave C01,alice,V01," + Year + "-08-03," + Year + "-08-04", "leave C01,alice,V01," + Year + "-09-01," + Year + "-09-10" })
                     s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             });
-            OpenForm(other.Phone);
+            OpenForm(other);
             other.Phone.Do("tap Radio_Vacation");
             string balance = other.Phone.Do("tap lbl_View");
             Assert.Contains("lbl_Total: Label \":    12  Days  4  hr\"", balance);
@@ -275,7 +277,7 @@ namespace MyPower.Tests
                 foreach (var c in new[] { "leavetype C01,V01,ลาพักร้อน,Vacation,WorkDay", "leaveright C01,alice,V01,20", "approver C01,alice,1,สมชาย/Somchai" })
                     s.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             });
-            OpenForm(other.Phone);
+            OpenForm(other);
             // Twelve days that are not Saturdays or Sundays, from today.
             var end = DateTime.Today.AddDays(-1);
             for (int days = 0; days < 12; )
