@@ -45,8 +45,12 @@ namespace MyPower.Tests
             on.Phone.Do("tap mnu_calendar");
             Assert.True(on.Phone.WaitFor("request_Leave"), on.Phone.Screen);
             Assert.Contains("== Lev_Request ==", on.Phone.Do("tap request_Leave"));
-            // The form asks the server for the rights in the background and shows no sign when they come: wait until they are kept.
-            for (int i = 0; i < 200 && on.Sql("SELECT ActivityTopic FROM M2TaskActivity WHERE RecordType = '2'").Count == 0; i++) System.Threading.Thread.Sleep(100);
+            // The form asks the server for the rights in the background and shows no sign when they come: wait until their rows stop coming.
+            for (int i = 0, kept = 0, now; i < 100; i++, kept = now)
+            {
+                System.Threading.Thread.Sleep(300);
+                if ((now = on.Sql("SELECT ActivityTopic FROM M2TaskActivity WHERE RecordType = '2'").Count) > 0 && now == kept) break;
+            }
         }
 
         /// <summary>From the form: back to daily attendance, and its leave button again.</summary>
@@ -64,14 +68,21 @@ namespace MyPower.Tests
             return screen;
         }
 
+        /// <summary>Runs the commands, then waits until the alert that begins with the text is shown (a request's answer comes from the server); the screen.</summary>
+        string Alert(string text, params string[] commands)
+        {
+            Do(commands);
+            Assert.True(phone.WaitFor("[alert] : " + text), phone.Screen);
+            return phone.Screen;
+        }
+
         List<LeaveRequest> Requests() => server.Data.LeaveRequests(alice);
 
         [Fact]
         public void RequestWithReasonAndAttachmentReachesTheListAndTheServer()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
-            Assert.Contains("[alert] : Request sent", phone.Screen);
+            Alert("Request sent", "tap Radio_Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
             Do("answer OK");
             var sent = Requests().Single(r => r.DateFrom == Today);
             Assert.Equal(("V01", "Waiting", "Requested", "family trip"), (sent.Code, sent.State, sent.Status, sent.Reason));
@@ -125,7 +136,7 @@ namespace MyPower.Tests
             OpenForm();
             Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:30", "type edt_reason first",
                 "set file " + pdf, "tap img_Doc3", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
-            Assert.Contains("[alert] : Send edit already", Do("type edt_reason edited", "tap bt_Request2"));
+            Alert("Send edit already", "type edt_reason edited", "tap bt_Request2");
             Assert.Contains("edt_reason: Editor \"edited\"", Do("answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_View 0"));
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Shown(Do("tap img_View3"))));
         }
@@ -208,8 +219,8 @@ namespace MyPower.Tests
             OpenForm();
             Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes", "tap imbtn_Back", "tap Lev_Add");
             Do("tap Radio_Business", "tap Radio_Feature2", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
-            Assert.Contains("[alert] : Request sent", Do("tap Radio_Vacation", "tap Radio_Feature3", "tap bt_Request", "answer YES"));
-            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap Lev_Add", "type edt_Day 2", "tap Radio_Vacation", "tap bt_Request", "answer YES"));
+            Alert("Request sent", "tap Radio_Vacation", "tap Radio_Feature3", "tap bt_Request", "answer YES");
+            Alert("Can't leave", "answer OK", "tap Lev_Add", "type edt_Day 2", "tap Radio_Vacation", "tap bt_Request", "answer YES");
             Assert.Equal(new[] { "FHalf", "SHalf", "WholeDay" }, Requests().Where(r => r.DateFrom == Today).Select(r => r.Feature).Order());
         }
 
@@ -218,10 +229,10 @@ namespace MyPower.Tests
         {
             OpenForm();
             Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:00", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
-            Assert.Contains("[alert] : Request sent", Do("tap Radio_Business", "tap Radio_Feature6", "pick TimePicker_start 14:00", "pick TimePicker_end 15:00",
-                "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES"));
+            Alert("Request sent", "tap Radio_Business", "tap Radio_Feature6", "pick TimePicker_start 14:00", "pick TimePicker_end 15:00",
+                "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(server.Data.ReceivedFiles().Single().Path));
-            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap Lev_Add", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:30", "pick TimePicker_end 10:30", "tap bt_Request", "answer YES"));
+            Alert("Can't leave", "answer OK", "tap Lev_Add", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:30", "pick TimePicker_end 10:30", "tap bt_Request", "answer YES");
             Assert.Equal(2, Requests().Count(r => r.DateFrom == Today));
         }
 
@@ -234,7 +245,7 @@ namespace MyPower.Tests
             server.Data.Db.Update(rejected);
             home.Refresh();
             OpenForm();
-            Assert.Contains("[alert] : Can't leave beacause Right not enought", Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 07:00", "pick TimePicker_end 17:00", "tap bt_Request", "answer YES"));
+            Alert("Can't leave beacause Right not enought", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 07:00", "pick TimePicker_end 17:00", "tap bt_Request", "answer YES");
         }
 
         [Fact]
@@ -244,7 +255,7 @@ namespace MyPower.Tests
             Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK");
             NewForm();
             Assert.Contains("[alert] : Can't draft", Do("tap Radio_Business", "type edt_reason flu", "tap btn_Drafe"));
-            Assert.Contains("[alert] : Can't leave", Do("answer OK", "tap bt_Request", "answer YES"));
+            Alert("Can't leave", "answer OK", "tap bt_Request", "answer YES");
             Assert.Single(Requests().Where(r => r.DateFrom == Today));
         }
 

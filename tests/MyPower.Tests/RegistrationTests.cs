@@ -111,7 +111,8 @@ namespace MyPower.Tests
             for (int i = 1; i <= 3; i++)
             {
                 Do("type edt_OTP_Code 000000");
-                Assert.Contains("[alert] : Invalid OTP.(E305)", Do("tap btn_ConfirmOTP"));
+                Do("tap btn_ConfirmOTP");
+                Wait("[alert] : Invalid OTP.(E305)");
                 Assert.Contains("OTP Incorrect of time : " + i, Do("answer OK"));
             }
             Assert.Contains("btn_ConfirmOTP: Button \"Next\" (disabled)", phone.Screen);
@@ -232,7 +233,8 @@ namespace MyPower.Tests
             for (int i = 0; i < 3; i++)
             {
                 Do("type edt_OTP_Code 000000");
-                Assert.Contains("[alert] : Invalid OTP.(E305)", Do("tap btn_ConfirmOTP"));
+                Do("tap btn_ConfirmOTP");
+                Wait("[alert] : Invalid OTP.(E305)");
                 Do("answer OK");
             }
             Assert.Contains("btn_ConfirmOTP: Button \"OK\" (disabled)", phone.Screen);
