@@ -61,10 +61,26 @@ namespace MyPower.Tests
             Assert.Contains("== Lev_Request ==", phone.Do("tap request_Leave"));
         }
 
+        /// <summary>
+        /// Runs the commands. The form's three radios, its picker of further types and the summary's type picker list the leave
+        /// types in the order that the phone kept their rights, so `leave NAME` chooses NAME on the form and `pick Picker_Type NAME` picks NAME.
+        /// </summary>
         string Do(params string[] commands)
         {
             string screen = null;
-            foreach (string c in commands) screen = phone.Do(c);
+            foreach (string c in commands)
+            {
+                string command = c;
+                if (c.StartsWith("leave "))
+                {
+                    Assert.True(phone.WaitFor(c[6..]), phone.Screen);
+                    var radio = Regex.Match(phone.Screen, "(Radio_\\w+): RadioButton \"" + c[6..] + "\"");
+                    command = radio.Success ? "tap " + radio.Groups[1].Value : "pick Picker_Type " + c[6..];
+                }
+                if (command.StartsWith("pick Picker_Type ") && !char.IsDigit(command[^1]))
+                    command = "pick Picker_Type " + Regex.Match(phone.Screen, "Picker_Type: Picker \"[^\"]*\" of \\[(.*)\\]").Groups[1].Value.Split(" | ").ToList().IndexOf(command[17..]);
+                screen = phone.Do(command);
+            }
             return screen;
         }
 
@@ -82,7 +98,7 @@ namespace MyPower.Tests
         public void RequestWithReasonAndAttachmentReachesTheListAndTheServer()
         {
             OpenForm();
-            Alert("Request sent", "tap Radio_Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
+            Alert("Request sent", "leave Vacation", "type edt_reason family trip", "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
             Do("answer OK");
             var sent = Requests().Single(r => r.DateFrom == Today);
             Assert.Equal(("V01", "Waiting", "Requested", "family trip"), (sent.Code, sent.State, sent.Status, sent.Reason));
@@ -100,7 +116,7 @@ namespace MyPower.Tests
         public void DraftIsSentLater()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "type edt_reason later", "tap btn_Drafe", "answer ok");
+            Do("leave Vacation", "type edt_reason later", "tap btn_Drafe", "answer ok");
             Assert.Empty(Requests().Where(r => r.DateFrom == Today));
             phone.Restart();
             home.Wait("== MainMenu");
@@ -115,15 +131,15 @@ namespace MyPower.Tests
         public void RequestsAreEditedCancelledAndDeleted()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_De 0");
+            Do("leave Vacation", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_De 0");
             Assert.DoesNotContain("myList_draft", Do("answer Yes"));
-            Do("tap imbtn_Back", "tap Radio_Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
+            Do("tap imbtn_Back", "leave Vacation", "type edt_reason first", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
             Do("type edt_reason edited", "tap bt_Request2", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_View 0");
             Assert.Contains("edt_reason: Editor \"edited\"", phone.Screen);
             // Kept on the phone only, it is cancelled there; a sent one, waiting for approval, on the server.
             Do("tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes");
             Assert.Empty(Requests().Where(r => r.DateFrom == Today));
-            Do("tap imbtn_Back", "tap Lev_Add", "tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes");
+            Do("tap imbtn_Back", "tap Lev_Add", "leave Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes");
             Assert.Equal(("Cancelled", "Cancelled"), Requests().Where(r => r.DateFrom == Today).Select(r => (r.State, r.Status)).Single());
             // Cancelling the approved leave asks the approvers.
             Do("tap imgbtn_" + ApprovedQuarter, "tap imb_De 0", "answer Yes");
@@ -134,7 +150,7 @@ namespace MyPower.Tests
         public void DraftOfAFewHoursIsEditedWithItsAttachment()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:30", "type edt_reason first",
+            Do("leave Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:30", "type edt_reason first",
                 "set file " + pdf, "tap img_Doc3", "tap btn_Drafe", "answer ok", "tap Lev_List", "tap imb_View 0");
             Alert("Send edit already", "type edt_reason edited", "tap bt_Request2");
             Assert.Contains("edt_reason: Editor \"edited\"", Do("answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_View 0"));
@@ -155,8 +171,8 @@ namespace MyPower.Tests
         {
             OpenForm();
             Assert.Contains("lbl_InfoRequest: Label \"Vacation:    2  Day\"", Do("tap Lev_Sum"));
-            Assert.Contains("lbl_InfoRequest3: Label \"Not UseBusiness\"", Do("pick Picker_Type 2"));
-            Assert.Contains("lbl_InfoRequest3: Label \"2  Day\"", Do("pick Picker_Type 0"));
+            Assert.Contains("lbl_InfoRequest3: Label \"Not UseBusiness\"", Do("pick Picker_Type Business"));
+            Assert.Contains("lbl_InfoRequest3: Label \"2  Day\"", Do("pick Picker_Type Vacation"));
         }
 
         [Fact]
@@ -185,7 +201,7 @@ namespace MyPower.Tests
             OpenForm();
             string screen = Do("tap Lev_Info");
             Assert.Contains("lbl_Name: Label \"\t-\tSomchai\"", screen);
-            Assert.Contains("lbl_ConditionAll: Label \"\t-\tVacation\\n\t-\tSick\\n\t-\tBusiness\"", screen);
+            Assert.Equal(new[] { "\t-\tBusiness", "\t-\tSick", "\t-\tVacation" }, Regex.Match(screen, "lbl_ConditionAll: Label \"(.*)\"\n").Groups[1].Value.Split("\\n").Order());
         }
 
         /// <summary>The file that the attachment viewer on the screen shows.</summary>
@@ -207,7 +223,7 @@ namespace MyPower.Tests
         public void NoRightLeftHidesTheForm()
         {
             OpenForm();
-            string screen = Do("tap Radio_Sick");
+            string screen = Do("leave Business");
             Assert.Contains("lbl_View: Label \"Right Expired\"", screen);
             Assert.Contains("lbl_TotalBalance: Label \":    0 Day\"", screen);
             Assert.DoesNotContain("bt_Request:", screen);
@@ -217,10 +233,10 @@ namespace MyPower.Tests
         public void CancelledLeaveTakesNoTimeAndHidesNoActiveOne()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes", "tap imbtn_Back", "tap Lev_Add");
-            Do("tap Radio_Business", "tap Radio_Feature2", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
-            Alert("Request sent", "tap Radio_Vacation", "tap Radio_Feature3", "tap bt_Request", "answer YES");
-            Alert("Can't leave", "answer OK", "tap Lev_Add", "type edt_Day 2", "tap Radio_Vacation", "tap bt_Request", "answer YES");
+            Do("leave Vacation", "tap bt_Request", "answer YES", "answer OK", "tap Lev_List", "tap imgbtn_" + Quarter, "tap imb_De 0", "answer Yes", "tap imbtn_Back", "tap Lev_Add");
+            Do("leave Sick", "tap Radio_Feature2", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
+            Alert("Request sent", "leave Vacation", "tap Radio_Feature3", "tap bt_Request", "answer YES");
+            Alert("Can't leave", "answer OK", "tap Lev_Add", "type edt_Day 2", "leave Vacation", "tap bt_Request", "answer YES");
             Assert.Equal(new[] { "FHalf", "SHalf", "WholeDay" }, Requests().Where(r => r.DateFrom == Today).Select(r => r.Feature).Order());
         }
 
@@ -228,11 +244,11 @@ namespace MyPower.Tests
         public void ClockLeaveBesideAnotherSendsItsFileAndMayNotOverlapAnEarlierOne()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:00", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
-            Alert("Request sent", "tap Radio_Business", "tap Radio_Feature6", "pick TimePicker_start 14:00", "pick TimePicker_end 15:00",
+            Do("leave Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:00", "pick TimePicker_end 10:00", "tap bt_Request", "answer YES", "answer OK", "tap Lev_Add");
+            Alert("Request sent", "leave Sick", "tap Radio_Feature6", "pick TimePicker_start 14:00", "pick TimePicker_end 15:00",
                 "set file " + pdf, "tap img_Doc1", "tap bt_Request", "answer YES");
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(server.Data.ReceivedFiles().Single().Path));
-            Alert("Can't leave", "answer OK", "tap Lev_Add", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:30", "pick TimePicker_end 10:30", "tap bt_Request", "answer YES");
+            Alert("Can't leave", "answer OK", "tap Lev_Add", "leave Vacation", "tap Radio_Feature6", "pick TimePicker_start 09:30", "pick TimePicker_end 10:30", "tap bt_Request", "answer YES");
             Assert.Equal(2, Requests().Count(r => r.DateFrom == Today));
         }
 
@@ -245,16 +261,16 @@ namespace MyPower.Tests
             server.Data.Db.Update(rejected);
             home.Refresh();
             OpenForm();
-            Alert("Can't leave beacause Right not enought", "tap Radio_Vacation", "tap Radio_Feature6", "pick TimePicker_start 07:00", "pick TimePicker_end 17:00", "tap bt_Request", "answer YES");
+            Alert("Can't leave beacause Right not enought", "leave Vacation", "tap Radio_Feature6", "pick TimePicker_start 07:00", "pick TimePicker_end 17:00", "tap bt_Request", "answer YES");
         }
 
         [Fact]
         public void SecondLeaveOnTheSameDayIsRefused()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "tap bt_Request", "answer YES", "answer OK");
+            Do("leave Vacation", "tap bt_Request", "answer YES", "answer OK");
             NewForm();
-            Assert.Contains("[alert] : Can't draft", Do("tap Radio_Business", "type edt_reason flu", "tap btn_Drafe"));
+            Assert.Contains("[alert] : Can't draft", Do("leave Sick", "type edt_reason flu", "tap btn_Drafe"));
             Alert("Can't leave", "answer OK", "tap bt_Request", "answer YES");
             Assert.Single(Requests().Where(r => r.DateFrom == Today));
         }
@@ -263,9 +279,9 @@ namespace MyPower.Tests
         public void DraftOfADayIsReplaced()
         {
             OpenForm();
-            Do("tap Radio_Vacation", "type edt_reason a", "tap btn_Drafe", "answer ok");
+            Do("leave Vacation", "type edt_reason a", "tap btn_Drafe", "answer ok");
             NewForm();
-            Assert.Contains("[alert] : draft complete", Do("tap Radio_Vacation", "type edt_reason b", "tap btn_Drafe"));
+            Assert.Contains("[alert] : draft complete", Do("leave Vacation", "type edt_reason b", "tap btn_Drafe"));
             Assert.Contains("myList_draft: ListView (1 rows)", Do("answer ok", "tap Lev_List"));
             Assert.Contains("edt_reason: Editor \"b\"", Do("tap imb_View 0"));
         }
@@ -277,7 +293,7 @@ namespace MyPower.Tests
             foreach (var c in new[] { "leavetype C01,W01,ลาพิเศษ,Special,WorkDay", "leaveright C01,alice,W01,3" })
                 server.Data.LeaveCommand(c.Split(' ')[0], c.Split(' ')[1]);
             OpenForm();
-            Assert.Contains("[alert] : this type of leave cannot be taken on holidays.", Do("pick Picker_Type 0"));
+            Assert.Contains("[alert] : this type of leave cannot be taken on holidays.", Do("leave Special"));
         }
 
         [Fact]
