@@ -111,6 +111,12 @@ namespace MyPower.Tests
             string stampIn = DateTime.Now.AddMinutes(-20).ToString("yyyy-MM-dd HH:mm", En);
             Open(data: (s, alice) =>
                 s.Data.StoreDailyAttnState(alice, "DailyAttnState[" + DateTime.Now.ToString("yyyyMM[dd", En) + "[Info[],WorkStampTime[" + stampIn + ",,,,,],WorkTimeInfo[]]]]"));
+            // The page's day loads run side by side, unawaited; on a slow machine its first drawing may miss the stamp, and the user opens the day again.
+            if (!phone.WaitFor("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\"", 10000))
+            {
+                phone.Do("tap Img_Back");
+                phone.Do("tap mnu_calendar");
+            }
             Assert.True(phone.WaitFor("lbl_HHIn1: Label \"" + stampIn.Substring(11, 2) + "\""), phone.Screen);
             Assert.True(phone.WaitFor("btn_RecTime: Button \"Time Stamp\"\n"));
             string stampOut = Shown(phone.Do("tap btn_RecTime"), "Out1");

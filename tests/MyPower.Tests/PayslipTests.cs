@@ -124,6 +124,8 @@ namespace MyPower.Tests
         {
             AddPayslip(year + "-03");
             Year("(1 rows)");
+            // The month's rows show the viewer when its file has come with the refresh.
+            for (int i = 0; i < 100 && !File.Exists(Slip); i++) System.Threading.Thread.Sleep(100);
             string screen = phone.Do("pick ListViewYear 0");
             Assert.Contains("[0] \"Payslip March " + year + ".pdf\"", screen);
             Assert.True(Opens(Slip, "MB00000001*"));
