@@ -64,6 +64,8 @@ namespace MyPower.Tests
             home.Wait("Location : Head office");
             string stamp = AttendanceTests.Shown(phone.Do("tap btn_RecTime"), "In1");
             Assert.Null(server.Data.Day(home.Alice.Id, day));
+            // The page keeps the stamp without awaiting the write: the time passes once it is kept.
+            Until(() => home.Sql("SELECT PropertyDataValue FROM M2TaskActivity WHERE ActivityTopic = 'IN-OUT' AND ActivityDateFrom = ?", day).Any(v => v.Contains(day + " " + stamp)));
             Pass(15);
             string expected = AttendanceTests.Thai(day, stamp) + ",";
             Assert.True(Until(() => { lock (server.Data) return server.Data.Day(home.Alice.Id, day)?.Stamps.StartsWith(expected) == true; }),
