@@ -84,12 +84,11 @@ namespace MyPower.Tests
             return screen;
         }
 
-        /// <summary>Runs the commands, then waits until the alert that begins with the text is shown (a request's answer comes from the server); the screen.</summary>
-        string Alert(string text, params string[] commands)
+        /// <summary>Runs the commands, then waits until the alert that begins with the text is shown (a request's answer comes from the server).</summary>
+        void Alert(string text, params string[] commands)
         {
             Do(commands);
             Assert.True(phone.WaitFor("[alert] : " + text), phone.Screen);
-            return phone.Screen;
         }
 
         List<LeaveRequest> Requests() => server.Data.LeaveRequests(alice);
